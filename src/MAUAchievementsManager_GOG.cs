@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds no behaviour; all logic comes from the base manager.
+/// </summary>
+public class MAUAchievementsManager_GOG : MAUAchievementsManager
+{
+}

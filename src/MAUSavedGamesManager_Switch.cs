@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds nothing to the base manager.
+/// </summary>
+public class MAUSavedGamesManager_Switch : MAUSavedGamesManager
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it declares no fields or behaviour.
+/// </summary>
+public class MAUVideosEventHandler : MonoBehaviour
+{
+}
