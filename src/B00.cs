@@ -32,13 +32,13 @@ public class B00 : MonoBehaviour
     {
         // If the world is not loaded or the incident is absent, nothing happens and the next tick
         // tries again.
-        if (!CALVETIAWorld.isLoaded || !CALVETIAWorld.Instance.HasIncident("B01_Reminder"))
+        if (!MAUWorld.isLoaded || !MAUWorld.Instance.HasIncident("B01_Reminder"))
         {
         }
         else if (MAUSL.CheckIncidentState("B01_Reminder", "NotViewed"))
         {
-            MAUSL.PlaySoundOnce(CALVETIASoundType.FX, "B_BEEP_MSG_RECIBIDO", false, 0f, 0.5f, false);
-            CALVETIAGamePad.Instance.Vibrate(CALVETIAGamePad.VibrationMotor.Small, 0.5f, 0.2f);
+            MAUSL.PlaySoundOnce(MAUSoundType.FX, "B_BEEP_MSG_RECIBIDO", false, 0f, 0.5f, false);
+            MAUGamePad.Instance.Vibrate(MAUGamePad.VibrationMotor.Small, 0.5f, 0.2f);
         }
         else if (MAUSL.CheckIncidentState("B01_Reminder", "Viewed"))
         {
@@ -96,19 +96,19 @@ public class B00 : MonoBehaviour
     {
         MAUSL.LockInputAndHideCursor();
         MAUSL.HideUI();
-        CALVETIAInventoryManager.Instance.CurrentInventory.ShowInventoryOnDialogEnds = false;
+        MAUInventoryManager.Instance.CurrentInventory.ShowInventoryOnDialogEnds = false;
         MAUSL.CloseAllViewports();
-        CALVETIAWorld.Instance.Veil.FadeOut(0.3f, 0f);
+        MAUWorld.Instance.Veil.FadeOut(0.3f, 0f);
         // This wait is longer than the 0.3 s veil fade, so the inventory and video switch happen
         // under the veil.
         yield return new WaitForSeconds(0.5f);
-        CALVETIAInventoryManager.Instance.CurrentInventory.Show(false, 0f);
-        goVBSmartphone = MAUSL.ShowVideoFullScreen("VB_Smartphone", new CALVETIAViewportVideo.OnVideoEnds(this.onSmartphoneVideoEnds), string.Empty, string.Empty, string.Empty).gameObject;
+        MAUInventoryManager.Instance.CurrentInventory.Show(false, 0f);
+        goVBSmartphone = MAUSL.ShowVideoFullScreen("VB_Smartphone", new MAUViewportVideo.OnVideoEnds(this.onSmartphoneVideoEnds), string.Empty, string.Empty, string.Empty).gameObject;
         // The shower loop is faded only while Pauline has not appeared. onSmartphoneVideoEnds
         // makes the same check.
         if (MAUSL.CheckIncidentState("B01_PaulineAppeared", "False"))
         {
-            MAUSL.FadeSound(CALVETIASoundType.FX, "B01_Ducha", 0.1f, 0.5f);
+            MAUSL.FadeSound(MAUSoundType.FX, "B01_Ducha", 0.1f, 0.5f);
         }
     }
 
@@ -117,16 +117,16 @@ public class B00 : MonoBehaviour
         // Input stays locked here. Only the else branch hands control back; the Pauline branch
         // unlocks at the end of B01_PaulineAppears.
         MAUSL.LockInputAndHideCursor();
-        CALVETIAInventoryManager.Instance.Lock = false;
+        MAUInventoryManager.Instance.Lock = false;
         if (MAUSL.CheckIncidentState("B01_PaulineAppeared", "False"))
         {
             MAUSL.SuspendMusic("B01_John");
-            MAUSL.FadeSound(CALVETIASoundType.FX, "B01_Ducha", 0.5f, 0.5f);
+            MAUSL.FadeSound(MAUSoundType.FX, "B01_Ducha", 0.5f, 0.5f);
             base.StartCoroutine(this.B01_PaulineAppears());
         }
         else
         {
-            CALVETIAWorld.Instance.Veil.FadeIn(0.3f);
+            MAUWorld.Instance.Veil.FadeIn(0.3f);
             MAUSL.UnlockInputAndShowCursor();
             MAUSL.ShowUI();
         }
@@ -138,25 +138,25 @@ public class B00 : MonoBehaviour
     /// </summary>
     private IEnumerator B01_PaulineAppears()
     {
-        CALVETIAWorld.Instance.Veil.FadeIn(0.3f);
+        MAUWorld.Instance.Veil.FadeIn(0.3f);
         yield return new WaitForSeconds(1f);
         MAUSL.SetIncident("B00_InfoWeb", "Available", false);
         yield return new WaitForSeconds(5f);
-        CALVETIAWorld.Instance.Veil.FadeOut(0.3f, 0f);
+        MAUWorld.Instance.Veil.FadeOut(0.3f, 0f);
         yield return new WaitForSeconds(0.3f);
-        MAUSL.FadeSound(CALVETIASoundType.FX, "B01_Ducha", 0f, 0.2f);
-        MAUSL.PlaySound(CALVETIASoundType.Music, "B01_Pauline", false, 0f);
+        MAUSL.FadeSound(MAUSoundType.FX, "B01_Ducha", 0f, 0.2f);
+        MAUSL.PlaySound(MAUSoundType.Music, "B01_Pauline", false, 0f);
         MAUSL.EnableGameObject("Pauline_Towel");
-        this.pauline.GetComponent<CALVETIAPlayer>().LockMovement(true);
+        this.pauline.GetComponent<MAUPlayer>().LockMovement(true);
         // The agent is disabled around the direct transform writes so it cannot override the new
         // position, then re-enabled at the shower spot.
         this.pauline.GetComponent<NavMeshAgent>().enabled = false;
         this.pauline.transform.position = this.paulineShowerPosition.position;
         this.pauline.transform.rotation = this.paulineShowerPosition.rotation;
         this.pauline.GetComponent<NavMeshAgent>().enabled = true;
-        this.pauline.GetComponent<CALVETIAPlayer>().LockMovement(false);
+        this.pauline.GetComponent<MAUPlayer>().LockMovement(false);
         yield return base.StartCoroutine(MAUSL.ShowVideoFullScreen_Coroutine("VB_PaulineShower", true, string.Empty, string.Empty, string.Empty));
-        CALVETIAWorld.Instance.Veil.FadeIn(0.3f);
+        MAUWorld.Instance.Veil.FadeIn(0.3f);
         yield return new WaitForSeconds(0.3f);
         yield return base.StartCoroutine(this.OnPaulineArrives());
         yield return new WaitForSeconds(2f);
@@ -172,28 +172,28 @@ public class B00 : MonoBehaviour
         MAUSL.DisableGameObject("MeshBlock", false);
         yield return base.StartCoroutine(MAUSL.Character_Goto_Coroutine("Pauline_Towel", this.m_mirrorPosition));
         // This turns PlayerOne, not Pauline_Towel, towards the mirror.
-        yield return base.StartCoroutine(MAUSL.Character_RotateTowards_Coroutine(CALVETIASceneSettings.Instance.PlayerOne, this.m_mirrorPosition));
+        yield return base.StartCoroutine(MAUSL.Character_RotateTowards_Coroutine(MAUSceneSettings.Instance.PlayerOne, this.m_mirrorPosition));
         MAUSL.EnableGameObject("MeshBlock");
         MAUSL.SetAnimParameter("Pauline_Towel", "PaulineInMirror", "B", "True");
         yield return new WaitForSeconds(1.5f);
         // Rows 10 to 16 call the matching B00_AfterVBSmartphone_OnOpen_Enable_N handlers, which
         // place each balloon.
         MAUSL.PlayRows("Item", "AfterVBSmartphone", "OnOpen", "Enable", new int[] { 10, 12, 14, 16 });
-        CALVETIADialogManager.Instance.PlayDialog();
+        MAUDialogManager.Instance.PlayDialog();
         // The wait below ends only when OnEndDialog sets dialogEnd after DialogEnds fires.
-        CALVETIAMessaging.AddListener(GameEvent.DialogEnds, new CALVETIAMessaging.Callback(this.OnEndDialog), true);
+        MAUMessaging.AddListener(GameEvent.DialogEnds, new MAUMessaging.Callback(this.OnEndDialog), true);
         while (!this.dialogEnd)
         {
             yield return null;
         }
         // The buttons mode is set before the swap below.
-        CALVETIAInventoryManager.Instance.SetButtonsMode(PlayerButtonsMode.Double);
+        MAUInventoryManager.Instance.SetButtonsMode(PlayerButtonsMode.Double);
         // Setting this to True makes later smartphone videos take the plain fade-in branch, so
         // this sequence runs once.
         MAUSL.SetIncident("B01_PaulineAppeared", "True", false);
         yield return new WaitForSeconds(0.2f);
-        CALVETIAWorld.Instance.ShowVeil(0.2f);
-        CALVETIAInventoryManager.Instance.CurrentInventory.Players.SwapPlayers(0.2f);
+        MAUWorld.Instance.ShowVeil(0.2f);
+        MAUInventoryManager.Instance.CurrentInventory.Players.SwapPlayers(0.2f);
         MAUSL.EnableHotspot("PaulineJohn");
         yield return new WaitForSeconds(0.5f);
         MAUSL.ShowUI();
@@ -231,27 +231,27 @@ public class B00 : MonoBehaviour
     public void B00_AfterVBSmartphone_OnOpen_Enable_10()
     {
         MAUSL.SetDialogPosition(1350f, 200f);
-        CALVETIADialogManager.Instance.FixedPeak = BallonPeakPosition.BottomRight;
+        MAUDialogManager.Instance.FixedPeak = BallonPeakPosition.BottomRight;
     }
 
     public void B00_AfterVBSmartphone_OnOpen_Enable_12()
     {
         MAUSL.SetDialogPosition(850f, 250f);
-        CALVETIADialogManager.Instance.FixedPeak = BallonPeakPosition.BottomRight;
+        MAUDialogManager.Instance.FixedPeak = BallonPeakPosition.BottomRight;
     }
 
     public void B00_AfterVBSmartphone_OnOpen_Enable_14()
     {
         MAUSL.SetDialogPosition(1250f, 200f);
-        CALVETIADialogManager.Instance.FixedPeak = BallonPeakPosition.BottomRight;
+        MAUDialogManager.Instance.FixedPeak = BallonPeakPosition.BottomRight;
     }
 
     public void B00_AfterVBSmartphone_OnOpen_Enable_16()
     {
         MAUSL.SetDialogPosition(850f, 250f);
-        CALVETIADialogManager.Instance.FixedPeak = BallonPeakPosition.BottomRight;
+        MAUDialogManager.Instance.FixedPeak = BallonPeakPosition.BottomRight;
         // The mirror animation is switched off when row 16 finishes, not when it starts.
-        MAUSL.ExecuteOnCurrentRowEnds(new CALVETIADialogManager.OnCurrentRowEndsType(this.DisablePaulineMirrorAnimation));
+        MAUSL.ExecuteOnCurrentRowEnds(new MAUDialogManager.OnCurrentRowEndsType(this.DisablePaulineMirrorAnimation));
     }
 
     private void DisablePaulineMirrorAnimation()
@@ -309,7 +309,7 @@ public class B00 : MonoBehaviour
 
     public void B00_Diary_OnOpen_Enable_2()
     {
-        CALVETIAInventoryManager.Instance.CurrentInventory.ShowInventoryOnDialogEnds = false;
+        MAUInventoryManager.Instance.CurrentInventory.ShowInventoryOnDialogEnds = false;
     }
 
     public void B00_InfoWebB()
@@ -348,7 +348,7 @@ public class B00 : MonoBehaviour
     {
         MAUSL.LockInputAndHideCursor();
         // The video's finish callback hands input back.
-        MAUSL.OverlapVideoInViewport("VB_DryerOpens", true, (CALVETIAVideoPlayer.OnVideoFinished)MAUSL.UnlockInputAndShowCursor);
+        MAUSL.OverlapVideoInViewport("VB_DryerOpens", true, (MAUVideoPlayer.OnVideoFinished)MAUSL.UnlockInputAndShowCursor);
     }
 
     public void B00_HairDryer_Mouth()
@@ -376,7 +376,7 @@ public class B00 : MonoBehaviour
     {
         // Child 0 of the viewed item must contain Tapa001. Find returning null makes .gameObject
         // throw.
-        GameObject gameObject = CALVETIAWorld.Instance.InventoryViewer.CurrentItem.gameObject.transform.GetChild(0).Find("Tapa001").gameObject;
+        GameObject gameObject = MAUWorld.Instance.InventoryViewer.CurrentItem.gameObject.transform.GetChild(0).Find("Tapa001").gameObject;
         if (MAUSL.CheckIncidentState("B00_HairSprayOpen", "True"))
         {
             // A zero-length tween snaps the cap's alpha, so reopening shows the saved state
@@ -423,11 +423,11 @@ public class B00 : MonoBehaviour
     private IEnumerator RemoveHairSprayCap()
     {
         MAUSL.LockInputAndHideCursor();
-        MAUSL.OverlapVideoInViewport("VB_UnscrewTube", true, (CALVETIAVideoPlayer.OnVideoFinished)MAUSL.UnlockInputAndShowCursor);
+        MAUSL.OverlapVideoInViewport("VB_UnscrewTube", true, (MAUVideoPlayer.OnVideoFinished)MAUSL.UnlockInputAndShowCursor);
         // The 1 s cap fade starts 0.1 s after the unscrew video begins. Input returns when the
         // video ends.
         yield return new WaitForSeconds(0.1f);
-        GameObject cap = CALVETIAWorld.Instance.InventoryViewer.CurrentItem.gameObject.transform.GetChild(0).Find("Tapa001").gameObject;
+        GameObject cap = MAUWorld.Instance.InventoryViewer.CurrentItem.gameObject.transform.GetChild(0).Find("Tapa001").gameObject;
         TweenAlpha tween = TweenAlpha.Begin(cap, 1f, 0f);
         // The NGUI tween disables itself when finished, which ends this loop.
         while (tween.enabled)
@@ -463,7 +463,7 @@ public class B00 : MonoBehaviour
         // After 2 s the cap is shown and tweened to full alpha over 1 s before the tube is marked
         // closed.
         yield return new WaitForSeconds(2f);
-        GameObject cap = CALVETIAWorld.Instance.InventoryViewer.CurrentItem.gameObject.transform.GetChild(0).Find("Tapa001").gameObject;
+        GameObject cap = MAUWorld.Instance.InventoryViewer.CurrentItem.gameObject.transform.GetChild(0).Find("Tapa001").gameObject;
         cap.SetActive(true);
         TweenAlpha tween = TweenAlpha.Begin(cap, 1f, 1f);
         while (tween.enabled)
@@ -486,7 +486,7 @@ public class B00 : MonoBehaviour
 
     public void B00_Cream_OnOpen()
     {
-        GameObject gameObject = CALVETIAWorld.Instance.InventoryViewer.CurrentItem.gameObject.transform.GetChild(0).Find("Tapa").gameObject;
+        GameObject gameObject = MAUWorld.Instance.InventoryViewer.CurrentItem.gameObject.transform.GetChild(0).Find("Tapa").gameObject;
         // The cap is hidden only in the WithBullet state. The cap hotspot is offered only when
         // Taken.
         if (MAUSL.CheckIncidentState("B00_Cream", "WithBullet"))
@@ -533,9 +533,9 @@ public class B00 : MonoBehaviour
     private IEnumerator RemoveCap()
     {
         MAUSL.LockInputAndHideCursor();
-        MAUSL.OverlapVideoInViewport("VB_UnscrewCream", true, (CALVETIAVideoPlayer.OnVideoFinished)MAUSL.UnlockInputAndShowCursor);
+        MAUSL.OverlapVideoInViewport("VB_UnscrewCream", true, (MAUVideoPlayer.OnVideoFinished)MAUSL.UnlockInputAndShowCursor);
         yield return new WaitForSeconds(0.1f);
-        GameObject creamCap = CALVETIAWorld.Instance.InventoryViewer.CurrentItem.gameObject.transform.GetChild(0).Find("Tapa").gameObject;
+        GameObject creamCap = MAUWorld.Instance.InventoryViewer.CurrentItem.gameObject.transform.GetChild(0).Find("Tapa").gameObject;
         TweenAlpha tween = TweenAlpha.Begin(creamCap, 1f, 0f);
         while (tween.enabled)
         {
@@ -553,7 +553,7 @@ public class B00 : MonoBehaviour
     public void B00_Cream_Bullet_Enable_90()
     {
         // Set before the cap is restored, so the inventory stays open after this use.
-        CALVETIAInventoryManager.Instance.DontCloseInventoryNextTime = true;
+        MAUInventoryManager.Instance.DontCloseInventoryNextTime = true;
         base.StartCoroutine(this.RestoreCap());
     }
 
@@ -562,7 +562,7 @@ public class B00 : MonoBehaviour
         MAUSL.LockInputAndHideCursor();
         MAUSL.HideHotspotsUI();
         yield return new WaitForSeconds(2f);
-        GameObject creamCap = CALVETIAWorld.Instance.InventoryViewer.CurrentItem.gameObject.transform.GetChild(0).Find("Tapa").gameObject;
+        GameObject creamCap = MAUWorld.Instance.InventoryViewer.CurrentItem.gameObject.transform.GetChild(0).Find("Tapa").gameObject;
         creamCap.SetActive(true);
         TweenAlpha tween = TweenAlpha.Begin(creamCap, 1f, 1f);
         while (tween.enabled)
@@ -592,7 +592,7 @@ public class B00 : MonoBehaviour
         MAUSL.LockInputAndHideCursor();
         // The silencer video plays when the gun state is WithSilencer or WithBulletSilencer,
         // otherwise the plain one.
-        MAUSL.OverlapVideoInViewport(!MAUSL.CheckIncidentState("B00_Gun", "WithSilencer") && !MAUSL.CheckIncidentState("B00_Gun", "WithBulletSilencer") ? "VB_LoadGun_NoSilencer" : "VB_LoadGun_Silencer", true, (CALVETIAVideoPlayer.OnVideoFinished)MAUSL.UnlockInputAndShowCursor);
+        MAUSL.OverlapVideoInViewport(!MAUSL.CheckIncidentState("B00_Gun", "WithSilencer") && !MAUSL.CheckIncidentState("B00_Gun", "WithBulletSilencer") ? "VB_LoadGun_NoSilencer" : "VB_LoadGun_Silencer", true, (MAUVideoPlayer.OnVideoFinished)MAUSL.UnlockInputAndShowCursor);
         // Both fitting handlers run this check, so fitting the bullet and silencer in either order
         // reaches completion.
         if (MAUSL.CheckIncidentState("B00_Gun", "WithBulletSilencer"))
@@ -604,7 +604,7 @@ public class B00 : MonoBehaviour
     public void B00_Gun_OnOpen_Silencer_2()
     {
         MAUSL.LockInputAndHideCursor();
-        MAUSL.OverlapVideoInViewport("VB_ScrewSilencer", true, (CALVETIAVideoPlayer.OnVideoFinished)MAUSL.UnlockInputAndShowCursor);
+        MAUSL.OverlapVideoInViewport("VB_ScrewSilencer", true, (MAUVideoPlayer.OnVideoFinished)MAUSL.UnlockInputAndShowCursor);
         if (MAUSL.CheckIncidentState("B00_Gun", "WithBulletSilencer"))
         {
             MAUSL.SetProgressIncident("BP_MultipleGunCompleted");
@@ -636,7 +636,7 @@ public class B00 : MonoBehaviour
         MAUSL.PlayRows("Item", "Gun", "OnOpen", "Bullet", new int[] { 2 });
         // The dialog stays paused until UseGunWithBulletOrSilencer has closed the use windows and
         // shown the Gun viewport.
-        CALVETIADialogManager.Instance.Paused = true;
+        MAUDialogManager.Instance.Paused = true;
         base.StartCoroutine(this.UseGunWithBulletOrSilencer());
     }
 
@@ -644,13 +644,13 @@ public class B00 : MonoBehaviour
     {
         MAUSL.CursorHide();
         // Input is locked directly and released at the end of this coroutine, 2.5 s later.
-        CALVETIAWorld.Instance.LockInput = true;
+        MAUWorld.Instance.LockInput = true;
         yield return new WaitForSeconds(2f);
-        CALVETIAInventoryManager.Instance.UseWindowController.CloseAllItemToUseWithWindows();
+        MAUInventoryManager.Instance.UseWindowController.CloseAllItemToUseWithWindows();
         yield return new WaitForSeconds(0.5f);
         MAUSL.ShowItemCurrentViewport("Gun", false);
-        CALVETIADialogManager.Instance.Paused = false;
-        CALVETIAWorld.Instance.LockInput = false;
+        MAUDialogManager.Instance.Paused = false;
+        MAUWorld.Instance.LockInput = false;
         MAUSL.CursorShow();
         yield break;
     }
@@ -670,7 +670,7 @@ public class B00 : MonoBehaviour
     public void B00_Silencer_OnOpen_Gun_90()
     {
         MAUSL.PlayRows("Item", "Gun", "OnOpen", "Silencer", new int[] { 2 });
-        CALVETIADialogManager.Instance.Paused = true;
+        MAUDialogManager.Instance.Paused = true;
         base.StartCoroutine(this.UseGunWithBulletOrSilencer());
     }
 

@@ -10,9 +10,9 @@ public class E01 : MonoBehaviour
 	{
 		// Entering the room fades the veil in over 0.3 s and gives control back to the player, but
 		// keeps the inventory locked until a clue unlocks it.
-		CALVETIAWorld.Instance.Veil.FadeIn(0.3f);
+		MAUWorld.Instance.Veil.FadeIn(0.3f);
 		MAUSL.UnlockInputAndShowCursor();
-		CALVETIAInventoryManager.Instance.Lock = true;
+		MAUInventoryManager.Instance.Lock = true;
 	}
 	public void E01_OnOpen_OnOpen()
 	{
@@ -20,7 +20,7 @@ public class E01 : MonoBehaviour
 		// entry.
 		if (MAUSL.GetActivatedTimes("OnOpen") == 1)
 			MAUSL.SetProgressIncident("EP_VisitedE01");
-		CALVETIASavedGamesManager.Instance.AutoSaveSceneChanged();
+		MAUSavedGamesManager.Instance.AutoSaveSceneChanged();
 	}
 	public void E01_CharacterGines()
 	{
@@ -84,7 +84,7 @@ public class E01 : MonoBehaviour
 	}
 	public void E01_CharacterToribio_OnOpen_Enable_2()
 	{
-		CALVETIAIncidentInteger incident = CALVETIAWorld.Instance.GetIncident("E_Toribio_OnOpen_Times") as CALVETIAIncidentInteger;
+		MAUIncidentInteger incident = MAUWorld.Instance.GetIncident("E_Toribio_OnOpen_Times") as MAUIncidentInteger;
 		// IncrementValue returns the count after adding 1. The first visit skips phrase 4, the
 		// second skips phrase 2, and later visits pick one of them.
 		switch (incident.IncrementValue(1))
@@ -182,10 +182,10 @@ public class E01 : MonoBehaviour
 	/// </summary>
 	public void E01_Windows_OnOpen_Enable_2_Ends()
 	{
-		CALVETIAInventoryManager.Instance.Lock = false;
+		MAUInventoryManager.Instance.Lock = false;
 		MAUSL.SetIncident("E00_InfoWindowsLibrary", "Available", false); 
-		CALVETIADialogManager.Instance.Paused = true;
-		CALVETIAMessaging.AddListener(GameEvent.InventoryStatusChange, OnInventoryStatusChange, false);
+		MAUDialogManager.Instance.Paused = true;
+		MAUMessaging.AddListener(GameEvent.InventoryStatusChange, OnInventoryStatusChange, false);
 		MAUSL.SetProgressIncident("EP_GetInfoWindow");
 	}
 	
@@ -200,9 +200,9 @@ public class E01 : MonoBehaviour
 		{
 			// The listener removes itself on the first hide, so the dialog is resumed and the
 			// inventory relocked only once.
-			CALVETIAMessaging.RemoveListener(GameEvent.InventoryStatusChange, E01.OnInventoryStatusChange);
-			CALVETIADialogManager.Instance.Paused = false;
-			CALVETIAInventoryManager.Instance.Lock = true;
+			MAUMessaging.RemoveListener(GameEvent.InventoryStatusChange, E01.OnInventoryStatusChange);
+			MAUDialogManager.Instance.Paused = false;
+			MAUInventoryManager.Instance.Lock = true;
 		}
 		return false;
 	}
@@ -221,14 +221,14 @@ public class E01 : MonoBehaviour
 	}
 	void PlayChoirSound()
 	{
-		CALVETIAViewport3D V3D = CALVETIAViewportManager.Instance.CurrentViewport as CALVETIAViewport3D;
-		MAUSL.FadeSound(CALVETIASoundType.Ambience, "Ambiente_Choirs", 0.5f, 1f);
+		MAUViewport3D V3D = MAUViewportManager.Instance.CurrentViewport as MAUViewport3D;
+		MAUSL.FadeSound(MAUSoundType.Ambience, "Ambiente_Choirs", 0.5f, 1f);
 		// Choir fades the ambience back to silence when the viewport close animation ends.
-		CALVETIAMessaging.AddListener(GameEvent.ViewportCloseAnimationEnds, Choir, true);
+		MAUMessaging.AddListener(GameEvent.ViewportCloseAnimationEnds, Choir, true);
 	}
 	bool Choir(GameEvent gameEvent, object[] param)
 	{
-		MAUSL.FadeSound(CALVETIASoundType.Ambience, "Ambiente_Choirs", 0f, 1f);	
+		MAUSL.FadeSound(MAUSoundType.Ambience, "Ambiente_Choirs", 0f, 1f);	
 
 		return false;
 	}
@@ -251,10 +251,10 @@ public class E01 : MonoBehaviour
 	/// </summary>
 	public void E01_Conducts_OnOpen_Enable_2_Ends()
 	{
-		CALVETIAInventoryManager.Instance.Lock = false;
+		MAUInventoryManager.Instance.Lock = false;
 		MAUSL.SetIncident("E00_InfoGregorian", "Available", false);
-		CALVETIADialogManager.Instance.Paused = true;
-		CALVETIAMessaging.AddListener(GameEvent.InventoryStatusChange, OnInventoryStatusChange, false);
+		MAUDialogManager.Instance.Paused = true;
+		MAUMessaging.AddListener(GameEvent.InventoryStatusChange, OnInventoryStatusChange, false);
 		MAUSL.SetProgressIncident("EP_GetInfoGregorian");
 	}
 	

@@ -1,0 +1,2 @@
+// Stand-ins of the third-party Unity plug-ins (filled in later).
+namespace BansheeGz.BGSpline.Curve { }

@@ -1,0 +1,2 @@
+// Stand-in of the Unity engine: the UnityEngine namespace (the engine surface comes in later).
+namespace UnityEngine { }
