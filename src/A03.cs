@@ -229,7 +229,7 @@ public class A03 : MonoBehaviour
         MAUViewportManager.Instance.AvoidCloseViewportWithClick = false;
         A03_OutsideScene.SetActive(true);
         videoYesterdayOrigins = MAUSL.ShowVideoFullScreen("VN_YesterdayOrigins", OnVN_YesterdayOriginsEnds);
-        MAUMessaging.AddListener(GameEvent.VideoStateChange, OnVN_YesterdayOriginsStateChange, isQueued:false);
+        MAUMessaging.AddListener(GameEvent.VideoStateChange, OnVN_YesterdayOriginsStateChange);
         // With auto close off, OnVN_YesterdayOriginsEnds closes this viewport itself before
         // loading the next scene.
         videoYesterdayOrigins.m_AutoClose = false;

@@ -1,4 +1,3 @@
-using MAUCommon;
 using System.Collections;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 // Using namespaces of MADPlatform
-using MAU;
 
 /// <summary>
 /// This class contains the I01_Intro Scene methods.

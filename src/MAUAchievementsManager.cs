@@ -725,34 +725,34 @@ public class MAUAchievementsManager : MonoBehaviour
             switch(MAUWorld.Instance.CurrentLoadedBlock)
             {
                 case 'A':
-                    return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Villar").GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
+                    return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Villar", "Enable", 1).GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
                 case 'B':
                 case 'C':
                 case 'D':
                 case 'M':
                 case 'N':
-                    return  MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Paris").GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
+                    return  MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Paris", "Enable", 1).GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
                 case 'E':
-                    return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Brigida").GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
+                    return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Brigida", "Enable", 1).GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
                 case 'F':
-                    return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Paris").GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
+                    return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Paris", "Enable", 1).GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
                 case 'G':
-                    return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Atlantic").GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
+                    return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Atlantic", "Enable", 1).GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
                 case 'H':
-                    return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Paris").GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
+                    return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Paris", "Enable", 1).GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
                 case 'I':
-                    return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "NewYork").GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
+                    return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "NewYork", "Enable", 1).GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
                 case 'J':
-                    return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Inverloch").GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
+                    return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Inverloch", "Enable", 1).GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
                 case 'K':
-                    return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Amsterdam").GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
+                    return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Amsterdam", "Enable", 1).GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
                 default:
                     break;
                 
             }
         } 
 
-        return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Main").GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
+        return MAUWorld.Instance.Script.GetRow("X60","RichPresence", "Main", "Enable", 1).GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);
     }
         #endregion
 }

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Xml.Serialization;
 using System.Collections;
 using System.Collections.Generic;
-using MAU;
 
 public class MAUDialogCanvas : MonoBehaviour
 {
@@ -251,11 +250,11 @@ public class MAUDialogCanvas : MonoBehaviour
         // animation ends. The trailing true is passed through AddListener. Otherwise the balloon
         // is revealed right away.
         if(MAUInventoryManager.Instance.UseWindowController.CurrentItemToUseWith != null 
-            && MAUInventoryManager.Instance.UseWindowController.CurrentItemToUseWith.State == MAUInventoryManager.MAUInventoryWindowState.OPENING)
+            && MAUInventoryManager.Instance.UseWindowController.CurrentItemToUseWith.State == UIElementState.Showing)
         {
             MAUMessaging.AddListener(GameEvent.ItemsToUseWithWindowsOpenAnimationEnd, OnViewportOrItemOpenAnimationEnds, true);
         }
-        else if(MAUViewportManager.Instance.CurrentViewport == null || MAUViewportManager.Instance.CurrentViewport.State != MAUViewport.MAUState.OPENING)
+        else if(MAUViewportManager.Instance.CurrentViewport == null || MAUViewportManager.Instance.CurrentViewport.State != UIElementState.Showing)
         {
             this.OnViewportOrItemOpenAnimationEnds(GameEvent.ViewportOpenAnimationEnds);
         }
@@ -605,9 +604,9 @@ public class MAUDialogCanvas : MonoBehaviour
         // Adjust position to pivot point "center"
         this.balloonRectTransform.anchoredPosition += new Vector2(this.balloonRectTransform.sizeDelta.x / 2, -this.balloonRectTransform.sizeDelta.y / 2);
 
-        // The reference clamp is skipped when the aspect ratio is INHERITED. The safe-area clamp
+        // The reference clamp is skipped when the aspect ratio is Other. The safe-area clamp
         // always runs last, so it wins.
-        if(MAUResolutionManager.aspectRatio != MAUResolutionManager.AspectRatio.INHERITED)
+        if(MAUResolutionManager.aspectRatio != AspectRatio.Other)
         {
             this.ClampToReferenceResolution(this.balloonRectTransform);
         }

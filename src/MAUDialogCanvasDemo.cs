@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using MAU;
 
 /// <summary>
 /// Demo balloon: scales and fades in, stays for a time based on text length, then fades out and
@@ -119,11 +118,11 @@ public class MAUDialogCanvasDemo : MAUDialogCanvas
         this.currentPeak = peak;
         this.currentPeakOffsetPercent = offsetPercent;
         if(MAUInventoryManager.Instance.UseWindowController.CurrentItemToUseWith != null 
-            && MAUInventoryManager.Instance.UseWindowController.CurrentItemToUseWith.State == MAUInventoryManager.MAUInventoryWindowState.OPENING)
+            && MAUInventoryManager.Instance.UseWindowController.CurrentItemToUseWith.State == UIElementState.Showing)
         {
             MAUMessaging.AddListener(GameEvent.ItemsToUseWithWindowsOpenAnimationEnd, OnViewportOrItemOpenAnimationEnds, true);
         }
-        else if(MAUViewportManager.Instance.CurrentViewport == null || MAUViewportManager.Instance.CurrentViewport.State != MAUViewport.MAUState.OPENING)
+        else if(MAUViewportManager.Instance.CurrentViewport == null || MAUViewportManager.Instance.CurrentViewport.State != UIElementState.Showing)
         {
             this.OnViewportOrItemOpenAnimationEnds(GameEvent.ViewportOpenAnimationEnds);
         }

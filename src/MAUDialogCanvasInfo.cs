@@ -253,9 +253,9 @@ public class MAUDialogCanvasInfo : MAUDialogCanvas
         CalculatePosition(fixedPosition);
 
         //Hacemos que se muestre el dialog cuando el viewport termine de aparecer
-        if (MAUInventoryManager.Instance.UseWindowController.CurrentItemToUseWith != null && MAUInventoryManager.Instance.UseWindowController.CurrentItemToUseWith.State == AnimationState.IDLE)
+        if (MAUInventoryManager.Instance.UseWindowController.CurrentItemToUseWith != null && MAUInventoryManager.Instance.UseWindowController.CurrentItemToUseWith.State == UIElementState.Showing)
             MAUMessaging.AddListener(GameEvent.ItemsToUseWithWindowsOpenAnimationEnd, new MAUMessaging.Callback(OnViewportOrItemOpenAnimationEnds), true);
-        else if (MAUViewportManager.Instance.CurrentViewport == null || MAUViewportManager.Instance.CurrentViewport.State != AnimationState.IDLE)
+        else if (MAUViewportManager.Instance.CurrentViewport == null || MAUViewportManager.Instance.CurrentViewport.State != UIElementState.Showing)
             OnViewportOrItemOpenAnimationEnds(GameEvent.ViewportOpenAnimationEnds);
         else
             MAUMessaging.AddListener(GameEvent.ViewportOpenAnimationEnds, new MAUMessaging.Callback(OnViewportOrItemOpenAnimationEnds), true);
@@ -323,7 +323,7 @@ public class MAUDialogCanvasInfo : MAUDialogCanvas
             // On aspect ratios other than 16:9 the position is pushed toward the centre in
             // proportion to its distance from mid height 540 of 1080. E.g. y=810 gives
             // -TopSpace*0.5, y=0 gives +BottomSpace.
-            if (MAUResolutionManager.aspectRatio != MAUResolutionManager.AspectRatio.AR_16_9)
+            if (MAUResolutionManager.aspectRatio != AspectRatio._16_9)
             {
                 if (fixedPosition.Value.y > 540f)
                     topBottomAjustement = -MAUResolutionManager.TopSpace * Mathf.InverseLerp(540f, 1080f, fixedPosition.Value.y);

@@ -57,7 +57,7 @@ public class MAUDialogManager : MonoBehaviour {
             {
                 // The getter consumes the value: it returns the stored position once and resets it
                 // to null, so a fixed position applies to one balloon only.
-                Vector2 pos = (Vector2?)new Vector2(fixedPosition.Value.x, fixedPosition.Value.y);
+                Vector2 pos = new Vector2(fixedPosition.Value.x, fixedPosition.Value.y);
                 fixedPosition = null;
                 return pos;
             }

@@ -439,8 +439,8 @@ public class MAUGamePad : MonoBehaviour
             }
 
             // Casts CurrentPlayerControl to the owner enum, so their numeric values must line up.
-            if (hotspot.hotspotOwner == MAUHotspot.HotspotOwner.BOTH ||
-                hotspot.hotspotOwner == (MAUHotspot.HotspotOwner)MAUWorld.Instance.CurrentPlayerControl)
+            if (hotspot.hotspotOwner == MAUSceneObjectOwner.Both ||
+                hotspot.hotspotOwner == (MAUSceneObjectOwner)MAUWorld.Instance.CurrentPlayerControl)
             {
                 bool isFocused = false;
 
@@ -469,7 +469,7 @@ public class MAUGamePad : MonoBehaviour
                         !MAUWorld.Instance.UIController.IsStoryBoardOpened &&
                         !MAUWorld.Instance.UIController.MenuWindowManager.IsShowing)
                     {
-                        MAUWorld.Instance.UIController.GamePadUI.GetHotspot(hotspot).Show();
+                        MAUWorld.Instance.UIController.GamePadUI.GetHotspot(hotspot).Show(true);
                         mainScreenHotspotsAvailable = true;
                         // continue skips the hide call below; every hotspot that is not shown here
                         // gets hidden.
@@ -594,7 +594,7 @@ public class MAUGamePad : MonoBehaviour
                    (!MAUWorld.Instance.UIController.MenuWindowManager.IsShowing ||
                    MAUWorld.Instance.UIController.MenuWindowManager.CurrentWindow == MAUMenuWindowManager.Window.Web))
                 {
-                    if (MAUButtonsMapping.triggerButtonPressed == MAUButtonsMapping.TriggerButton.Non)
+                    if (MAUButtonsMapping.triggerButtonPressed == MAUGamePadButton.None)
                     {
                         // The as-cast gives null for non-3D viewports, and vp3d is dereferenced
                         // without a check.

@@ -170,7 +170,7 @@ public class MAUGamePadUI : MonoBehaviour
 
     foreach (var key in uiHotspots)
     {
-      if (key.Key == MAUSceneObjectOwner.All || key.Key == MAUWorld.Instance.CurrentPlayerControl)
+      if (key.Key == MAUSceneObjectOwner.All || key.Key == (MAUSceneObjectOwner)MAUWorld.Instance.CurrentPlayerControl)
       {
         if (key.Value.ContainsKey(hotspot))
         {
@@ -192,7 +192,7 @@ public class MAUGamePadUI : MonoBehaviour
 
     foreach (var key in uiHotspots)
     {
-      if (key.Key == MAUSceneObjectOwner.All || key.Key == MAUWorld.Instance.CurrentPlayerControl)
+      if (key.Key == MAUSceneObjectOwner.All || key.Key == (MAUSceneObjectOwner)MAUWorld.Instance.CurrentPlayerControl)
       {
         foreach (var key2 in key.Value)
         {
@@ -233,7 +233,7 @@ public class MAUGamePadUI : MonoBehaviour
 
     foreach (var key in uiHotspots)
     {
-      if (key.Key == MAUSceneObjectOwner.All || key.Key == MAUWorld.Instance.CurrentPlayerControl)
+      if (key.Key == MAUSceneObjectOwner.All || key.Key == (MAUSceneObjectOwner)MAUWorld.Instance.CurrentPlayerControl)
       {
         foreach (var key2 in key.Value)
         {
@@ -280,7 +280,7 @@ public class MAUGamePadUI : MonoBehaviour
     bool inLoop = false;
     foreach (var key in uiHotspots)
     {
-      if (key.Key == MAUSceneObjectOwner.All || key.Key == MAUWorld.Instance.CurrentPlayerControl)
+      if (key.Key == MAUSceneObjectOwner.All || key.Key == (MAUSceneObjectOwner)MAUWorld.Instance.CurrentPlayerControl)
       {
         foreach (var key2 in key.Value)
         {
@@ -329,7 +329,7 @@ public class MAUGamePadUI : MonoBehaviour
     List<KeyValuePair<MAUHotspot, MAUGamePadUIHotspot>> visibleHotspots = new List<KeyValuePair<MAUHotspot, MAUGamePadUIHotspot>>();
     foreach (var key in uiHotspots)
     {
-      if (key.Key == MAUSceneObjectOwner.All || key.Key == MAUWorld.Instance.CurrentPlayerControl)
+      if (key.Key == MAUSceneObjectOwner.All || key.Key == (MAUSceneObjectOwner)MAUWorld.Instance.CurrentPlayerControl)
       {
         foreach (var key2 in key.Value)
         {

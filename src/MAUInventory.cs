@@ -903,7 +903,7 @@ public class MAUInventory : MonoBehaviour
             {
                 if (currentFocusedItem != null)
                 {
-                    currentFocusedItem.DoClick();
+                    currentFocusedItem.DoClick(null);
                 }
                 else if (Players.focused != -1 && !Players.ButtonsAnimationRunning)
                 {

@@ -238,8 +238,8 @@ public class MAUInventoryItem : MonoBehaviour, IPointerClickHandler, IPointerEnt
 		{
 			gradientSide = GradientSide.Right;
 			// Opacity drops linearly from 1 at the right border to 0 one item width past it. With
-			// Mask fade, fadeSpeed steepens the slope and can push opacity below 0.
-			opacity = 1f - ((_leftTarget - _width) / scrollRect.itemWidth) * (MAUInventoryManager.Instance.fadeEffect == MAUInventoryManager.FadeEffect.Mask ? scrollRect.fadeSpeed : 1f);
+			// Basic fade, fadeSpeed steepens the slope and can push opacity below 0.
+			opacity = 1f - ((_leftTarget - _width) / scrollRect.itemWidth) * (MAUInventoryManager.Instance.fadeEffect == MAUInventoryManager.FadeEffect.Basic ? scrollRect.fadeSpeed : 1f);
 		}
 		// Check out if the item is going to be out of the window to the left it's a little bit funny...
 		else if (_rightTarget < 0 && _rightTarget > -scrollRect.itemWidth)
@@ -247,7 +247,7 @@ public class MAUInventoryItem : MonoBehaviour, IPointerClickHandler, IPointerEnt
 			gradientSide = GradientSide.Left;
 			// Left-edge fade uses _leftTarget, the item's right edge. At _localX = -itemWidth*0.5
 			// + itemWidth*0.25 it gives 1 - (1 - 0.25) = 0.25 before fadeSpeed is applied.
-			opacity = 1f - (1f - Mathf.Abs(_leftTarget/scrollRect.itemWidth)) * (MAUInventoryManager.Instance.fadeEffect == MAUInventoryManager.FadeEffect.Mask ? scrollRect.fadeSpeed : 1f);
+			opacity = 1f - (1f - Mathf.Abs(_leftTarget/scrollRect.itemWidth)) * (MAUInventoryManager.Instance.fadeEffect == MAUInventoryManager.FadeEffect.Basic ? scrollRect.fadeSpeed : 1f);
 		}
 		else if (_rightTarget > _width || _leftTarget < 0)
 		{
@@ -260,7 +260,7 @@ public class MAUInventoryItem : MonoBehaviour, IPointerClickHandler, IPointerEnt
 		else
 			gradientOffset = IsInfoItem ? MAUInventoryManager.Instance.gradientFadeLeftCurve.Evaluate(opacity) : MAUInventoryManager.Instance.gradientFadeRightCurve.Evaluate(opacity);
 
-		if (MAUInventoryManager.Instance.fadeEffect == MAUInventoryManager.FadeEffect.Mask)
+		if (MAUInventoryManager.Instance.fadeEffect == MAUInventoryManager.FadeEffect.Basic)
 		{
 			if (m_UIImageObject.color.a != opacity)
 				m_UIImageObject.color = new Color(1f, 1f, 1f, opacity);

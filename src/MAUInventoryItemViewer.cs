@@ -315,7 +315,7 @@ public class MAUInventoryItemViewer : MonoBehaviour
 					videoPlayer = MAUWorld.Instance.VideoManager.Get(false);
 					// The video player is held until the viewport's close animation ends, and is
 					// stopped and released there.
-					videoPlayer.LoadAndPlayOverlaping(itemInfo.videoName, (MAUIViewport)viewport, 1, endCallback: OnInfoItemVideoEnds);
+					videoPlayer.LoadAndPlayOverlaping(itemInfo.videoName, (MAUIViewport)viewport, 1, false, OnInfoItemVideoEnds);
 				} else {
 					Viewport.MoveContent = Move;
 					Viewport.Type = Viewport3DType.Items;

@@ -451,7 +451,7 @@ public class MAUMain : MonoBehaviour
         else
         {
             HideButtonExit();
-            MAUWorld.Instance.HideVeil();
+            MAUWorld.Instance.HideVeil(0.2f);
             for (int i = 0; i < m_buttonSlots.Count; ++i)
                 m_buttonSlots[i].FadeIn(0.2f);
 
@@ -558,7 +558,7 @@ public class MAUMain : MonoBehaviour
 
         Debug.Log("[MAUMain] Loaded succesfully!");
         MAUMessaging.Send(GameEvent.LoadedGame);
-        MAUWorld.Instance.OpenScene("A01_Cell|1");
+        MAUWorld.Instance.OpenScene("A01_Cell|1", true);
         gameObject.SetActive(false);
     }
 
@@ -594,7 +594,7 @@ public class MAUMain : MonoBehaviour
 
         yield return StartCoroutine(ShowSaveWarning());
 
-        MAUWorld.Instance.OpenScene("Loading|0");
+        MAUWorld.Instance.OpenScene("Loading|0", true);
         MAUWorld.Instance.UIController.ControlUIBehaviourEnabled = true;
     }
 
@@ -760,7 +760,7 @@ public class MAUMain : MonoBehaviour
     private void UnfocusSlot(bool close = false)
     {
         m_currentProfile.SetFocus(false, close);
-        MAUWorld.Instance.HideVeil();
+        MAUWorld.Instance.HideVeil(0.2f);
         for (int i = 0; i < m_buttonSlots.Count; ++i)
         {
             m_buttonSlots[i].FadeIn(0.2f);

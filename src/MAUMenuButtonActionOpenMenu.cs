@@ -46,7 +46,7 @@ public class MAUMenuButtonActionOpenMenu : MonoBehaviour
     /// </summary>
     public void OnClick()
     {
-        if(this.button == null || this.windowToOpen == MAUMenuWindowManager.Window.None)
+        if(this.button == null || this.windowToOpen == MAUMenuWindowManager.Window.NONE)
         {
             return;
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using MAU_Audio;
 
 public class MAUMenuWindowCredits : MAUMenuWindow, IPointerDownHandler
 {    

@@ -59,7 +59,7 @@ public class MAUMenuWindowGraphics : MAUMenuWindow
         
         this.selectedGraphicQuality = MAUSavedGamesManager.Instance.config.GetGraphicQuality();
         // Focus index relies on the enum value matching the order of the quality buttons.
-        this.focusableElements.FocusElement((int) this.selectedGraphicQuality);
+        this.focusableElements.FocusElement(0, (int) this.selectedGraphicQuality);
         
         if (this.buttonGroup != null)
         {
@@ -108,7 +108,7 @@ public class MAUMenuWindowGraphics : MAUMenuWindow
 
         if (MAUWorld.Instance.InputMode == MAUInputMode.GamePad)
         {
-	        this.focusableElements.FocusElement(0);
+	        this.focusableElements.FocusElement(0, 0);
         }
 
         this.UpdateResolutionArrows();
@@ -155,7 +155,7 @@ public class MAUMenuWindowGraphics : MAUMenuWindow
 			    }
 			    else
 			    {
-				    this.focusableElements.FocusElement(0);
+				    this.focusableElements.FocusElement(0, 0);
 			    }
 		    }
 		    else if (this.focusableElements.CurrentElement == this.resolutionRightArrow
@@ -167,7 +167,7 @@ public class MAUMenuWindowGraphics : MAUMenuWindow
 			    }
 			    else
 			    {
-				    this.focusableElements.FocusElement(0);
+				    this.focusableElements.FocusElement(0, 0);
 			    }
 		    }
 	    }

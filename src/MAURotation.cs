@@ -26,12 +26,12 @@ public class MAURotation : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Calling OverrideNextNormal without an argument when disabled, so the last override does not
+	/// Calling OverrideNextNormal with null when disabled, so the last override does not
 	/// stay applied.
 	/// </summary>
 	public void OnDisable(){
 		if( player != null){
-			player.OverrideNextNormal ();
+			player.OverrideNextNormal (null);
 		}
 	}
 	

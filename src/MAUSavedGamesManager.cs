@@ -1,7 +1,5 @@
 #pragma warning disable 219
 
-using Oyster.Kvn;
-using Oyster.MiscOyster.Multiplatform;
 using System;
 using System.IO;
 using System.Collections;

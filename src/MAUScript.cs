@@ -4,7 +4,6 @@ using System.Xml;
 using System;
 using System.IO;
 using System.Collections.Generic;
-using UnityEngine.XR;
 using System.Runtime.Serialization.Formatters.Binary;
 
 /// <summary>

@@ -6,9 +6,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 // ZenbeNor
-using ZenbeNor.Tween;
-using ZenbeNor.Tween.Tween;
-using ZenbeNor;
 
 public class MAUStoryBoard : MonoBehaviour {
 
@@ -225,7 +222,7 @@ public class MAUStoryBoard : MonoBehaviour {
 		}
 
 		viewportFrame.color = Color.clear;
-		frame.FadeIn();
+		frame.FadeIn(0.5f);
 		foreach (MAUStoryBoardElement storyBoardElement in storyBoardElements) {
 			storyBoardElement.FadeOut();
 		}
@@ -814,7 +811,7 @@ public class MAUStoryBoard : MonoBehaviour {
 
 		ShowGamepadControls(true);
 
-		string row = selectedElement.dialogRow;
+		MAUScriptGeneralString row = selectedElement.dialogRow;
 
 		MAUDialogManager.Instance.FixedPosition = new Vector2((MAUConstants.REFERENCE_RESOLUTION_WIDTH - dialogWidth) / 2.0f, GetBallonHeigthAccordingAspectRatio());
 		MAUDialogManager.Instance.FixedWidth = selectedElement.Rect.sizeDelta.x * 0.7f;

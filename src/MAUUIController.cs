@@ -1,10 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using IxlaRex.Tweens;
 
-using IxlaRex.MenuWindow;
-using IxlaRex.Dialogs;
 
 
 using UnityEngine.UI;

@@ -39,7 +39,7 @@ public class MAUUIHotspotsController : MonoBehaviour
         if ((Object) ((Component) MAUWorld.Instance.UIController.GamePadUI.MiniA).transform.parent == (Object) ((Component) uiHotspotIcon).gameObject.transform)
         {
           ((Component) MAUWorld.Instance.UIController.GamePadUI.MiniA).transform.SetParent(((Component) MAUWorld.Instance.UIController.GamePadUI).transform);
-          MAUWorld.Instance.UIController.GamePadUI.MiniA.SetPosition(new Vector2(0.0f, -100f), direction: new Vector2?(), left: new Vector2?(), right: new Vector2?());
+          MAUWorld.Instance.UIController.GamePadUI.MiniA.SetPosition(new Vector2(0.0f, -100f));
           MAUWorld.Instance.UIController.GamePadUI.MiniA.Show(false);
         }
         Object.Destroy((Object) ((Component) uiHotspotIcon).gameObject);

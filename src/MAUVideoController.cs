@@ -1,4 +1,3 @@
-using Actions.Sound;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -101,7 +101,7 @@ public class N03_Baxter : MonoBehaviour
         {
             // Viewports are matched by name, and the lookup runs only while any one of them is
             // unbound.
-            using (List<MAUViewport3D>.Enumerator enumerator = MAUDialogManager.Instance.ConversationSettings.m_Viewports.GetEnumerator())
+            using (IEnumerator<MAUViewport3D> enumerator = ((IEnumerable<MAUViewport3D>)MAUDialogManager.Instance.ConversationSettings.m_Viewports).GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {

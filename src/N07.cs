@@ -564,7 +564,7 @@ public class N07 : MonoBehaviour
         MAUWorld.Instance.Veil.FadeOut(1f, 0);
         yield return new WaitForSeconds(1f);
 
-        MAUWorld.Instance.OpenScene("N05_CellDoor|0");
+        MAUWorld.Instance.OpenScene("N05_CellDoor|0", false);
         // The listener is removed after OpenScene, so the coroutine does not react to further
         // player changes during the transition.
         MAUMessaging.RemoveListener(GameEvent.ChangePlayer, ChangePlayer);

@@ -1,0 +1,7 @@
+/// <summary>
+/// Conversation level numbers, as MAUSL.Conv_SetNextLevel takes them.
+/// </summary>
+public static class ConversationLevel
+{
+    public const int Three = 3;
+}

@@ -1,0 +1,13 @@
+/// <summary>
+/// Which interface button a MAUInterfaceButton is: the viewport frame's conversation and
+/// view-character buttons (MAUViewportButtonsController) and the YES/NO buttons (MAUYesNoButtons).
+/// Set in the inspector; nothing reads it at run time.
+/// </summary>
+public enum InterfaceButton
+{
+    None,
+    Conversation,
+    ViewCharacter,
+    Yes,
+    No,
+}

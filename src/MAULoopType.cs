@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of loop of the script language (MAUScriptCodeLoop).
+/// </summary>
+public enum MAULoopType
+{
+    WHILE,
+}

@@ -1,2 +1,0 @@
-// Stand-ins of the third-party Unity plug-ins (filled in later).
-namespace BansheeGz.BGSpline.Curve { }

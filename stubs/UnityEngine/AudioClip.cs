@@ -1,0 +1,19 @@
+// Stand-in of the Unity engine: AudioClip. Its length is settable (stand-in only); a blank clip lasts 1 second.
+namespace UnityEngine
+{
+    public sealed class AudioClip : Object
+    {
+        [SerializeField] private float m_Length = 1f;
+
+        public AudioClip() { }
+
+        // Stand-in only.
+        public AudioClip(string name, float length)
+        {
+            this.name = name;
+            m_Length = length;
+        }
+
+        public float length { get { return m_Length; } set { m_Length = value; } }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in of the Unity engine: CursorMode.
+namespace UnityEngine
+{
+    public enum CursorMode
+    {
+        Auto = 0,
+        ForceSoftware = 1
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in of the Unity engine: UnityEvent without arguments.
+using System;
+
+namespace UnityEngine.Events
+{
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) { AddDelegate(call); }
+        public void RemoveListener(UnityAction call) { RemoveDelegate(call); }
+
+        public void Invoke()
+        {
+            foreach (Delegate d in Snapshot()) ((UnityAction)d)();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in of the Unity engine: ExecuteInEditMode.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class ExecuteInEditMode : Attribute
+    {
+    }
+}

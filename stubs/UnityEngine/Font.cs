@@ -1,0 +1,9 @@
+// Stand-in of the Unity engine: Font (a named asset; no glyphs).
+namespace UnityEngine
+{
+    public sealed class Font : Object
+    {
+        public Font() { }
+        public Font(string name) { this.name = name; }
+    }
+}

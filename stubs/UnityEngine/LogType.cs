@@ -1,0 +1,12 @@
+// Stand-in of the Unity engine: LogType.
+namespace UnityEngine
+{
+    public enum LogType
+    {
+        Error = 0,
+        Assert = 1,
+        Warning = 2,
+        Log = 3,
+        Exception = 4
+    }
+}

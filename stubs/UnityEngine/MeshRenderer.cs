@@ -1,0 +1,7 @@
+// Stand-in of the Unity engine: MeshRenderer.
+namespace UnityEngine
+{
+    public class MeshRenderer : Renderer
+    {
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in of the Unity engine: Ping. There is no network: a ping is done at once and got no answer (time -1).
+namespace UnityEngine
+{
+    public sealed class Ping
+    {
+        private readonly string m_Ip;
+
+        public Ping(string address) { m_Ip = address; }
+
+        public bool isDone { get { return true; } }
+        public int time { get { return -1; } }
+        public string ip { get { return m_Ip; } }
+
+        public void DestroyPing() { }
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in of the Unity engine: RangeAttribute.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+    public sealed class RangeAttribute : Attribute
+    {
+        public readonly float min;
+        public readonly float max;
+
+        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+    }
+}

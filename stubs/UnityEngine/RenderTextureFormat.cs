@@ -1,0 +1,5 @@
+// Stand-in of the Unity engine: RenderTextureFormat.
+namespace UnityEngine
+{
+    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
+}

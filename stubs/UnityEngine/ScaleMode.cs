@@ -1,0 +1,5 @@
+// Stand-in of the Unity engine: ScaleMode.
+namespace UnityEngine
+{
+    public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+}

@@ -1,0 +1,7 @@
+// Stand-in of the Unity engine: SkinnedMeshRenderer.
+namespace UnityEngine
+{
+    public class SkinnedMeshRenderer : Renderer
+    {
+    }
+}

@@ -1,0 +1,5 @@
+// Stand-in of the Unity engine: TextAlignment.
+namespace UnityEngine
+{
+    public enum TextAlignment { Left, Center, Right }
+}

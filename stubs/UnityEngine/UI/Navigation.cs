@@ -1,0 +1,16 @@
+// Stand-in of the Unity engine: Navigation (only the mode: the stand-in has no move events).
+namespace UnityEngine.UI
+{
+    [System.Serializable]
+    public struct Navigation
+    {
+        [System.Flags]
+        public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
+
+        [SerializeField] private Mode m_Mode;
+
+        public Mode mode { get { return m_Mode; } set { m_Mode = value; } }
+
+        public static Navigation defaultNavigation { get { return new Navigation { m_Mode = Mode.Automatic }; } }
+    }
+}

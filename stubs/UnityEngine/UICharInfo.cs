@@ -1,0 +1,9 @@
+// Stand-in of the Unity engine: UICharInfo, one laid-out character.
+namespace UnityEngine
+{
+    public struct UICharInfo
+    {
+        public Vector2 cursorPos;
+        public float charWidth;
+    }
+}
