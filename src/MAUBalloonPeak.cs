@@ -17,7 +17,7 @@ public class MAUBalloonPeak : MonoBehaviour
     public void Show(float balloonWidth, float offsetPercent)
     {
         // Left-side peaks shift right by a share of the width: width 400 at 0.2 is 80.
-        if(this.position == BallonPeakPosition.NoPeak || this.position == BallonPeakPosition.BottomLeft)
+        if(this.position == BallonPeakPosition.TopLeft || this.position == BallonPeakPosition.BottomLeft)
         {
             this.image.rectTransform.anchoredPosition = new Vector2(balloonWidth * offsetPercent, this.image.rectTransform.anchoredPosition.y);
         }

@@ -584,11 +584,7 @@ public static class MAUSL
     /// </summary>
     public static MAUIViewport OpenViewport(string _strViewport, bool _bInstant = false, bool _bFromCenter = false, bool _bAnimated = true)
     {
-        MAUViewportManager.Instance.OpenViewport(_strViewport, _bInstant, _bFromCenter, _bAnimated);
-
-        MAUIViewport viewport;
-        MAUViewportManager.Instance.AvailableViewports.TryGetValue(_strViewport, out viewport);
-        return viewport;
+        return MAUViewportManager.Instance.OpenViewport(_strViewport, _bInstant, _bFromCenter, _bAnimated);
     }
 
     /// <summary>
@@ -609,7 +605,7 @@ public static class MAUSL
             ((MAUViewportVideo)viewport).m_AutoClose = _bAutoClose;
         }
 
-        while (viewport.State != UIElementState.Visible)
+        while (!IsGone(viewport) && viewport.State != UIElementState.Visible)
         {
             yield return null;
         }
@@ -649,14 +645,19 @@ public static class MAUSL
     }
 
     /// <summary>
-    /// Ends when no viewport is open any more.
+    /// Ends when the viewports that were open have finished closing.
     /// </summary>
     public static IEnumerator CloseAllViewports_Coroutine()
     {
+        List<MAUIViewport> vClosing = new List<MAUIViewport>(MAUViewportManager.Instance.OpenedViewports.Keys);
         CloseAllViewports();
-        while (MAUViewportManager.Instance.HasViewportsOpened)
+
+        foreach (MAUIViewport viewport in vClosing)
         {
-            yield return null;
+            while (!IsGone(viewport) && viewport.State != UIElementState.Hidden)
+            {
+                yield return null;
+            }
         }
     }
 
@@ -681,10 +682,19 @@ public static class MAUSL
         }
 
         MAUViewportManager.Instance.CloseCurrentViewport();
-        while (viewport.State != UIElementState.Hidden)
+        while (!IsGone(viewport) && viewport.State != UIElementState.Hidden)
         {
             yield return null;
         }
+    }
+
+    /// <summary>
+    /// Whether the viewport's object has been destroyed (a full screen video viewport is destroyed
+    /// when it closes).
+    /// </summary>
+    private static bool IsGone(MAUIViewport _viewport)
+    {
+        return (_viewport as Object) == null;
     }
 
     #endregion
@@ -779,8 +789,9 @@ public static class MAUSL
 
     /// <summary>
     /// Plays a full screen video, which closes itself at the end, and ends with the video.
+    /// _bAllowSkip says whether the player may skip it.
     /// </summary>
-    public static IEnumerator ShowVideoFullScreen_Coroutine(string _strVideo, bool _bAllowSkip = false, string _strRowsFromHotspot = "", string _strEventsFrom = "", string _strAudioFromHotspot = "")
+    public static IEnumerator ShowVideoFullScreen_Coroutine(string _strVideo, bool _bAllowSkip = true, string _strRowsFromHotspot = "", string _strEventsFrom = "", string _strAudioFromHotspot = "")
     {
         bool bEnded = false;
         MAUViewportVideo video = ShowVideoFullScreen(_strVideo, () => bEnded = true, _strRowsFromHotspot, _strEventsFrom, _strAudioFromHotspot);

@@ -3,8 +3,5 @@ namespace UnityEngine
 {
     public sealed class AudioHighPassFilter : Behaviour
     {
-        [SerializeField] private float m_CutoffFrequency = 5000f;
-
-        public float cutoffFrequency { get { return m_CutoffFrequency; } set { m_CutoffFrequency = value; } }
     }
 }

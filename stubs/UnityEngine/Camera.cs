@@ -44,9 +44,6 @@ namespace UnityEngine
             }
         }
 
-        public float pixelWidth { get { return pixelRect.width; } }
-        public float pixelHeight { get { return pixelRect.height; } }
-
         // Width over height of the pixel rect, unless set; ResetAspect goes back to that.
         public float aspect
         {

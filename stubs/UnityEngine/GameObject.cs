@@ -159,6 +159,7 @@ namespace UnityEngine
                     }
                 }
                 Component component = (Component)Activator.CreateInstance(type, true);
+                ObjectCopier.FillEmptyFields(component);
                 Engine.AttachComponent(this, component);
                 return component;
             }

@@ -299,6 +299,21 @@ namespace UnityEngine
             return result;
         }
 
+        // A component added at run time starts with its null serialized fields filled, as after Unity's deserialisation.
+        internal static void FillEmptyFields(Component component)
+        {
+            for (Type type = component.GetType(); type != null && !IsEngineType(type); type = type.BaseType)
+            {
+                foreach (FieldInfo field in SerializedFields(type))
+                {
+                    if (field.GetValue(component) == null)
+                    {
+                        field.SetValue(component, EmptyValue(field.FieldType));
+                    }
+                }
+            }
+        }
+
         // Unity never leaves a serialized string, array, list or plain serializable object null.
         internal static object EmptyValue(Type declared)
         {
@@ -314,7 +329,8 @@ namespace UnityEngine
             {
                 return Activator.CreateInstance(declared);
             }
-            if (declared.IsClass && !typeof(Object).IsAssignableFrom(declared) && IsSerializableType(declared) && !IsEngineType(declared))
+            bool engineSerializable = declared == typeof(AnimationCurve) || typeof(Events.UnityEventBase).IsAssignableFrom(declared);
+            if (declared.IsClass && !typeof(Object).IsAssignableFrom(declared) && IsSerializableType(declared) && (engineSerializable || !IsEngineType(declared)))
             {
                 try
                 {

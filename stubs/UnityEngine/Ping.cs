@@ -3,14 +3,9 @@ namespace UnityEngine
 {
     public sealed class Ping
     {
-        private readonly string m_Ip;
-
-        public Ping(string address) { m_Ip = address; }
+        public Ping(string address) { }
 
         public bool isDone { get { return true; } }
         public int time { get { return -1; } }
-        public string ip { get { return m_Ip; } }
-
-        public void DestroyPing() { }
     }
 }

@@ -5,10 +5,11 @@ namespace UnityEngine.AI
 {
     public sealed class NavMeshAgent : Behaviour
     {
+        private const float k_Arrived = 1e-4f;
+
         [SerializeField] private float m_Speed = 3.5f;
         [SerializeField] private float m_StoppingDistance;
         [SerializeField] private float m_Height = 2f;
-        [SerializeField] private float m_Radius = 0.5f;
 
         [System.NonSerialized] private bool m_UpdatePositionSet, m_UpdatePosition;
         [System.NonSerialized] private bool m_UpdateRotationSet, m_UpdateRotation;
@@ -21,7 +22,6 @@ namespace UnityEngine.AI
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
         public float stoppingDistance { get { return m_StoppingDistance; } set { m_StoppingDistance = value; } }
         public float height { get { return m_Height; } set { m_Height = value; } }
-        public float radius { get { return m_Radius; } set { m_Radius = value; } }
 
         // Both default to true (the runtime flags are not serialized in Unity either). Turning updatePosition back on
         // moves the transform to the agent's position, as in Unity.
@@ -108,9 +108,10 @@ namespace UnityEngine.AI
             Vector3 toTarget = m_Destination - position;
             float distance = toTarget.magnitude;
             float step = System.Math.Min(m_Speed * deltaTime, distance - m_StoppingDistance);
-            if (step <= 0f) return;
+            if (step <= k_Arrived) return;
             Vector3 direction = toTarget / distance;
-            m_Position = position + direction * step;
+            // The last step lands exactly on the destination (no rounding left over).
+            m_Position = distance - step <= k_Arrived ? m_Destination : position + direction * step;
             m_Velocity = direction * (step / deltaTime);
             if (updatePosition) transform.position = m_Position;
             Vector3 flat = new Vector3(direction.x, 0f, direction.z);

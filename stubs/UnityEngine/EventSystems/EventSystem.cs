@@ -11,8 +11,15 @@ namespace UnityEngine.EventSystems
         [System.NonSerialized] private GameObject m_CurrentSelected;
         [System.NonSerialized] private bool m_SelectionGuard;
 
-        // The most recently enabled event system.
-        public static EventSystem current { get { return s_Enabled.Count > 0 ? s_Enabled[s_Enabled.Count - 1] : null; } }
+        // The most recently enabled event system (destroyed ones are forgotten).
+        public static EventSystem current
+        {
+            get
+            {
+                s_Enabled.RemoveAll(es => es == null);
+                return s_Enabled.Count > 0 ? s_Enabled[s_Enabled.Count - 1] : null;
+            }
+        }
 
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
 

@@ -6,8 +6,5 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class Mask : UIBehaviour
     {
-        [SerializeField] private bool m_ShowMaskGraphic = true;
-
-        public bool showMaskGraphic { get { return m_ShowMaskGraphic; } set { m_ShowMaskGraphic = value; } }
     }
 }

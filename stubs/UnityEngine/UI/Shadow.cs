@@ -5,10 +5,8 @@ namespace UnityEngine.UI
     {
         [SerializeField] private Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
         [SerializeField] private Vector2 m_EffectDistance = new Vector2(1f, -1f);
-        [SerializeField] private bool m_UseGraphicAlpha = true;
 
         public Color effectColor { get { return m_EffectColor; } set { m_EffectColor = value; } }
         public Vector2 effectDistance { get { return m_EffectDistance; } set { m_EffectDistance = value; } }
-        public bool useGraphicAlpha { get { return m_UseGraphicAlpha; } set { m_UseGraphicAlpha = value; } }
     }
 }
