@@ -8,6 +8,7 @@ using UnityEngine;
 public abstract class MAUAnimatedValue<T>
 {
     private readonly float m_StartTime;
+    private bool m_EndValueRead;
 
     public T StartValue { get; private set; }
     public T EndValue { get; private set; }
@@ -44,17 +45,25 @@ public abstract class MAUAnimatedValue<T>
     }
 
     /// <summary>
-    /// True once more than Length seconds have passed. In the frame the value is built it is still
-    /// false, even with a zero Length, so a caller that writes Value while !IsDone writes it once.
+    /// True once Value has handed out the end value (or a frame past Length went by unread), so a
+    /// caller that writes Value while !IsDone always writes the end value last.
     /// </summary>
     public bool IsDone
     {
-        get { return Time.time - m_StartTime > Length; }
+        get { return m_EndValueRead || Time.time - m_StartTime > Length + Time.deltaTime; }
     }
 
     public T Value
     {
-        get { return Interpolate(StartValue, EndValue, MAUEasing.Ease(EasingType, ElapsedPerOne)); }
+        get
+        {
+            float t = ElapsedPerOne;
+            if (t >= 1.0f)
+            {
+                m_EndValueRead = true;
+            }
+            return Interpolate(StartValue, EndValue, MAUEasing.Ease(EasingType, t));
+        }
     }
 
     /// <summary>

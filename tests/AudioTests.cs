@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.Audio;
+using Xunit;
+
+public class AudioTests
+{
+    [Fact]
+    public void VolumeSlidersSetTheMixerInDecibelsUpToItsAuthoredLevels()
+    {
+        TestGame.Reset();
+        AudioMixer mixer = new AudioMixer();
+        mixer.SetFloat("MusicVolume", -6f);
+        TestGame.RegisterSoundControllerPrefab(mixer);
+        MAUSoundController sound = Object.Instantiate(Resources.Load<GameObject>("Sound/MAUSoundController")).GetComponent<MAUSoundController>();
+
+        // Awake starts every slider at 0.8: log10(1 + 8) of the range from -80 dB up to the authored level.
+        Assert.Equal(74f * Mathf.Log10(9f) - 80f, Level(mixer, "MusicVolume"), 3);
+
+        sound.SetVolume(MAUSoundType.Music, 1f);
+        Assert.Equal(-6f, Level(mixer, "MusicVolume"), 3);
+        sound.SetVolume(MAUSoundType.Music, 0f);
+        Assert.Equal(-80f, Level(mixer, "MusicVolume"), 3);
+
+        // Ambience, FX and interface share one slider.
+        sound.SetVolume(MAUSoundType.Ambience, 0.5f);
+        float half = 80f * Mathf.Log10(6f) - 80f;
+        Assert.Equal(half, Level(mixer, "FXVolume"), 3);
+        Assert.Equal(half, Level(mixer, "AmbienceVolume"), 3);
+        Assert.Equal(half, Level(mixer, "InterfaceVolume"), 3);
+        Assert.Equal(0.5f, sound.FXVolume);
+    }
+
+    private static float Level(AudioMixer mixer, string parameter)
+    {
+        mixer.GetFloat(parameter, out float value);
+        return value;
+    }
+}
