@@ -1,0 +1,111 @@
+// The host plays Unity's part: Boot presents the device and the build (Android with its expansion file), registers
+// the scenes and the prefabs the game loads by name as blank placeholders, and runs the boot to the profile screen.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    public static class Boot
+    {
+        public const string Identifier = "com.example.adventure";
+        // The expansion file's version code: MAUKickStart swaps exactly 10 characters before ".<identifier>.obb".
+        public const string ObbVersion = "1000000001";
+        public const string PersistentDataVariable = "HOST_PERSISTENT_DATA";
+        public const float BootSeconds = 60f;
+
+        public static string DefaultPersistentDataPath => Path.Combine(AppContext.BaseDirectory, "PersistentData");
+
+        // Resets the engine and presents everything the boot needs: the settings, the KickStart scene, the other scenes
+        // (blank), and the prefabs. persistentDataPath: the folder for saves (null: the default under the build output).
+        public static void Setup(string persistentDataPath = null)
+        {
+            Engine.Reset();
+            Statics.Reload();
+            string persistent = Path.GetFullPath(persistentDataPath ?? DefaultPersistentDataPath);
+            string data = Path.Combine(Path.GetDirectoryName(persistent.TrimEnd('/', '\\')), "Data");
+            Directory.CreateDirectory(persistent);
+            Directory.CreateDirectory(data);
+            ShipMovies(persistent);
+            Application.platform = RuntimePlatform.Android;
+            Application.identifier = Identifier;
+            Application.persistentDataPath = persistent.Replace('\\', '/');
+            Application.dataPath = data.Replace('\\', '/');
+            Application.streamingAssetsPath = "jar:file://" + Application.dataPath + "/main." + ObbVersion + "." + Identifier + ".obb!/assets";
+            Application.systemLanguage = SystemLanguage.English;
+            Input.SetTouchSupported(true);
+            Resources.RootFolder = FindResources();
+            Scenes.Register();
+            Prefabs.Register();
+        }
+
+        // Loads KickStart and runs frames until the profile screen shows its slots (at most BootSeconds simulated
+        // seconds). Returns whether it did.
+        public static bool RunToProfileScreen()
+        {
+            SceneManager.LoadScene("KickStart");
+            return Engine.RunUntil(ProfileScreenShown, (int)(BootSeconds / Engine.FixedStep));
+        }
+
+        // The slots once MAUMain has laid them out and unlocked the input.
+        public static bool ProfileScreenShown()
+        {
+            return MAUMain.isInitialized && MAUMain.isShowing && MAUWorld.Instance != null && !MAUWorld.Instance.LockInput;
+        }
+
+        // The slots the profile screen shows, in order: "NEW GAME" (its text) for the empty one, "SLOT n (SAVED)".
+        public static List<string> ProfileSlots()
+        {
+            List<string> slots = new List<string>();
+            if (MAUMain.Instance == null)
+            {
+                return slots;
+            }
+            PropertyInfo shown = typeof(MAUMain).GetProperty("buttonsToShow", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (MAUProfileButton button in (List<MAUProfileButton>)shown.GetValue(MAUMain.Instance))
+            {
+                slots.Add(button.isSlotLoaded ? "SLOT " + button.m_slotIndex + " (SAVED)" : button.m_text.text);
+            }
+            return slots;
+        }
+
+        // The blank video files the boot plays, copied from the build output when a custom folder lacks them.
+        private static void ShipMovies(string persistent)
+        {
+            string shipped = Path.Combine(AppContext.BaseDirectory, "PersistentData", "Movies");
+            if (!Directory.Exists(shipped))
+            {
+                return;
+            }
+            foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(persistent, "Movies", Path.GetRelativePath(shipped, file));
+                if (!File.Exists(target))
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(file, target);
+                }
+            }
+        }
+
+        // The copy beside the host's build output, else the repository's Resources/ found walking up.
+        private static string FindResources()
+        {
+            foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+            {
+                for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                {
+                    string candidate = Path.Combine(dir.FullName, "Resources");
+                    if (File.Exists(Path.Combine(candidate, "GameScripts", "Script.xml")))
+                    {
+                        return candidate;
+                    }
+                }
+            }
+            throw new DirectoryNotFoundException("The game's Resources folder was not found.");
+        }
+    }
+}

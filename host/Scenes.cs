@@ -1,0 +1,69 @@
+// The host plays Unity's part: Scenes builds the scenes of the build as blank placeholders. KickStart holds MAUKickStart;
+// every other scene (Loading, A01_Cell, Conv_*...) holds only what the world looks up in it by name or tag.
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    public static class Scenes
+    {
+        public static void Register()
+        {
+            SceneManager.RegisterScene("KickStart", KickStart);
+            SceneManager.RegisterScene("Loading", () => Blank("Loading"));
+            SceneManager.DefaultSceneBuilder = Blank;
+        }
+
+        // "Scene" carries MAUKickStart and its canvasInitLoad; its child 0, "Root", is the menu the boot activates once
+        // MAUMain starts.
+        private static void KickStart()
+        {
+            GameObject scene = new GameObject("Scene");
+            Placeholder.Make("Root", scene.transform).SetActive(false);
+            scene.AddComponent<MAUKickStart>();
+            Placeholder.Fill(scene);
+            MainCamera();
+        }
+
+        // A conversation scene: its root, named after the scene (the world finds it by that name). A game scene: the
+        // "Scene" object (scene scripts are looked up on it), the main camera, the scene settings with the player, and
+        // the entry points the world was asked for.
+        private static void Blank(string name)
+        {
+            if (name.StartsWith("Conv_"))
+            {
+                new GameObject(name);
+                return;
+            }
+            new GameObject("Scene");
+            MainCamera();
+            GameObject settings = Placeholder.Make("SceneSettings", null, typeof(MAUSceneSettings));
+            settings.tag = "SceneSettings";
+            GameObject player = Placeholder.Make("Player", null, typeof(Animator), typeof(NavMeshAgent), typeof(MAUPlayer));
+            settings.GetComponent<MAUSceneSettings>().m_PlayerOne = player.GetComponent<MAUPlayer>();
+            MAUWorld world = MAUWorld.Instance;
+            if (world != null)
+            {
+                EntryPoint(world.CurrentEntryPointPlayer1);
+                if (world.CurrentEntryPointPlayer2 != world.CurrentEntryPointPlayer1)
+                {
+                    EntryPoint(world.CurrentEntryPointPlayer2);
+                }
+            }
+        }
+
+        private static void EntryPoint(int id)
+        {
+            if (id >= 0)
+            {
+                Placeholder.Make("EntryPoint_" + id, null, typeof(MAUSceneEntryPoint)).GetComponent<MAUSceneEntryPoint>().m_EntryID = id;
+            }
+        }
+
+        private static void MainCamera()
+        {
+            Placeholder.Make("Main Camera", null, typeof(Camera)).tag = "MainCamera";
+        }
+    }
+}
