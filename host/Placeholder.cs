@@ -35,6 +35,8 @@ namespace Host
             ["MAUDialogCanvasInfo.textWithButtonsPrefab"] = new[] { typeof(MAUUITextWithButtons) },
             ["MAUFloatingTextManager.floatingTextPrefab"] = new[] { typeof(MAUFloatingText) },
             ["MAUFloatingTextManager.floatingTextGradientPrefab"] = new[] { typeof(MAUFloatingText) },
+            ["MAUConversationController.m_OptionTemplate"] = new[] { typeof(MAUConversationOptionController), typeof(LayoutElement) },
+            ["MAUViewportUI.ViewportTip"] = new[] { typeof(Image) },
         };
 
         // Fields left empty: state the code sets at run time (also every field named current...), or references the

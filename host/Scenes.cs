@@ -11,7 +11,7 @@ namespace Host
         public static void Register()
         {
             SceneManager.RegisterScene("KickStart", KickStart);
-            SceneManager.RegisterScene("Loading", () => Blank("Loading"));
+            SceneManager.RegisterScene("Loading", Loading);
             SceneManager.DefaultSceneBuilder = Blank;
         }
 
@@ -23,6 +23,13 @@ namespace Host
             Placeholder.Make("Root", scene.transform).SetActive(false);
             scene.AddComponent<MAUKickStart>();
             Placeholder.Fill(scene);
+            MainCamera();
+        }
+
+        // The relay between the profile screen and a game: no scene settings, so a load goes on to its level.
+        private static void Loading()
+        {
+            new GameObject("Scene");
             MainCamera();
         }
 

@@ -1241,6 +1241,7 @@ public class MAUDialogManager : MonoBehaviour {
         m_bShowConversation = false;
         MAUWorld.Instance.UIController.UIButtonsLocked = false;
         MAUViewportManager.Instance.CloseConversationViewports();
+        MAUWorld.Instance.OnStopConversation(m_ConversationSettings);
         m_ConversationSettings = null;
         MAUWorld.Instance.UIController.ReleaseConversationController();
         MAUMessaging.AddListener(GameEvent.ConversationViewportsClosed, UnloadConversation);
@@ -1248,7 +1249,7 @@ public class MAUDialogManager : MonoBehaviour {
 
     private bool UnloadConversation(GameEvent gameEvent, params object[] param)
     {
-        MAUMessaging.RemoveListener(GameEvent.ViewportCloseAnimationEnds, UnloadConversation);
+        MAUMessaging.RemoveListener(GameEvent.ConversationViewportsClosed, UnloadConversation);
         if (!string.IsNullOrEmpty(CurrentConversationName))
         {
             SceneManager.UnloadScene(CurrentConversationName);

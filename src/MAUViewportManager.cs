@@ -189,7 +189,6 @@ public class MAUViewportManager : MonoBehaviour
         MAUMessaging.RemoveListener(GameEvent.ViewportCloseAnimationBegin, OnAnimationBegin);
         MAUMessaging.RemoveListener(GameEvent.ViewportOpenAnimationEnds, OnAnimationEnds);
         MAUMessaging.RemoveListener(GameEvent.ViewportCloseAnimationEnds, OnAnimationEnds);
-        instance = null;
     }
 
     void Update()

@@ -7,10 +7,9 @@ public class AudioTests
     [Fact]
     public void VolumeSlidersSetTheMixerInDecibelsUpToItsAuthoredLevels()
     {
-        TestGame.Reset();
-        AudioMixer mixer = new AudioMixer();
+        TestGame.Setup();
+        AudioMixer mixer = Resources.Load<AudioMixer>("MasterMixer");
         mixer.SetFloat("MusicVolume", -6f);
-        TestGame.RegisterSoundControllerPrefab(mixer);
         MAUSoundController sound = Object.Instantiate(Resources.Load<GameObject>("Sound/MAUSoundController")).GetComponent<MAUSoundController>();
 
         // Awake starts every slider at 0.8: log10(1 + 8) of the range from -80 dB up to the authored level.

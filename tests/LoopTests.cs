@@ -7,8 +7,7 @@ public class LoopTests
     [Fact]
     public void VeilStartsItsDelayedFadeOutOnlyOnceTheDelayHasPassedOnTheClock()
     {
-        TestGame.Reset();
-        TestGame.RegisterVeilPrefab();
+        TestGame.Setup();
         MAUVeil veil = Object.Instantiate(Resources.Load<GameObject>("UI/VeilCamera")).GetComponent<MAUVeil>();
         Material fade = veil.meshRendererFade.sharedMaterial;
         veil.FadeIn(0f);
@@ -26,7 +25,7 @@ public class LoopTests
     [Fact]
     public void MessagingRunsListenersByPriorityUntilOneConsumesTheEvent()
     {
-        TestGame.Reset();
+        TestGame.Setup();
         List<string> calls = new List<string>();
         MAUMessaging.Callback low = (e, p) => { calls.Add("low"); return false; };
         MAUMessaging.Callback high = (e, p) => { calls.Add("high"); return (bool)p[0]; };
@@ -47,7 +46,7 @@ public class LoopTests
     [Fact]
     public void ListenersAddedOrRemovedDuringASendChangeOnlyLaterSends()
     {
-        TestGame.Reset();
+        TestGame.Setup();
         List<string> calls = new List<string>();
         MAUMessaging.Callback late = (e, p) => { calls.Add("late"); return false; };
         MAUMessaging.Callback last = (e, p) => { calls.Add("last"); return false; };

@@ -1,131 +1,110 @@
 using System;
-using System.Collections;
+using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
-using RenderHeads.Media.AVProVideo;
+using Host;
 using UnityEngine;
-using UnityEngine.Audio;
+using Xunit;
 
 /// <summary>
-/// Test set-up: what the engine would give the game's classes (a clean loop, the prefabs the game loads by
-/// name, built as their prefabs are) and the first steps of MAUWorld's start.
+/// Test set-up through the host's own: a new persistent data folder for each test (saves must not leak between
+/// tests), the host's set-up (engine, the game's statics, scenes, prefabs, Android) and its boot to the profile
+/// screen; then the player's devices as the host's input lines, and the game's own script lines.
 /// </summary>
 public static class TestGame
 {
     /// <summary>
-    /// Resets the engine and the game's statics the tests touch: MAUMessaging's listener tables (it offers no
-    /// reset) and an empty persistent data folder of this test run.
+    /// The host's set-up with the persistent data folder given (null: a new empty one), without booting. Returns
+    /// the folder.
     /// </summary>
-    public static void Reset()
+    public static string Setup(string folder = null)
     {
-        Engine.Reset();
-        foreach (FieldInfo field in typeof(MAUMessaging).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+        folder ??= Path.Combine(Path.GetTempPath(), "mau-tests", Guid.NewGuid().ToString("N"), "PersistentData");
+        Boot.Setup(folder);
+        return folder;
+    }
+
+    /// <summary>
+    /// The host's set-up, then KickStart runs until the profile screen shows its slots. Returns the folder.
+    /// </summary>
+    public static string BootToProfileScreen(string folder = null)
+    {
+        folder = Setup(folder);
+        Assert.True(Boot.RunToProfileScreen());
+        return folder;
+    }
+
+    /// <summary>
+    /// Input lines, one action each, as the host reads them.
+    /// </summary>
+    public static void Play(params string[] lines)
+    {
+        foreach (string line in lines)
         {
-            object value = field.GetValue(null);
-            if (value is IDictionary table)
-            {
-                table.Clear();
-            }
-            else if (value is IList list)
-            {
-                list.Clear();
-            }
-            else if (value is int)
-            {
-                field.SetValue(null, 0);
-            }
+            Devices.Execute(line);
         }
-        string persistent = Path.Combine(Path.GetTempPath(), "mau-tests-" + Environment.ProcessId);
-        if (Directory.Exists(persistent))
+    }
+
+    /// <summary>
+    /// From the profile screen, a new game in the empty first slot: focus it, confirm it, answer yes to the tips
+    /// question, and run until the game has opened its first scene.
+    /// </summary>
+    public static void StartNewGame()
+    {
+        Play("click Slot1", "click Slot1", "wait 1", "click Yes");
+        RunUntilSceneOpened("A01_Cell");
+    }
+
+    /// <summary>
+    /// Opens a scene with a script line, as the game's scripts do ("B01_Street|0": scene and entry point), and
+    /// runs until it is open.
+    /// </summary>
+    public static void OpenScene(string sceneAndEntry)
+    {
+        MAUScriptEngine.Instance.ExecuteScript("OPENSCENE(" + sceneAndEntry + ", false)");
+        RunUntilSceneOpened(sceneAndEntry.Split('|')[0]);
+    }
+
+    public static void RunUntilSceneOpened(string scene)
+    {
+        Assert.True(Engine.RunUntil(() => MAUWorld.Instance.CurrentLoadedScene == scene && !MAUWorld.Instance.LockInput, 30 * 30));
+    }
+
+    /// <summary>
+    /// A profile in slot 1 with an autosave in A02_Corridor: a new game, then into block B and back into block A.
+    /// Entering a block sends its progress incident (AP_InitBlock, also the checkpoint A01_Savegame_1), and the game
+    /// autosaves. Returns the folder.
+    /// </summary>
+    public static string CreateSavedProfile()
+    {
+        string folder = BootToProfileScreen();
+        StartNewGame();
+        OpenScene("B01_Street|0");
+        OpenScene("A02_Corridor|0");
+        WaitForSlotFile();
+        return folder;
+    }
+
+    /// <summary>
+    /// Runs until the selected slot's file has been written (the game saves on worker threads).
+    /// </summary>
+    public static void WaitForSlotFile()
+    {
+        MAUSavedGamesManager saves = MAUSavedGamesManager.Instance;
+        string file = saves.GetSaveFilePath(saves.SelectedSlot);
+        Assert.True(Engine.RunUntil(() => File.Exists(file) && !saves.isSavingGame && !saves.isWritingToDisk, 30 * 30));
+    }
+
+    /// <summary>
+    /// The text the message box shows, as the player reads it.
+    /// </summary>
+    public static string Message()
+    {
+        List<string> lines = new List<string>();
+        foreach (MAUUITextWithButtons line in MAUWorld.Instance.UIController.infoDialogCanvas.textInfoContainer.GetComponentsInChildren<MAUUITextWithButtons>())
         {
-            Directory.Delete(persistent, true);
+            lines.Add(line.Text);
         }
-        Application.persistentDataPath = persistent;
-    }
-
-    /// <summary>
-    /// A MAUWorld whose full boot (its Start) does not run: it is disabled after Awake made it the Instance,
-    /// and the steps of Start that the tests need are run as Start runs them.
-    /// </summary>
-    public static MAUWorld CreateWorld()
-    {
-        RegisterVeilPrefab();
-        RegisterSoundControllerPrefab(new AudioMixer());
-        RegisterVideoPlayerPrefab();
-
-        MAUWorld world = new GameObject("MAUWorld").AddComponent<MAUWorld>();
-        world.enabled = false;
-        RunStartStep(world, "InitializeLanguageManager");
-        RunStartStep(world, "InitializeVideoManager");
-        world.Veil = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/VeilCamera")).GetComponent<MAUVeil>();
-        world.SoundController = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Sound/MAUSoundController")).GetComponent<MAUSoundController>();
-        return world;
-    }
-
-    private static void RunStartStep(MAUWorld world, string method)
-    {
-        typeof(MAUWorld).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(world, null);
-    }
-
-    /// <summary>
-    /// UI/VeilCamera: an orthographic camera with MAUVeil and its two quads (veil and fade), each with its
-    /// own material.
-    /// </summary>
-    public static void RegisterVeilPrefab()
-    {
-        Resources.RegisterPrefab("UI/VeilCamera", root =>
-        {
-            Camera camera = root.AddComponent<Camera>();
-            camera.orthographic = true;
-            MAUVeil veil = root.AddComponent<MAUVeil>();
-            veil.orthoCamera = camera;
-            veil.meshRendererVeil = AddQuad(root, "Veil");
-            veil.meshRendererFade = AddQuad(root, "Fade");
-        });
-    }
-
-    private static MeshRenderer AddQuad(GameObject parent, string name)
-    {
-        GameObject quad = new GameObject(name);
-        quad.transform.SetParent(parent.transform);
-        MeshRenderer renderer = quad.AddComponent<MeshRenderer>();
-        renderer.sharedMaterial = new Material();
-        return renderer;
-    }
-
-    /// <summary>
-    /// Sound/MAUSoundController: the sound controller with the master mixer.
-    /// </summary>
-    public static void RegisterSoundControllerPrefab(AudioMixer mixer)
-    {
-        Resources.RegisterPrefab("Sound/MAUSoundController", root =>
-        {
-            root.AddComponent<MAUSoundController>().audioMixer = mixer;
-        });
-    }
-
-    /// <summary>
-    /// Movies/MAUVideoPlayer_AVPro: the quad with its three audio sources (FX, music, voice), AVPro's
-    /// MediaPlayer and ApplyToMesh, and the player's orthographic camera as a child.
-    /// </summary>
-    public static void RegisterVideoPlayerPrefab()
-    {
-        Resources.RegisterPrefab("Movies/MAUVideoPlayer_AVPro", root =>
-        {
-            root.AddComponent<MeshRenderer>();
-            root.AddComponent<AudioSource>();
-            root.AddComponent<AudioSource>();
-            root.AddComponent<AudioSource>();
-            MediaPlayer mediaPlayer = root.AddComponent<MediaPlayer>();
-            root.AddComponent<ApplyToMesh>();
-            GameObject cameraObject = new GameObject("Camera");
-            cameraObject.transform.SetParent(root.transform);
-            Camera camera = cameraObject.AddComponent<Camera>();
-            camera.orthographic = true;
-            MAUVideoPlayer_AVPro player = root.AddComponent<MAUVideoPlayer_AVPro>();
-            player.mediaplayer = mediaPlayer;
-            player.orthoCamera = camera;
-        });
+        return string.Join(" ", lines);
     }
 
     /// <summary>

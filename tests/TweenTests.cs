@@ -7,7 +7,7 @@ public class TweenTests
     [Fact]
     public void MenuFadeAnimationShowsItsImageAndThenReleasesItsWindow()
     {
-        TestGame.Reset();
+        TestGame.Setup();
         MAUMenuWindow window = new GameObject("Settings").AddComponent<MAUMenuWindow>();
         GameObject title = new GameObject("Title");
         title.transform.SetParent(window.transform);
@@ -29,8 +29,7 @@ public class TweenTests
     [Fact]
     public void VeilShowsAndClearsItsFadeToTheirEndValues()
     {
-        TestGame.Reset();
-        TestGame.RegisterVeilPrefab();
+        TestGame.Setup();
         Camera main = TestGame.CreateMainCamera();
         MAUVeil veil = Object.Instantiate(Resources.Load<GameObject>("UI/VeilCamera")).GetComponent<MAUVeil>();
         Engine.Step();

@@ -7,8 +7,9 @@ public class UiTests
     [Fact]
     public void MenuButtonFollowsThePointerAndRunsItsClickListener()
     {
-        TestGame.Reset();
-        TestGame.CreateWorld();
+        TestGame.BootToProfileScreen();
+        // Pointer focus needs the mouse mode (touch has no hover), as on a desktop once the gamepad is unplugged.
+        MAUMessaging.Send(GameEvent.InputModeChange, MAUInputMode.Mouse);
         Resources.RegisterAsset("UI/CALVETIAMenuButtonController", MenuButtonController());
         GameObject go = new GameObject("Play");
         go.AddComponent<RectTransform>();

@@ -8,12 +8,10 @@ public class VideoTests
     [Fact]
     public void VideoPlaysThroughToItsEnd()
     {
-        TestGame.Reset();
-        string movie = Path.Combine(Application.persistentDataPath, "Movies/Mobile/VX/VX_Test.mp4");
-        Directory.CreateDirectory(Path.GetDirectoryName(movie));
-        File.WriteAllBytes(movie, new byte[0]);
-        MAUWorld world = TestGame.CreateWorld();
-        Camera main = TestGame.CreateMainCamera();
+        TestGame.BootToProfileScreen();
+        File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "Movies/Mobile/VX/VX_Test.mp4"), new byte[0]);
+        MAUWorld world = MAUWorld.Instance;
+        Camera main = Camera.main;
         MAUVideoPlayer player = world.VideoManager.Get();
         bool? loaded = null;
         bool finished = false;
@@ -35,9 +33,8 @@ public class VideoTests
     [Fact]
     public void MissingVideoFileReportsAFailedLoad()
     {
-        TestGame.Reset();
-        MAUWorld world = TestGame.CreateWorld();
-        MAUVideoPlayer player = world.VideoManager.Get();
+        TestGame.BootToProfileScreen();
+        MAUVideoPlayer player = MAUWorld.Instance.VideoManager.Get();
         bool? loaded = null;
 
         player.LoadFromStreamingAssetsSync("VX_Missing", 1920, 1080, success => loaded = success);
