@@ -623,7 +623,7 @@ public class MAUHotspot : MonoBehaviour
         if (scptHotspot != null)
         {
             string screenCode = scptHotspot.Screen.ScreenName == "Items" ? SceneManager.GetActiveScene().name[0] + "00" : scptHotspot.Screen.ScreenName;
-            string actionKey1 = scptHotspot.Screen.ScreenName + "_" + scptHotspot.Name;
+            string actionKey1 = screenCode + "_" + scptHotspot.Name;
 
             bool executedOne = MAUScriptEngine.Instance.ExecuteScript(scptHotspot.ScriptCode, this);
             bool executedTwo = MAUScriptEngine.Instance.ExecuteInternalScript(screenCode, actionKey1);

@@ -107,7 +107,8 @@ namespace UnityEngine.AI
             if (!m_HasPath || deltaTime <= 0f) return;
             Vector3 toTarget = m_Destination - position;
             float distance = toTarget.magnitude;
-            float step = System.Math.Min(m_Speed * deltaTime, distance - m_StoppingDistance);
+            // It comes to rest just inside the stopping radius, so remainingDistance <= stoppingDistance holds.
+            float step = System.Math.Min(m_Speed * deltaTime, distance - m_StoppingDistance * 0.999f);
             if (step <= k_Arrived) return;
             Vector3 direction = toTarget / distance;
             // The last step lands exactly on the destination (no rounding left over).

@@ -1,0 +1,268 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The inventory (jobs.md §6, jobs 39-43): built from the scene's inventory XML, shown and hidden, filled by taking
+/// items, items used on hotspots and examined in the item viewer, in a new game's first scene (InterfaceRoom).
+/// </summary>
+public class InventoryJobTests
+{
+    private const string Items = @"<inventory>
+  <item key=""Key"" isinfoitem=""false"" numberofplayer=""1""><incidentkey>A00_Key</incidentkey>
+    <status key=""NotTaken"" hideininventory=""true""><iconimage>Key.png</iconimage><gameviewport/><inventoryviewport/><cursor/></status>
+    <status key=""Taken"" hideininventory=""false""><iconimage>icons/Key.png</iconimage><gameviewport/><inventoryviewport/><cursor/></status>
+  </item>
+  <item key=""Note"" isinfoitem=""false"" numberofplayer=""0""><incidentkey>A00_Note</incidentkey>
+    <status key=""Taken"" hideininventory=""false""><iconimage>Note.png</iconimage><gameviewport/><inventoryviewport/><cursor/></status>
+  </item>
+  {0}
+</inventory>";
+
+    [Fact]
+    public void SceneInventoryHasEachItemOfItsXmlInItsPlayersBarShownOrHiddenByItsIncident()
+    {
+        NewGame("NotTaken", null, @"
+  <item key=""Photo"" isinfoitem=""false"" numberofplayer=""2""><incidentkey>A00_Note</incidentkey>
+    <status key=""Taken"" hideininventory=""false""><iconimage>Photo.png</iconimage><gameviewport/><inventoryviewport/><cursor/></status>
+  </item>
+  <item key=""Lamp"" isinfoitem=""false"" numberofplayer=""1""><incidentkey>A00_Lamp</incidentkey>
+    <status key=""Off"" hideininventory=""false""><iconimage>Lamp.png</iconimage><gameviewport/><inventoryviewport/></status>
+  </item>
+  <item key=""Rope"" isinfoitem=""false"" numberofplayer=""1""><incidentkey>A00_Rope</incidentkey></item>");
+        Dictionary<int, MAUInventory> inventories = MAUInventoryManager.Instance.inventories;
+        Assert.Equal(new[] { 1, 2 }, inventories.Keys.OrderBy(k => k));
+
+        // A status without its cursor child stops the import: that item stays, the ones after it are not made.
+        // The note's numberofplayer 0 counts as player 1.
+        Dictionary<string, MAUInventoryItem> items = inventories[1].GetItems();
+        Assert.Equal(new[] { "Key", "Lamp", "Note" }, items.Keys.OrderBy(k => k));
+        Assert.Equal("Photo", inventories[2].GetItems().Keys.Single());
+
+        MAUInventoryItem key = items["Key"];
+        Assert.True(key.GetCurrentStatus().HideInInventory);
+        Assert.Equal(-1, key.Position);
+        MAUInventoryItem note = items["Note"];
+        Assert.False(note.GetCurrentStatus().HideInInventory);
+        Assert.Equal(0, note.Position);
+        Assert.Equal("Note", note.CurrentSprite.name);
+        Assert.Equal(0, inventories[2].GetItems()["Photo"].Position);
+
+        // Each item also gets its hotspot in the item viewer.
+        Assert.True(MAUHotspotManager.Instance.HasHotspot("Key_Item"));
+        Assert.True(MAUHotspotManager.Instance.HasHotspot("Key_OnOpen_Item"));
+    }
+
+    [Fact]
+    public void InventoryButtonSlidesTheBarInAndATapAboveItSlidesItOut()
+    {
+        NewGame("Taken", null);
+        List<GameEvent> sent = InterfaceRoom.Record(GameEvent.ShowInventory, GameEvent.InventoryOpened, GameEvent.InventoryClosed);
+
+        MAUWorld.Instance.UIController.OnInventoryButton();
+        Assert.False(MAUInventoryManager.Instance.IsShowing);
+        Engine.Run(30);
+        Assert.Equal(new[] { GameEvent.ShowInventory, GameEvent.InventoryOpened }, sent);
+        Assert.Equal(UIElementState.Visible, MAUInventoryManager.Instance.State);
+        Assert.False(MAUWorld.Instance.LockInput);
+
+        Input.SetMousePosition(new Vector3(Screen.width * 0.5f, Screen.height * 0.8f, 0f));
+        InterfaceRoom.Tap();
+        Engine.Run(15);
+        Assert.Equal(GameEvent.InventoryClosed, sent.Last());
+        Assert.Equal(UIElementState.Hidden, MAUInventoryManager.Instance.State);
+    }
+
+    [Fact]
+    public void TakingAnItemShowsItInTheBarWhileItsHotspotShrinksAway()
+    {
+        NewGame("NotTaken", settings =>
+        {
+            MAUActionGetItem take = InterfaceRoom.Hotspot("Shelf", new Vector3(3f, 1f, 0f)).gameObject.AddComponent<MAUActionGetItem>();
+            take.m_ModifyIncident = new List<string> { "A00_Key|Taken" };
+            take.m_RemoveThisHotspotAfter = true;
+        });
+        MAUInventoryItem key = MAUInventoryManager.Instance.GetItem("Key");
+        List<GameEvent> sent = InterfaceRoom.Record(GameEvent.TakingObject, GameEvent.InventoryOpened, GameEvent.InventoryClosed);
+
+        // The shelf's script takes it: GETITEM(Shelf).
+        MAUHotspotManager.Instance.OpenHotspot("Shelf");
+        Assert.True(MAUWorld.Instance.CheckIncident("A00_Key", "Taken"));
+        Assert.Equal(1, key.Position);
+        Assert.False(key.GetCurrentStatus().HideInInventory);
+
+        Engine.Run(30);
+        Assert.Null(MAUHotspotManager.Instance.TryToFindHotspot("Shelf"));
+        Assert.True(MAUWorld.Instance.CheckIncident("A01_ShelfHS", "Removed"));
+        Assert.Contains(GameEvent.InventoryOpened, sent);
+        Assert.Contains(GameEvent.TakingObject, sent);
+        Engine.Run(90);
+        Assert.Equal(GameEvent.InventoryClosed, sent.Last());
+        Assert.False(MAUInventoryManager.Instance.TakingItem);
+    }
+
+    [Fact(Skip = "Host placeholder fault: the close-up cannot open: MAUUIHotspotsController's m_UIHotspotTemplate is a blank child without MAUHotspotUI (NRE at MAUUIHotspotsController.cs:89), and items are used only while a close-up is open")]
+    public void ItemTappedInACloseUpIsUsedOnItsFocusedSubHotspotUnlessItHasNoRowsThereOrWasUsedThere()
+    {
+        NewGame("Taken", settings => InterfaceRoom.CloseUp(InterfaceRoom.Door(new Vector3(6f, 0f, 0f))));
+        MAUInventoryItem key = MAUInventoryManager.Instance.GetItem("Key");
+        MAUInventoryItem note = MAUInventoryManager.Instance.GetItem("Note");
+
+        // Arriving at the door opens its close-up, which focuses the handle; the handle shows the inventory.
+        MAUHotspotManager.Instance.OpenHotspot("Door");
+        Engine.Run(30);
+        InterfaceRoom.Tap();
+        Engine.Run(30);
+        Assert.True(MAUHotspotManager.Instance.GetHotspot("Door_Handle").IsFocused);
+        Assert.True(MAUInventoryManager.Instance.IsShowing);
+
+        Host.Devices.Execute("click InventoryItem - Key");
+        Engine.Run(30);
+        Assert.Equal(new[] { "A01_Door_OnOpen_Enable_1", "A01_Door_Handle_Key_2" }, InterfaceRoom.Rows);
+        Assert.Equal(new[] { "A01_Door", "A01_Door_Handle_Key_2" }, InterfaceRoom.A01.Calls);
+        Assert.Equal(1, key.GetUsedTimesWithObject("Door_Handle"));
+        InterfaceRoom.Tap();
+        Engine.Run(30);
+
+        // The note has no rows there; a key already used there ("<hotspot incident>_<item>") is refused.
+        Host.Devices.Execute("click InventoryItem - Note");
+        Engine.Run(30);
+        MAUSL.RegisterIncident("A01_Door_HandleHS_Key", new[] { "Used" });
+        Host.Devices.Execute("click InventoryItem - Key");
+        Engine.Run(30);
+        Assert.Equal(2, InterfaceRoom.Rows.Count);
+        Assert.Equal(1, key.GetUsedTimesWithObject("Door_Handle"));
+        Assert.Equal(0, note.GetUsedTimesWithObject("Door_Handle"));
+    }
+
+    [Fact]
+    public void TappingAnItemWithNoCloseUpOpenShowsItInTheItemViewerWithItsItemRows()
+    {
+        NewGame("Taken", null);
+        List<GameEvent> sent = InterfaceRoom.Record(GameEvent.ViewportOpenAnimationEnds);
+
+        Host.Devices.Execute("click InventoryItem - Key");
+        Engine.Run(30);
+        MAUInventoryItemViewer viewer = Object.FindObjectsOfType<MAUInventoryItemViewer>().Single();
+        Assert.Same(viewer.Viewport, MAUViewportManager.Instance.CurrentViewport);
+        Assert.True(MAUWorld.Instance.IsInventoryViewportOpen);
+        Assert.Equal("Key", viewer.CurrentItem.name);
+        Assert.True(viewer.CurrentItem.activeInHierarchy);
+        Assert.Same(MAUInventoryManager.Instance.GetItem("Key"), MAUWorld.Instance.CurrentInventoryItem);
+        Assert.Equal(new[] { "A00_Key_OnOpen_Enable_1" }, InterfaceRoom.Rows);
+        Assert.Equal("AN OLD IRON KEY.", MAUWorld.Instance.UIController.godDialogCanvas.text.text);
+    }
+
+    [Fact]
+    public void ShowItemRunsTheItemHooksOfTheBlockItemScreen()
+    {
+        NewGame("Taken", settings => GameObject.Find("Scene").AddComponent<A00>());
+
+        // The script command SHOWITEM(Key).
+        MAUSL.ShowItem("Key");
+        Engine.Run(2);
+        Assert.Equal(new[] { "A00_Key", "A00_Key_OnOpen", "A00_Key_OnOpen_Enable_1" }, A00.Calls);
+    }
+
+    /// <summary>
+    /// The item scripts of block A (screen A00), on the scene's "Scene" object.
+    /// </summary>
+    private class A00 : MonoBehaviour
+    {
+        public static readonly List<string> Calls = new List<string>();
+
+        private void Awake() => Calls.Clear();
+
+        public void A00_Key() => Calls.Add("A00_Key");
+
+        public void A00_Key_OnOpen() => Calls.Add("A00_Key_OnOpen");
+
+        public void A00_Key_OnOpen_Enable_1() => Calls.Add("A00_Key_OnOpen_Enable_1");
+    }
+
+    /// <summary>
+    /// A new game in A01_Cell whose scene settings reference the inventory XML (Items plus more); the block's
+    /// incidents asset starts the items' incidents (the key's first status is keyStatus); the inventory bar and item
+    /// prefabs and the key's 3D model are registered as the game's Resources hold them.
+    /// </summary>
+    private static void NewGame(string keyStatus, System.Action<MAUSceneSettings> furnish, string moreItems = "")
+    {
+        TextAsset inventory = InterfaceRoom.Text(Items.Replace("{0}", moreItems));
+        InterfaceRoom.NewGame(settings =>
+        {
+            settings.m_InventoryItems = inventory;
+            furnish?.Invoke(settings);
+        }, () =>
+        {
+            MAUScriptableIncidents block = new MAUScriptableIncidents();
+            block.m_incidents.Add(ItemIncident("A00_Key", keyStatus, keyStatus == "Taken" ? "NotTaken" : "Taken"));
+            block.m_incidents.Add(ItemIncident("A00_Note", "Taken"));
+            Resources.RegisterAsset("Incidents/Incidents_A", block);
+            Resources.RegisterPrefab("UI/InventoryTemplate", InventoryBar);
+            Resources.RegisterPrefab("UI/InventoryItem", InventoryItem);
+            Resources.RegisterPrefab("3DItems/Key", model => model.AddComponent<MeshRenderer>());
+        });
+    }
+
+    private static MAUScriptableIncidents.MAUScriptableIncident ItemIncident(string key, params string[] statuses)
+    {
+        MAUScriptableIncidents.MAUScriptableIncident incident = new MAUScriptableIncidents.MAUScriptableIncident();
+        incident.m_Key = key;
+        incident.m_Type = MAUScriptableIncidents.MAUScriptableIncidentType.Item;
+        incident.m_Status.AddRange(statuses);
+        return incident;
+    }
+
+    /// <summary>
+    /// UI/InventoryTemplate: the bar with the two player buttons, the items and info items scroll views with their
+    /// contents, and the events wall.
+    /// </summary>
+    private static void InventoryBar(GameObject go)
+    {
+        go.AddComponent<RectTransform>();
+        MAUInventory bar = go.AddComponent<MAUInventory>();
+        GameObject players = Host.Placeholder.Make("Players", go.transform, typeof(CanvasGroup));
+        MAUPlayerButton[] buttons = new MAUPlayerButton[2];
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            buttons[i] = Host.Placeholder.Make("Player" + (i + 1), players.transform, typeof(Image), typeof(MAUPlayerButton)).GetComponent<MAUPlayerButton>();
+            buttons[i].playerId = i + 1;
+        }
+        bar.Players = players.AddComponent<MAUInventoryPlayers>();
+        bar.Players.playerButton = buttons;
+        bar.Players.Inventory = bar;
+        bar.PlayersRect = players.GetComponent<RectTransform>();
+        bar.inventoryScrollRect = ScrollView(go, "ItemsScroll", out bar.m_ItemsScrollContent);
+        bar.m_ItemsScroll = bar.inventoryScrollRect.GetComponent<RectTransform>();
+        bar.infoItemsScrollRect = ScrollView(go, "InfoItemsScroll", out bar.m_InfoItemsScrollContent);
+        bar.infoItemsScrollRect.isInfoItem = true;
+        bar.m_InfoItemsScroll = bar.infoItemsScrollRect.GetComponent<RectTransform>();
+        bar.eventsWall = Host.Placeholder.Make("EventsWall", go.transform);
+        bar.eventsWall.SetActive(false);
+    }
+
+    private static MAUScrollRect ScrollView(GameObject bar, string name, out GameObject content)
+    {
+        MAUScrollRect scroll = Host.Placeholder.Make(name, bar.transform, typeof(MAUScrollRect)).GetComponent<MAUScrollRect>();
+        content = Host.Placeholder.Make("Content", scroll.transform);
+        scroll.content = content.GetComponent<RectTransform>();
+        return scroll;
+    }
+
+    /// <summary>
+    /// UI/InventoryItem: the slot's image with its icon, forbidden mark, bounding box and info balloon.
+    /// </summary>
+    private static void InventoryItem(GameObject go)
+    {
+        go.AddComponent<RectTransform>();
+        go.AddComponent<Image>();
+        MAUInventoryItem item = go.AddComponent<MAUInventoryItem>();
+        item.m_UIImageObject = Host.Placeholder.Make("Icon", go.transform, typeof(Image)).GetComponent<Image>();
+        item.m_UIForbiddenImageObject = Host.Placeholder.Make("Forbidden", go.transform, typeof(Image)).GetComponent<Image>();
+        item.boundingBoxImage = Host.Placeholder.Make("BoundingBox", go.transform, typeof(Image)).GetComponent<Image>();
+        item.m_infobox = Host.Placeholder.Make("InfoBox", go.transform, typeof(Image)).GetComponent<Image>();
+        item.m_infoText = Host.Placeholder.Make("InfoText", item.m_infobox.transform, typeof(Text)).GetComponent<Text>();
+    }
+}
