@@ -2,8 +2,11 @@
 // calls, which the engine stand-in does not keep): serialized with the prefab, it adds them as runtime listeners on Awake.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace Host
 {
@@ -12,20 +15,23 @@ namespace Host
         [Serializable]
         public class Call
         {
-            public Button button;
+            public Component source;
+            public string evt;
             public MonoBehaviour target;
             public string method;
-            public int argument;
-            public bool withArgument;
+            public string argument;
         }
 
         public List<Call> calls = new List<Call>();
 
-        // On the button's object: clicking it calls target.method() or target.method(argument).
-        public static void Add(Button button, MonoBehaviour target, string method, int? argument = null)
+        // On the source's object: the source's event (a Button's onClick, a MAUMenuButton's onClick, onFocus or
+        // onUnfocus, a MAUMenuSlider's onValueChanged) calls target.method() or target.method(argument), the argument
+        // converted to the parameter's type (a slider's event passes the slider).
+        public static void Add(Component source, MonoBehaviour target, string method, object argument = null, string evt = "onClick")
         {
-            Calls holder = button.GetComponent<Calls>() ?? button.gameObject.AddComponent<Calls>();
-            holder.calls.Add(new Call { button = button, target = target, method = method, argument = argument ?? 0, withArgument = argument.HasValue });
+            Calls holder = source.GetComponent<Calls>() ?? source.gameObject.AddComponent<Calls>();
+            string text = argument == null ? null : Convert.ToString(argument, CultureInfo.InvariantCulture);
+            holder.calls.Add(new Call { source = source, evt = evt, target = target, method = method, argument = text });
         }
 
         private void Awake()
@@ -33,16 +39,33 @@ namespace Host
             foreach (Call call in calls)
             {
                 Call c = call;
-                if (c.withArgument)
+                Type type = c.source.GetType();
+                switch (type.GetProperty(c.evt)?.GetValue(c.source) ?? type.GetField(c.evt).GetValue(c.source))
                 {
-                    Action<int> action = (Action<int>)Delegate.CreateDelegate(typeof(Action<int>), c.target, c.method);
-                    c.button.onClick.AddListener(() => action(c.argument));
-                }
-                else
-                {
-                    c.button.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), c.target, c.method));
+                    case UnityEvent plain:
+                        plain.AddListener(() => Run(c, null));
+                        break;
+                    case UnityEvent<BaseEventData> trigger:
+                        trigger.AddListener(data => Run(c, null));
+                        break;
+                    case UnityEvent<MAUMenuSlider> slider:
+                        slider.AddListener(value => Run(c, value));
+                        break;
                 }
             }
+        }
+
+        private static void Run(Call call, object value)
+        {
+            MethodInfo method = call.target.GetType().GetMethod(call.method);
+            ParameterInfo[] parameters = method.GetParameters();
+            object[] arguments = new object[parameters.Length];
+            for (int i = 0; i < arguments.Length; i++)
+            {
+                arguments[i] = i > 0 ? Type.Missing : value ?? (call.argument == null ? Type.Missing
+                    : Convert.ChangeType(call.argument, parameters[0].ParameterType, CultureInfo.InvariantCulture));
+            }
+            method.Invoke(call.target, BindingFlags.DoNotWrapExceptions, null, arguments, null);
         }
     }
 }

@@ -19,6 +19,8 @@ namespace Host
         public static readonly Dictionary<string, int> Counts = new Dictionary<string, int>
         {
             ["MAUMain.m_buttonSlots"] = 4,
+            ["MAUStoryBoard.gridButtons"] = 5,
+            ["MAUMenuWindowCredits.borderFades"] = 2,
         };
 
         // Names of the children made for a field ("Class.field" -> name), instead of the field's own name.
@@ -33,17 +35,27 @@ namespace Host
             ["MAUProfileButton.m_particles"] = new[] { typeof(Animator) },
             ["MAUViewportUI.radialVeil"] = new[] { typeof(Image) },
             ["MAUDialogCanvasInfo.textWithButtonsPrefab"] = new[] { typeof(MAUUITextWithButtons) },
-            ["MAUFloatingTextManager.floatingTextPrefab"] = new[] { typeof(MAUFloatingText) },
-            ["MAUFloatingTextManager.floatingTextGradientPrefab"] = new[] { typeof(MAUFloatingText) },
+            ["MAUFloatingTextManager.floatingTextPrefab"] = new[] { typeof(MAUUITextWithButtons), typeof(MAUFloatingText) },
+            ["MAUFloatingTextManager.floatingTextGradientPrefab"] = new[] { typeof(MAUUITextWithButtons), typeof(MAUFloatingText) },
             ["MAUConversationController.m_OptionTemplate"] = new[] { typeof(MAUConversationOptionController), typeof(LayoutElement) },
             ["MAUViewportUI.ViewportTip"] = new[] { typeof(Image) },
+            ["MAUUIHotspotsController.m_UIHotspotTemplate"] = new[] { typeof(MAUHotspotUI), typeof(Image), typeof(Animator) },
+            ["MAUHotspotHelperManager.m_helperTemplate"] = new[] { typeof(Animator), typeof(Image) },
         };
 
         // Fields left empty: state the code sets at run time (also every field named current...), or references the
         // code looks up itself.
         public static readonly HashSet<string> Skip = new HashSet<string>
         {
-            "MAUMenuWindowManager.nextWindow", "MAUGamePadUI.ActiveUIHotspot", "MAUMain.root",
+            "MAUMenuWindowManager.nextWindow", "MAUGamePadUI.ActiveUIHotspot", "MAUMain.root", "MAUItemToUseWith.InventoryItem",
+            "MAUMenuButton.checkBox", "MAUStoryBoard.selectedElement", "MAUStoryBoard.nextFocusedElement", "MAUStoryBoardElement.storyBoard",
+            "MAUHotspotHelper.m_manager", "MAUHotspotHelper.rect",
+        };
+
+        // Fields whose object is a prefab of its own outside the tree, as those named ...Prefab are (the code clones it).
+        public static readonly HashSet<string> Apart = new HashSet<string>
+        {
+            "MAUHotspotHelperManager.m_helperTemplate",
         };
 
         // The children a component of the game reads by index or name, made wherever a placeholder carries it.
@@ -61,6 +73,17 @@ namespace Host
             {
                 Ensure(go, typeof(Image));
                 Ensure(go, typeof(Animator));
+            },
+            [typeof(MAUHotspotUI)] = go =>
+            {
+                MAUHotspotUI icon = go.GetComponent<MAUHotspotUI>();
+                icon.rect = go.GetComponent<RectTransform>() ?? go.AddComponent<RectTransform>();
+                icon.image = (Image)Ensure(go, typeof(Image));
+            },
+            [typeof(ScrollRect)] = go =>
+            {
+                ScrollRect scroll = go.GetComponent<ScrollRect>();
+                scroll.content = scroll.content != null ? scroll.content : Make("Content", go.transform).GetComponent<RectTransform>();
             },
         };
 
@@ -108,8 +131,8 @@ namespace Host
         // component type with a blank child named after the field (arrays and lists: Counts), then does the same in
         // those children, MaxDepth levels down. Below the top, a field of one of the game's classes points back to the
         // parent that has one, or to the singleton's one holder in the tree; no singleton is made there. A field named
-        // ...Prefab gets an object of its own outside the tree; ...Template an inactive child; Skip and current...
-        // fields stay empty.
+        // ...Prefab (or in Apart) gets an object of its own outside the tree; ...Template an inactive child; Skip and
+        // current... fields stay empty.
         public static void Fill(GameObject go) => Fill(go, go, 0);
 
         private static void Fill(GameObject root, GameObject go, int depth)
@@ -202,13 +225,13 @@ namespace Host
                 components.AddRange(extras);
             }
             // A prefab is cloned, never shown itself; a template the code clones stays inactive.
-            bool prefab = name.IndexOf("Prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+            bool prefab = name.IndexOf("Prefab", StringComparison.OrdinalIgnoreCase) >= 0 || Apart.Contains(key);
             GameObject child = Make(name, prefab ? null : owner.transform, components.ToArray());
             if (prefab && owner.transform is RectTransform && !(child.transform is RectTransform))
             {
                 child.AddComponent<RectTransform>();
             }
-            child.SetActive(!Inactive.Contains(key) && name.IndexOf("Template", StringComparison.OrdinalIgnoreCase) < 0);
+            child.SetActive(!Inactive.Contains(key) && (prefab || name.IndexOf("Template", StringComparison.OrdinalIgnoreCase) < 0));
             Fill(prefab ? child : root, child, depth + 1);
             if (type == typeof(GameObject))
             {

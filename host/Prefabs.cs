@@ -19,7 +19,7 @@ namespace Host
             Resources.RegisterPrefab("UI/Canvas_UI", CanvasUI);
             Resources.RegisterPrefab("UI/UIEventSystem", go => go.AddComponent<EventSystem>());
             Resources.RegisterPrefab("3DItems/ItemViewport", ItemViewport);
-            Resources.RegisterPrefab("Sound/MAUSoundController", go => go.AddComponent<MAUSoundController>());
+            Resources.RegisterPrefab("Sound/MAUSoundController", SoundController);
             Resources.RegisterPrefab("Sound/VoicePrefab", Voice);
             Resources.RegisterPrefab("Sound/KickStart_Sound", KickStartSound);
             for (char block = 'A'; block <= 'N'; block++)
@@ -28,6 +28,38 @@ namespace Host
             }
             Resources.RegisterPrefab("Movies/MAUVideoPlayer_AVPro", VideoPlayer);
             Resources.RegisterAsset("MasterMixer", new AudioMixer { name = "MasterMixer" });
+            Resources.RegisterAsset("UI/CALVETIAMenuButtonController", ButtonController(s => new MAUMenuButtonFSM { state = s },
+                MAUMenuElement.State.Unfocus, MAUMenuElement.State.Focus, MAUMenuElement.State.Pressed, MAUMenuElement.State.Disabled));
+            Resources.RegisterAsset("UI/MAUUIButtonTextWithButtonsController", ButtonController(s => new MAUUIButtonTextWithButtonsFSM { state = s },
+                MAUUIButtonTextWithButtons.State.Unfocus, MAUUIButtonTextWithButtons.State.Focus, MAUUIButtonTextWithButtons.State.Pressed,
+                MAUUIButtonTextWithButtons.State.Disabled));
+            Resources.RegisterPrefab("UI/Menu/CheckBox", go => Rect(go).AddComponent<MAUMenuCheckBox>().checkMark = Placeholder.Make("CheckMark", go.transform));
+            Resources.RegisterPrefab("UI/Menu/CheckIcon", go => Rect(go).AddComponent<MAUMenuCheck>());
+            Resources.RegisterPrefab("UI/StoryBoardElement", go => Placeholder.Fill(Rect(go).AddComponent<MAUStoryBoardElement>().gameObject));
+            Resources.RegisterPrefab("UI/InventoryTemplate", InventoryBar<MAUInventory>);
+            Resources.RegisterPrefab("UI/InventoryTemplate_4_3", InventoryBar<MAUInventory_4_3>);
+            Resources.RegisterPrefab("UI/InventoryItem", InventoryItem);
+        }
+
+        // A button's animator controller: one trigger and one state per button state (the first, Unfocus, is the entry
+        // state), each reached from any state by its trigger and carrying the behaviour that reports it to the button.
+        private static RuntimeAnimatorController ButtonController<T>(Func<T, StateMachineBehaviour> behaviour, params T[] states) where T : Enum
+        {
+            RuntimeAnimatorController controller = new RuntimeAnimatorController();
+            foreach (T state in states)
+            {
+                string name = state.ToString();
+                controller.parameters.Add(new AnimatorControllerParameter { name = name, type = AnimatorControllerParameterType.Trigger });
+                controller.states.Add(new RuntimeAnimatorController.State { name = name, behaviours = { behaviour(state) } });
+                controller.transitions.Add(new RuntimeAnimatorController.Transition { to = name, parameter = name });
+            }
+            return controller;
+        }
+
+        private static GameObject Rect(GameObject go)
+        {
+            go.AddComponent<RectTransform>();
+            return go;
         }
 
         // The world with its required components and the singletons that live on it.
@@ -35,7 +67,7 @@ namespace Host
         {
             go.AddComponent<MAUWorld>();
             go.AddComponent<MAUProgress>();
-            go.AddComponent<MAUPlatformManager>();
+            go.AddComponent<MAUResolutionManager>();
         }
 
         // The veil: its own camera (the one it renders with), and the veil and fade quads.
@@ -60,7 +92,10 @@ namespace Host
             main.gameObject.SetActive(false);
             Calls.Add(main.buttonExitGame.AddComponent<Button>(), main, nameof(MAUMain.OnShowExitDialog));
             Calls.Add(main.m_fade.gameObject.AddComponent<Button>(), main, nameof(MAUMain.OnFadeRaycastHit));
-            Placeholder.Make("Windows", Placeholder.Build("MenuWindowManager", go.transform, typeof(MAUMenuWindowManager)).transform);
+            MAUMenuWindowManager menu = Placeholder.Build("MenuWindowManager", go.transform, typeof(MAUMenuWindowManager)).GetComponent<MAUMenuWindowManager>();
+            Calls.Add(menu.buttonBack.AddComponent<Button>(), menu, nameof(MAUMenuWindowManager.OnButtonBackPressed));
+            Calls.Add(menu.buttonClose.AddComponent<Button>(), menu, nameof(MAUMenuWindowManager.OnButtonClosePressed));
+            Menu.Windows(Placeholder.Make("Windows", menu.transform).transform);
             MAUUIController controller = go.AddComponent<MAUUIController>();
             controller.main = main;
             controller.MenuWindowManager = go.GetComponentInChildren<MAUMenuWindowManager>(true);
@@ -74,6 +109,22 @@ namespace Host
                 Calls.Add(slot.gameObject.AddComponent<Button>(), main, nameof(MAUMain.SelectSlot), i + 1);
                 Calls.Add(slot.m_deleteIcon.AddComponent<Button>(), main, nameof(MAUMain.DeleteSlot), i + 1);
             }
+            Transform skip = controller.m_skipVideoRoot.transform;
+            Calls.Add(Placeholder.Make("SkipVideoButton", skip, typeof(Button)).GetComponent<Button>(), controller, nameof(MAUUIController.OnSkipVideoButton));
+            Calls.Add(Placeholder.Make("PauseVideoButton", skip, typeof(Button)).GetComponent<Button>(), controller, nameof(MAUUIController.OnPauseVideoButton));
+            Calls.Add(Placeholder.Make("ResumeVideoButton", skip, typeof(Button)).GetComponent<Button>(), controller, nameof(MAUUIController.OnPauseVideoButton));
+            StoryBoard(controller.StoryBoard);
+        }
+
+        // The storyboard's grid buttons (2 to 6 columns), each with the image it fades, and its close button.
+        private static void StoryBoard(MAUStoryBoard board)
+        {
+            for (int i = 0; i < board.gridButtons.Length; i++)
+            {
+                Placeholder.Make("ImageOff", board.gridButtons[i].transform, typeof(Image));
+                Calls.Add(board.gridButtons[i].AddComponent<Button>(), board, nameof(MAUStoryBoard.OnClickGridElement), i + 2);
+            }
+            Calls.Add(board.closeButtonGO.AddComponent<Button>(), board, nameof(MAUStoryBoard.Hide));
         }
 
         // A YES/NO info box: the header inside its own frame (the code hides the frame), and the Yes and No buttons
@@ -109,11 +160,27 @@ namespace Host
             Placeholder.Fill(go);
         }
 
+        // The sound controller with the channels the code plays by name from any block: the music of the audio window's
+        // sound test and of the credits, and the test's steps.
+        private static void SoundController(GameObject go)
+        {
+            go.AddComponent<MAUSoundController>();
+            foreach (string music in new[] { "JohnKid", "Scriptorium", "Caytir", "Amsterdam", "PaulineSax", "Hans" })
+            {
+                Channel(go, music, typeof(MAUChannelMusic));
+            }
+            Channel(go, "StepTest", typeof(MAUChannelFX));
+        }
+
+        private static void Channel(GameObject go, string name, Type channel)
+        {
+            Placeholder.Make(name, go.transform, typeof(AudioSource), channel).GetComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sound/" + name);
+        }
+
         // The sound bank of the KickStart "block": the choir the profile screen plays.
         private static void KickStartSound(GameObject go)
         {
-            GameObject choirs = Placeholder.Make("Choirs", go.transform, typeof(AudioSource), typeof(MAUChannelFX));
-            choirs.GetComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sound/Choirs");
+            Channel(go, "Choirs", typeof(MAUChannelFX));
         }
 
         // One speaking character: its voice, voice channel and audio source.
@@ -122,6 +189,44 @@ namespace Host
             go.AddComponent<AudioSource>();
             go.AddComponent<MAUChannelVoice>();
             go.AddComponent<MAUVoice>();
+        }
+
+        // UI/InventoryTemplate: the bar with the two player buttons, the items and info items scroll views with their
+        // contents, and the events wall.
+        private static void InventoryBar<T>(GameObject go) where T : MAUInventory
+        {
+            T bar = Rect(go).AddComponent<T>();
+            GameObject players = Placeholder.Make("Players", go.transform, typeof(CanvasGroup));
+            bar.Players = players.AddComponent<MAUInventoryPlayers>();
+            bar.Players.Inventory = bar;
+            bar.PlayersRect = players.GetComponent<RectTransform>();
+            bar.Players.playerButton = new MAUPlayerButton[2];
+            for (int i = 0; i < bar.Players.playerButton.Length; i++)
+            {
+                bar.Players.playerButton[i] = Placeholder.Make("Player" + (i + 1), players.transform, typeof(Image), typeof(MAUPlayerButton)).GetComponent<MAUPlayerButton>();
+                bar.Players.playerButton[i].playerId = i + 1;
+            }
+            bar.inventoryScrollRect = Placeholder.Make("ItemsScroll", go.transform, typeof(MAUScrollRect)).GetComponent<MAUScrollRect>();
+            bar.m_ItemsScroll = bar.inventoryScrollRect.GetComponent<RectTransform>();
+            bar.m_ItemsScrollContent = bar.inventoryScrollRect.content.gameObject;
+            bar.infoItemsScrollRect = Placeholder.Make("InfoItemsScroll", go.transform, typeof(MAUScrollRect)).GetComponent<MAUScrollRect>();
+            bar.infoItemsScrollRect.isInfoItem = true;
+            bar.m_InfoItemsScroll = bar.infoItemsScrollRect.GetComponent<RectTransform>();
+            bar.m_InfoItemsScrollContent = bar.infoItemsScrollRect.content.gameObject;
+            bar.eventsWall = Placeholder.Make("EventsWall", go.transform);
+            bar.eventsWall.SetActive(false);
+        }
+
+        // UI/InventoryItem: the slot's image with its icon, forbidden mark, bounding box and info balloon.
+        private static void InventoryItem(GameObject go)
+        {
+            Rect(go).AddComponent<Image>();
+            MAUInventoryItem item = go.AddComponent<MAUInventoryItem>();
+            item.m_UIImageObject = Placeholder.Make("Icon", go.transform, typeof(Image)).GetComponent<Image>();
+            item.m_UIForbiddenImageObject = Placeholder.Make("Forbidden", go.transform, typeof(Image)).GetComponent<Image>();
+            item.boundingBoxImage = Placeholder.Make("BoundingBox", go.transform, typeof(Image)).GetComponent<Image>();
+            item.m_infobox = Placeholder.Make("InfoBox", go.transform, typeof(Image)).GetComponent<Image>();
+            item.m_infoText = Placeholder.Make("InfoText", item.m_infobox.transform, typeof(Text)).GetComponent<Text>();
         }
 
         // A pooled video player: the AVPro media player shown on the object's mesh, the FX, music and voice audio

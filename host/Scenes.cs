@@ -15,14 +15,16 @@ namespace Host
             SceneManager.DefaultSceneBuilder = Blank;
         }
 
-        // "Scene" carries MAUKickStart and its canvasInitLoad; its child 0, "Root", is the menu the boot activates once
-        // MAUMain starts.
+        // "KickStart" carries MAUKickStart and its canvasInitLoad, and MAUPlatformManager, which keeps the first one
+        // across scene loads with the MAUGamePad the boot adds to it; its child 0, "Root", is the menu the boot
+        // activates once MAUMain starts.
         private static void KickStart()
         {
-            GameObject scene = new GameObject("Scene");
-            Placeholder.Make("Root", scene.transform).SetActive(false);
-            scene.AddComponent<MAUKickStart>();
-            Placeholder.Fill(scene);
+            GameObject kickStart = new GameObject("KickStart");
+            Placeholder.Make("Root", kickStart.transform).SetActive(false);
+            kickStart.AddComponent<MAUPlatformManager>();
+            kickStart.AddComponent<MAUKickStart>();
+            Placeholder.Fill(kickStart);
             MainCamera();
         }
 
@@ -34,8 +36,8 @@ namespace Host
         }
 
         // A conversation scene: its root, named after the scene (the world finds it by that name). A game scene: the
-        // "Scene" object (scene scripts are looked up on it), the main camera, the scene settings with the player, and
-        // the entry points the world was asked for.
+        // "Scene" object (scene scripts are looked up on it), the main camera, the scene settings with the player (its
+        // skinned body a child, for its materials), and the entry points the world was asked for.
         private static void Blank(string name)
         {
             if (name.StartsWith("Conv_"))
@@ -47,8 +49,9 @@ namespace Host
             MainCamera();
             GameObject settings = Placeholder.Make("SceneSettings", null, typeof(MAUSceneSettings));
             settings.tag = "SceneSettings";
-            GameObject player = Placeholder.Make("Player", null, typeof(Animator), typeof(NavMeshAgent), typeof(MAUPlayer));
-            settings.GetComponent<MAUSceneSettings>().m_PlayerOne = player.GetComponent<MAUPlayer>();
+            GameObject player = Placeholder.Make("Player", null, typeof(Animator), typeof(NavMeshAgent));
+            Placeholder.Make("Body", player.transform, typeof(SkinnedMeshRenderer));
+            settings.GetComponent<MAUSceneSettings>().m_PlayerOne = player.AddComponent<MAUPlayer>();
             MAUWorld world = MAUWorld.Instance;
             if (world != null)
             {

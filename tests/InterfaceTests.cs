@@ -208,7 +208,7 @@ public class InterfaceTests
         Assert.Same(john, MAUWorld.Instance.CurrentPlayer);
     }
 
-    [Fact(Skip = "Host placeholder fault: HotspotHelperManager's m_helperTemplate is an inactive blank child (a ...Template) without Animator and Image, so its clones stay inactive and Show throws (host/Placeholder.cs, host/Prefabs.cs CanvasUI)")]
+    [Fact]
     public void HelperButtonMarksEachShownMainHotspotOnceAndRevealsTheMarksOneASecond()
     {
         InterfaceRoom.NewGame(settings =>

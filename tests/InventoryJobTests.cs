@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -103,7 +102,7 @@ public class InventoryJobTests
         Assert.False(MAUInventoryManager.Instance.TakingItem);
     }
 
-    [Fact(Skip = "Host placeholder fault: the close-up cannot open: MAUUIHotspotsController's m_UIHotspotTemplate is a blank child without MAUHotspotUI (NRE at MAUUIHotspotsController.cs:89), and items are used only while a close-up is open")]
+    [Fact]
     public void ItemTappedInACloseUpIsUsedOnItsFocusedSubHotspotUnlessItHasNoRowsThereOrWasUsedThere()
     {
         NewGame("Taken", settings => InterfaceRoom.CloseUp(InterfaceRoom.Door(new Vector3(6f, 0f, 0f))));
@@ -184,8 +183,8 @@ public class InventoryJobTests
 
     /// <summary>
     /// A new game in A01_Cell whose scene settings reference the inventory XML (Items plus more); the block's
-    /// incidents asset starts the items' incidents (the key's first status is keyStatus); the inventory bar and item
-    /// prefabs and the key's 3D model are registered as the game's Resources hold them.
+    /// incidents asset starts the items' incidents (the key's first status is keyStatus); the key's 3D model is
+    /// registered as the game's Resources hold it.
     /// </summary>
     private static void NewGame(string keyStatus, System.Action<MAUSceneSettings> furnish, string moreItems = "")
     {
@@ -200,8 +199,6 @@ public class InventoryJobTests
             block.m_incidents.Add(ItemIncident("A00_Key", keyStatus, keyStatus == "Taken" ? "NotTaken" : "Taken"));
             block.m_incidents.Add(ItemIncident("A00_Note", "Taken"));
             Resources.RegisterAsset("Incidents/Incidents_A", block);
-            Resources.RegisterPrefab("UI/InventoryTemplate", InventoryBar);
-            Resources.RegisterPrefab("UI/InventoryItem", InventoryItem);
             Resources.RegisterPrefab("3DItems/Key", model => model.AddComponent<MeshRenderer>());
         });
     }
@@ -213,56 +210,5 @@ public class InventoryJobTests
         incident.m_Type = MAUScriptableIncidents.MAUScriptableIncidentType.Item;
         incident.m_Status.AddRange(statuses);
         return incident;
-    }
-
-    /// <summary>
-    /// UI/InventoryTemplate: the bar with the two player buttons, the items and info items scroll views with their
-    /// contents, and the events wall.
-    /// </summary>
-    private static void InventoryBar(GameObject go)
-    {
-        go.AddComponent<RectTransform>();
-        MAUInventory bar = go.AddComponent<MAUInventory>();
-        GameObject players = Host.Placeholder.Make("Players", go.transform, typeof(CanvasGroup));
-        MAUPlayerButton[] buttons = new MAUPlayerButton[2];
-        for (int i = 0; i < buttons.Length; i++)
-        {
-            buttons[i] = Host.Placeholder.Make("Player" + (i + 1), players.transform, typeof(Image), typeof(MAUPlayerButton)).GetComponent<MAUPlayerButton>();
-            buttons[i].playerId = i + 1;
-        }
-        bar.Players = players.AddComponent<MAUInventoryPlayers>();
-        bar.Players.playerButton = buttons;
-        bar.Players.Inventory = bar;
-        bar.PlayersRect = players.GetComponent<RectTransform>();
-        bar.inventoryScrollRect = ScrollView(go, "ItemsScroll", out bar.m_ItemsScrollContent);
-        bar.m_ItemsScroll = bar.inventoryScrollRect.GetComponent<RectTransform>();
-        bar.infoItemsScrollRect = ScrollView(go, "InfoItemsScroll", out bar.m_InfoItemsScrollContent);
-        bar.infoItemsScrollRect.isInfoItem = true;
-        bar.m_InfoItemsScroll = bar.infoItemsScrollRect.GetComponent<RectTransform>();
-        bar.eventsWall = Host.Placeholder.Make("EventsWall", go.transform);
-        bar.eventsWall.SetActive(false);
-    }
-
-    private static MAUScrollRect ScrollView(GameObject bar, string name, out GameObject content)
-    {
-        MAUScrollRect scroll = Host.Placeholder.Make(name, bar.transform, typeof(MAUScrollRect)).GetComponent<MAUScrollRect>();
-        content = Host.Placeholder.Make("Content", scroll.transform);
-        scroll.content = content.GetComponent<RectTransform>();
-        return scroll;
-    }
-
-    /// <summary>
-    /// UI/InventoryItem: the slot's image with its icon, forbidden mark, bounding box and info balloon.
-    /// </summary>
-    private static void InventoryItem(GameObject go)
-    {
-        go.AddComponent<RectTransform>();
-        go.AddComponent<Image>();
-        MAUInventoryItem item = go.AddComponent<MAUInventoryItem>();
-        item.m_UIImageObject = Host.Placeholder.Make("Icon", go.transform, typeof(Image)).GetComponent<Image>();
-        item.m_UIForbiddenImageObject = Host.Placeholder.Make("Forbidden", go.transform, typeof(Image)).GetComponent<Image>();
-        item.boundingBoxImage = Host.Placeholder.Make("BoundingBox", go.transform, typeof(Image)).GetComponent<Image>();
-        item.m_infobox = Host.Placeholder.Make("InfoBox", go.transform, typeof(Image)).GetComponent<Image>();
-        item.m_infoText = Host.Placeholder.Make("InfoText", item.m_infobox.transform, typeof(Text)).GetComponent<Text>();
     }
 }

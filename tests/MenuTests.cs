@@ -2,14 +2,11 @@ using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
 /// The pause menu (jobs 15-18) as the player drives it: a new game started on the profile screen, Escape, and clicks
-/// on the menu's buttons. The host's Canvas_UI has an empty Windows folder, so the windows these jobs show are built
-/// into it, the way the prefab holds them, before the menu finds its windows.
+/// on the buttons of the menu's windows (the host's Canvas_UI holds them as the prefab does).
 /// </summary>
 public class MenuTests : IDisposable
 {
@@ -70,8 +67,8 @@ public class MenuTests : IDisposable
         Assert.Equal(!tutorial, MAUInfoMsg.TutorialEnabled);
         Assert.True(menu.MustSave);
 
-        menu.OnButtonBackPressed();
-        Assert.True(Engine.RunUntil(() => !menu.TransitionInProgress && !MAUSavedGamesManager.Instance.isSavingGame, 300));
+        Play("click MenuWindowManager/ButtonBack");
+        Assert.True(Engine.RunUntil(() => !MAUSavedGamesManager.Instance.isSavingGame, 300));
         Assert.Equal(MAUMenuWindowManager.Window.Main, menu.CurrentWindow);
         Assert.False(menu.MustSave);
         Assert.Equal(!tutorial, MAUSavedGamesManager.Instance.GetSlot(1).UserSettings.tutorialEnabled);
@@ -130,19 +127,14 @@ public class MenuTests : IDisposable
     }
 
     /// <summary>
-    /// Boots with the menu's windows in place, then starts a new game on slot 1 as the player does (the slot twice,
-    /// then "No" to the tutorial) and waits until its first game scene takes input.
+    /// Boots to the profile screen, then starts a new game on slot 1 as the player does (the slot twice, then "No" to
+    /// the tutorial) and waits until its first game scene takes input.
     /// </summary>
     private void StartNewGame()
     {
         Host.Boot.Setup(folder);
-        Resources.RegisterAsset("UI/CALVETIAMenuButtonController", ButtonController());
-        Resources.RegisterPrefab("UI/Menu/CheckBox", CheckBox);
-        SceneManager.LoadScene("KickStart");
-        Assert.True(Engine.RunUntil(() => MAUWorld.Instance != null && MAUWorld.Instance.UIController != null, 600));
+        Assert.True(Host.Boot.RunToProfileScreen());
         menu = MAUWorld.Instance.UIController.MenuWindowManager;
-        BuildWindows(menu.transform.Find("Windows"));
-        Assert.True(Engine.RunUntil(Host.Boot.ProfileScreenShown, 1800));
 
         Play("click Slot1");
         Play("click Slot1");
@@ -159,101 +151,5 @@ public class MenuTests : IDisposable
     {
         Host.Devices.Execute(line);
         Assert.True(Engine.RunUntil(() => !menu.TransitionInProgress, 300));
-    }
-
-    /// <summary>
-    /// The windows of these jobs, named after MAUMenuWindowManager.Window, with the buttons and sliders their classes
-    /// dereference. A button's click handler, serialized in the prefab, is added as a listener.
-    /// </summary>
-    private static void BuildWindows(Transform windows)
-    {
-        MAUMenuWindowMain main = Window<MAUMenuWindowMain>(windows, "Main");
-        MAUMenuButton settings = Button(main, "Settings");
-        settings.gameObject.AddComponent<MAUMenuButtonActionOpenMenu>().windowToOpen = MAUMenuWindowManager.Window.Settings;
-        MAUMenuButton audio = Button(main, "Audio");
-        audio.gameObject.AddComponent<MAUMenuButtonActionOpenMenu>().windowToOpen = MAUMenuWindowManager.Window.Audio;
-        Column(main, settings, audio);
-
-        MAUMenuWindowSettings options = Window<MAUMenuWindowSettings>(windows, "Settings");
-        options.previousWindow = MAUMenuWindowManager.Window.Main;
-        options.buttonTutorial = Button(options, "Tutorial", true);
-        options.buttonVPFocus = Button(options, "VPFocus", true);
-        options.buttonGamepadVibration = Button(options, "GamepadVibration", true);
-        Column(options, options.buttonTutorial, options.buttonVPFocus, options.buttonGamepadVibration);
-
-        MAUMenuWindowAudio sound = Window<MAUMenuWindowAudio>(windows, "Audio");
-        sound.previousWindow = MAUMenuWindowManager.Window.Main;
-        sound.audioTestAlpha = Child(sound.transform, "AudioTest").AddComponent<Image>();
-        sound.buttonPlay = Child(sound.transform, "ButtonPlay");
-        sound.buttonPause = Child(sound.transform, "ButtonPause");
-        sound.musicSlider = Slider(sound, "MusicSlider", sound.OnMusicValueChanged);
-        sound.effectsSlider = Slider(sound, "EffectsSlider", sound.OnEffectsValueChanged);
-        sound.voicesSlider = Slider(sound, "VoicesSlider", sound.OnVoicesValueChanged);
-        Column(sound, Button(sound, "ButtonMusic"), Button(sound, "ButtonEffects"), Button(sound, "ButtonVoices"));
-        Button(sound, "MusicPlus").AddOnClickListener(() => sound.IncrementSliderValue("ButtonMusic"));
-        Button(sound, "MusicMinus").AddOnClickListener(() => sound.DecrementSliderValue("ButtonMusic"));
-    }
-
-    private static GameObject Child(Transform parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.AddComponent<RectTransform>();
-        go.transform.SetParent(parent);
-        return go;
-    }
-
-    private static T Window<T>(Transform windows, string name) where T : MAUMenuWindow
-    {
-        return Child(windows, name).AddComponent<T>();
-    }
-
-    private static MAUMenuButton Button(MAUMenuWindow window, string name, bool checkBox = false)
-    {
-        MAUMenuButton button = Child(window.transform, name).AddComponent<MAUMenuButton>();
-        button.isCheckBox = checkBox;
-        return button;
-    }
-
-    private static MAUMenuSlider Slider(MAUMenuWindow window, string name, UnityEngine.Events.UnityAction<MAUMenuSlider> onValueChanged)
-    {
-        MAUMenuSlider slider = Child(window.transform, name).AddComponent<MAUMenuSlider>();
-        slider.fill = Child(slider.transform, "Fill").GetComponent<RectTransform>();
-        slider.onValueChanged.AddListener(onValueChanged);
-        return slider;
-    }
-
-    private static void Column(MAUMenuWindow window, params MAUMenuButton[] buttons)
-    {
-        window.focusableElements = new MAUMenuWindow.WindowFocusableElements
-        {
-            elementColumns = new[] { new MAUMenuWindow.WindowVerticalFocusableElements { elements = buttons } },
-        };
-    }
-
-    /// <summary>
-    /// UI/Menu/CheckBox: the box with its tick.
-    /// </summary>
-    private static void CheckBox(GameObject go)
-    {
-        go.AddComponent<RectTransform>();
-        go.AddComponent<MAUMenuCheckBox>().checkMark = Child(go.transform, "CheckMark");
-    }
-
-    /// <summary>
-    /// UI/CALVETIAMenuButtonController: one trigger and one state per button state, each state carrying
-    /// MAUMenuButtonFSM, reached from any state by its trigger; Unfocus is the entry state.
-    /// </summary>
-    private static RuntimeAnimatorController ButtonController()
-    {
-        RuntimeAnimatorController controller = new RuntimeAnimatorController();
-        MAUMenuElement.State[] states = { MAUMenuElement.State.Unfocus, MAUMenuElement.State.Focus, MAUMenuElement.State.Pressed, MAUMenuElement.State.Disabled };
-        foreach (MAUMenuElement.State state in states)
-        {
-            string name = state.ToString();
-            controller.parameters.Add(new AnimatorControllerParameter { name = name, type = AnimatorControllerParameterType.Trigger });
-            controller.states.Add(new RuntimeAnimatorController.State { name = name, behaviours = { new MAUMenuButtonFSM { state = state } } });
-            controller.transitions.Add(new RuntimeAnimatorController.Transition { to = name, parameter = name });
-        }
-        return controller;
     }
 }

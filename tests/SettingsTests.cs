@@ -94,8 +94,6 @@ public class SettingsTests
     {
         Setup();
         Assert.True(Host.Boot.RunToProfileScreen());
-        // The component that polls the screen size, as it sits on the persistent world.
-        MAUWorld.Instance.gameObject.AddComponent<MAUResolutionManager>();
         List<object[]> changes = new List<object[]>();
         MAUMessaging.AddListener(GameEvent.ResolutionChange, (e, p) => { changes.Add(p); return false; });
         MAUUIController ui = MAUWorld.Instance.UIController;

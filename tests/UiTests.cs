@@ -10,7 +10,6 @@ public class UiTests
         TestGame.BootToProfileScreen();
         // Pointer focus needs the mouse mode (touch has no hover), as on a desktop once the gamepad is unplugged.
         MAUMessaging.Send(GameEvent.InputModeChange, MAUInputMode.Mouse);
-        Resources.RegisterAsset("UI/CALVETIAMenuButtonController", MenuButtonController());
         GameObject go = new GameObject("Play");
         go.AddComponent<RectTransform>();
         MAUMenuButton button = go.AddComponent<MAUMenuButton>();
@@ -35,25 +34,5 @@ public class UiTests
         Engine.Step();
         Assert.Equal(1, clicks);
         Assert.Equal(MAUMenuElement.State.Focus, button.CurrentState);
-    }
-
-    /// <summary>
-    /// The menu buttons' animator controller: one trigger and one state per button state, each state
-    /// carrying MAUMenuButtonFSM, reached from any other state by its trigger.
-    /// </summary>
-    private static RuntimeAnimatorController MenuButtonController()
-    {
-        RuntimeAnimatorController controller = new RuntimeAnimatorController();
-        MAUMenuElement.State[] states = { MAUMenuElement.State.Unfocus, MAUMenuElement.State.Focus, MAUMenuElement.State.Pressed, MAUMenuElement.State.Disabled };
-        foreach (MAUMenuElement.State state in states)
-        {
-            string name = state.ToString();
-            MAUMenuButtonFSM fsm = new MAUMenuButtonFSM();
-            fsm.state = state;
-            controller.parameters.Add(new AnimatorControllerParameter { name = name, type = AnimatorControllerParameterType.Trigger });
-            controller.states.Add(new RuntimeAnimatorController.State { name = name, behaviours = { fsm } });
-            controller.transitions.Add(new RuntimeAnimatorController.Transition { to = name, parameter = name });
-        }
-        return controller;
     }
 }
