@@ -164,6 +164,15 @@ namespace Host
             {
                 return;
             }
+            // A curve the code evaluates: a blank one runs straight from 0 to 1 (an empty curve would hold everything at 0).
+            if (type == typeof(AnimationCurve))
+            {
+                if (!(field.GetValue(owner) is AnimationCurve curve) || curve.length == 0)
+                {
+                    field.SetValue(owner, AnimationCurve.Linear(0f, 0f, 1f, 1f));
+                }
+                return;
+            }
             if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
             {
                 Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];

@@ -46,6 +46,20 @@ public class TweenTests
         AssertColor(Color.clear, veil.meshRendererFade.sharedMaterial.color);
     }
 
+    [Fact]
+    public void FocusedProfileSlotGrowsToItsSelectedSizeThenItsTweenCallsBack()
+    {
+        TestGame.BootToProfileScreen();
+        MAUProfileButton slot = MAUMain.Instance.m_buttonSlots[0];
+        Assert.False(MAUMain.Instance.m_fade.raycastTarget);
+
+        // The focus tween's onFinished (EventDelegate, one shot) hands the slot on to MAUMain.OnFocusedSlot.
+        TestGame.Play("click Slot1");
+        Assert.True(Engine.RunUntil(() => MAUMain.Instance.m_fade.raycastTarget, 30));
+        Assert.Equal(slot.m_buttonSelected, ((RectTransform)slot.transform).sizeDelta);
+        Assert.Empty(slot.GetComponent<TweenScale>().onFinished);
+    }
+
     private static void AssertColor(Color expected, Color actual)
     {
         Assert.Equal(expected.r, actual.r, 3);
