@@ -21,7 +21,14 @@ public class MenuTests : IDisposable
     {
         if (Directory.Exists(folder))
         {
-            Directory.Delete(folder, true);
+            try
+            {
+                Directory.Delete(folder, true);
+            }
+            catch (IOException)
+            {
+                // A save thread may still be writing there: the temp folder stays.
+            }
         }
     }
 
@@ -68,9 +75,9 @@ public class MenuTests : IDisposable
         Assert.True(menu.MustSave);
 
         Play("click MenuWindowManager/ButtonBack");
-        Assert.True(Engine.RunUntil(() => !MAUSavedGamesManager.Instance.isSavingGame, 300));
-        Assert.Equal(MAUMenuWindowManager.Window.Main, menu.CurrentWindow);
-        Assert.False(menu.MustSave);
+        // The save runs on worker threads: wait for its end state, not for a moment between frames.
+        Assert.True(Engine.RunUntil(() => menu.CurrentWindow == MAUMenuWindowManager.Window.Main && !menu.MustSave
+            && !MAUSavedGamesManager.Instance.isSavingGame, 300));
         Assert.Equal(!tutorial, MAUSavedGamesManager.Instance.GetSlot(1).UserSettings.tutorialEnabled);
     }
 

@@ -22,7 +22,14 @@ public class ViewportTests : IDisposable
     {
         if (Directory.Exists(folder))
         {
-            Directory.Delete(folder, true);
+            try
+            {
+                Directory.Delete(folder, true);
+            }
+            catch (IOException)
+            {
+                // A save thread may still be writing there: the temp folder stays.
+            }
         }
     }
 
