@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -8,29 +7,13 @@ using Xunit;
 /// The pause menu (jobs 15-18) as the player drives it: a new game started on the profile screen, Escape, and clicks
 /// on the buttons of the menu's windows (the host's Canvas_UI holds them as the prefab does).
 /// </summary>
-public class MenuTests : IDisposable
+public class MenuTests
 {
     private const string Main = "Windows/Main/";
     private const string Settings = "Windows/Settings/";
     private const string Audio = "Windows/Audio/";
 
-    private readonly string folder = Path.Combine(Path.GetTempPath(), "mau-t3-" + Guid.NewGuid().ToString("N"));
     private MAUMenuWindowManager menu;
-
-    public void Dispose()
-    {
-        if (Directory.Exists(folder))
-        {
-            try
-            {
-                Directory.Delete(folder, true);
-            }
-            catch (IOException)
-            {
-                // A save thread may still be writing there: the temp folder stays.
-            }
-        }
-    }
 
     [Fact]
     public void EscapeOpensThePauseMenuAndEscapeClosesIt()
@@ -139,7 +122,7 @@ public class MenuTests : IDisposable
     /// </summary>
     private void StartNewGame()
     {
-        Host.Boot.Setup(folder);
+        TestGame.Setup();
         Assert.True(Host.Boot.RunToProfileScreen());
         menu = MAUWorld.Instance.UIController.MenuWindowManager;
 

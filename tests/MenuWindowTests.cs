@@ -23,17 +23,6 @@ public class MenuWindowTests : IDisposable
     public void Dispose()
     {
         MediaPlayer.PlaceholderDuration = videoLength;
-        if (folder != null && Directory.Exists(Path.GetDirectoryName(folder)))
-        {
-            try
-            {
-                Directory.Delete(Path.GetDirectoryName(folder), true);
-            }
-            catch (IOException)
-            {
-                // A save thread may still be writing there: the temp folder stays.
-            }
-        }
     }
 
     [Fact]

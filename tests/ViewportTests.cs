@@ -11,27 +11,11 @@ using Xunit;
 /// Close-up viewports (job 36), full-screen videos (job 53) and skipping them (job 54), driven after the host's boot
 /// through the game's script lines, MAUSL calls and the player's keys.
 /// </summary>
-public class ViewportTests : IDisposable
+public class ViewportTests
 {
     private const string Scene = "A90_Viewports";
     private const string Video = "VX_LorvevikIntro";
 
-    private readonly string folder = Path.Combine(Path.GetTempPath(), "mau-t3-" + Guid.NewGuid().ToString("N"));
-
-    public void Dispose()
-    {
-        if (Directory.Exists(folder))
-        {
-            try
-            {
-                Directory.Delete(folder, true);
-            }
-            catch (IOException)
-            {
-                // A save thread may still be writing there: the temp folder stays.
-            }
-        }
-    }
 
     [Fact]
     public void ScriptLinesOpenAndCloseASceneViewport()
@@ -111,7 +95,7 @@ public class ViewportTests : IDisposable
     [Fact]
     public void AnyKeySkipsTheIntroVideoAndCountsTheSkip()
     {
-        Host.Boot.Setup(folder);
+        TestGame.Setup();
         SceneManager.LoadScene("KickStart");
         MAUViewportVideo intro = null;
         Assert.True(Engine.RunUntil(() => (intro = MAUViewportManager.Instance?.CurrentViewport as MAUViewportVideo) != null && intro.VideoState == VideoState.Playing, 900));
@@ -157,7 +141,7 @@ public class ViewportTests : IDisposable
     /// </summary>
     private void BootIntoScene()
     {
-        Host.Boot.Setup(folder);
+        TestGame.Setup();
         Action<string> blank = SceneManager.DefaultSceneBuilder;
         SceneManager.RegisterScene(Scene, () =>
         {
