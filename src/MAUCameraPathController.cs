@@ -1,15 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Keeps the Camera Path animator that drives the camera; ChangePath switches to another path.
+/// Switches the Camera Path animator that drives the camera. Nothing reads the current path back,
+/// so ChangePath only reports the switch.
 /// </summary>
 public class MAUCameraPathController : MonoBehaviour
 {
-    private CameraPathAnimator m_CurrentPath = null;
-
     public void ChangePath(CameraPathAnimator _path)
     {
-        m_CurrentPath = _path;
         Debug.Log("[MAUCameraPathController] Current path = " + (_path != null ? _path.name : "none"));
     }
 }

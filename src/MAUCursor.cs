@@ -122,7 +122,6 @@ public class MAUCursor : MonoBehaviour
     /// </summary>
     public bool HighlightWhenShowingItems
     {
-        get { return m_highlightWhenShowingItems; }
         set { m_highlightWhenShowingItems = value; }
     }
 

@@ -55,22 +55,8 @@ public class MAUFpsCounter : MonoBehaviour
 
         float fps = 1.0f / deltaTime;
 
-        if (m_frames == 0)
-        {
-            m_minFPS = fps;
-            m_maxFPS = fps;
-        }
-        else
-        {
-            if (fps < m_minFPS)
-            {
-                m_minFPS = fps;
-            }
-            if (fps > m_maxFPS)
-            {
-                m_maxFPS = fps;
-            }
-        }
+        m_minFPS = (m_frames == 0) ? fps : Mathf.Min(m_minFPS, fps);
+        m_maxFPS = (m_frames == 0) ? fps : Mathf.Max(m_maxFPS, fps);
 
         m_frames++;
         m_time += deltaTime;
@@ -96,23 +82,15 @@ public class MAUFpsCounter : MonoBehaviour
         Color background = Color.black;
         Color bar = Color.green;
 
-        int x = 0;
-        foreach (float fps in m_history)
+        // Columns without a frame yet stay background.
+        float[] history = m_history.ToArray();
+        for (int x = 0; x < width; x++)
         {
-            int top = Mathf.RoundToInt(Mathf.Clamp01(fps / graphMaxFPS) * (height - 1));
+            int top = (x < history.Length) ? Mathf.RoundToInt(Mathf.Clamp01(history[x] / graphMaxFPS) * (height - 1)) : -1;
 
             for (int y = 0; y < height; y++)
             {
                 texture.SetPixel(x, y, y <= top ? bar : background);
-            }
-            x++;
-        }
-
-        for (; x < width; x++)
-        {
-            for (int y = 0; y < height; y++)
-            {
-                texture.SetPixel(x, y, background);
             }
         }
 

@@ -34,9 +34,9 @@ public interface MAUIViewport
     bool Overlap { get; }
     bool AvoidAutoclose { get; set; }
     bool AlwaysShowInventory { get; set; }
-    Vector3 HotspotPosition { get; set; }
+    Vector3 HotspotPosition { set; }
     MAUVideoPlayer OverlapedVideo { get; set; }
 
     void SetScreenPosition(int _iX, int _iY);
-    void RefindSubhotspots(bool includeInactive = false);
+    void RefindSubhotspots(bool includeInactive);
 }

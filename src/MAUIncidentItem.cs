@@ -18,15 +18,8 @@ public class MAUIncidentItem : MAUIncidentObject
     }
 
     /// <summary>
-    /// No fields of its own; the base class copies all the state.
+    /// No fields of its own: the base Clone copies all the state into this new instance.
     /// </summary>
-    public override MAUIncidentObject Clone()
-    {
-        MAUIncidentItem _clone = (MAUIncidentItem)base.Clone();
-
-        return _clone;
-    }
-
     protected override MAUIncidentObject CreateInstanceForClone()
     {
         return new MAUIncidentItem();

@@ -19,13 +19,6 @@ public class MAUKeyFrame
     {
         public string layerName;
         public float weight;
-
-        public Expression() {}
-        public Expression(string layerName, float weight)
-        {
-            this.layerName = layerName;
-            this.weight = weight;
-        }
     }
 
     public string character;
@@ -38,8 +31,6 @@ public class MAUKeyFrame
     public AnimationCurve curve;
 
     public Expression[] expressions;
-
-    public MAUKeyFrame() {}
 
     /// <summary>
     /// The expression for an Animator layer, or null when this keyframe leaves the layer out.

@@ -17,7 +17,6 @@ public class MAUMenuCheck : MonoBehaviour
     private RectTransform rectTransform;
     private Transform homeParent;
     private Vector3 initialScale = Vector3.one;
-    private MAUMenuButton parentButton;
     private bool initialized;
 
     #endregion
@@ -55,8 +54,6 @@ public class MAUMenuCheck : MonoBehaviour
         {
             Initialize();
         }
-
-        this.parentButton = button;
 
         if (button == null)
         {

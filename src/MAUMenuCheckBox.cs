@@ -49,8 +49,6 @@ public class MAUMenuCheckBox : MonoBehaviour
     /// </summary>
     public bool EnabledCheckbox
     {
-        get { return enabledCheckbox; }
-
         set
         {
             enabledCheckbox = value;

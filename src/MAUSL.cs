@@ -591,7 +591,7 @@ public static class MAUSL
     /// Opens the viewport and ends when its open animation has ended. For a video viewport,
     /// _bAutoClose says whether it closes itself when the video ends.
     /// </summary>
-    public static IEnumerator OpenViewport_Coroutine(string _strViewport, bool _bInstant = false, bool _bFromCenter = false, bool _bAnimated = true, bool _bAutoClose = false)
+    public static IEnumerator OpenViewport_Coroutine(string _strViewport, bool _bInstant, bool _bFromCenter, bool _bAnimated, bool _bAutoClose = false)
     {
         MAUIViewport viewport = OpenViewport(_strViewport, _bInstant, _bFromCenter, _bAnimated);
         if (viewport == null)
@@ -605,17 +605,14 @@ public static class MAUSL
             ((MAUViewportVideo)viewport).m_AutoClose = _bAutoClose;
         }
 
-        while (!IsGone(viewport) && viewport.State != UIElementState.Visible)
-        {
-            yield return null;
-        }
+        yield return WaitForState(viewport, UIElementState.Visible);
     }
 
     /// <summary>
     /// Opens a video viewport and ends when its video ends. Unless _bAutoClose is set, the viewport
     /// stays open on the last frame for the caller to close.
     /// </summary>
-    public static IEnumerator OpenVideoViewport_Coroutine(string _strViewport, bool _bInstant = false, bool _bFromCenter = false, bool _bAnimated = true, bool _bAutoClose = false)
+    public static IEnumerator OpenVideoViewport_Coroutine(string _strViewport, bool _bInstant, bool _bFromCenter, bool _bAnimated, bool _bAutoClose = false)
     {
         MAUViewportVideo video = OpenViewport(_strViewport, _bInstant, _bFromCenter, _bAnimated) as MAUViewportVideo;
         if (video == null)
@@ -654,10 +651,7 @@ public static class MAUSL
 
         foreach (MAUIViewport viewport in vClosing)
         {
-            while (!IsGone(viewport) && viewport.State != UIElementState.Hidden)
-            {
-                yield return null;
-            }
+            yield return WaitForState(viewport, UIElementState.Hidden);
         }
     }
 
@@ -682,19 +676,19 @@ public static class MAUSL
         }
 
         MAUViewportManager.Instance.CloseCurrentViewport();
-        while (!IsGone(viewport) && viewport.State != UIElementState.Hidden)
-        {
-            yield return null;
-        }
+        yield return WaitForState(viewport, UIElementState.Hidden);
     }
 
     /// <summary>
-    /// Whether the viewport's object has been destroyed (a full screen video viewport is destroyed
-    /// when it closes).
+    /// Ends when the viewport is in that state, or when its object has been destroyed (a full
+    /// screen video viewport is destroyed when it closes).
     /// </summary>
-    private static bool IsGone(MAUIViewport _viewport)
+    private static IEnumerator WaitForState(MAUIViewport _viewport, UIElementState _state)
     {
-        return (_viewport as Object) == null;
+        while ((_viewport as Object) != null && _viewport.State != _state)
+        {
+            yield return null;
+        }
     }
 
     #endregion
@@ -777,7 +771,7 @@ public static class MAUSL
     /// say where the subtitle rows, the timed events and the audio come from (empty: the video).
     /// Returns null when the video cannot be loaded.
     /// </summary>
-    public static MAUViewportVideo ShowVideoFullScreen(string _strVideo, MAUViewportVideo.OnVideoEnds _onVideoEnds = null, string _strRowsFromHotspot = "", string _strEventsFrom = "", string _strAudioFromHotspot = "")
+    public static MAUViewportVideo ShowVideoFullScreen(string _strVideo, MAUViewportVideo.OnVideoEnds _onVideoEnds, string _strRowsFromHotspot = "", string _strEventsFrom = "", string _strAudioFromHotspot = "")
     {
         MAUViewportVideo video = MAUWorld.Instance.ShowVideoFullScreenFromMAUSL(_strVideo, _strRowsFromHotspot, _strEventsFrom, _strAudioFromHotspot);
         if (video != null)
@@ -793,18 +787,7 @@ public static class MAUSL
     /// </summary>
     public static IEnumerator ShowVideoFullScreen_Coroutine(string _strVideo, bool _bAllowSkip = true, string _strRowsFromHotspot = "", string _strEventsFrom = "", string _strAudioFromHotspot = "")
     {
-        bool bEnded = false;
-        MAUViewportVideo video = ShowVideoFullScreen(_strVideo, () => bEnded = true, _strRowsFromHotspot, _strEventsFrom, _strAudioFromHotspot);
-        if (video == null)
-        {
-            yield break;
-        }
-
-        video.AllowSkip = _bAllowSkip;
-        while (!bEnded && video != null && video.VideoState != VideoState.End)
-        {
-            yield return null;
-        }
+        return PlayVideoFullScreen(_strVideo, _bAllowSkip, false, _strRowsFromHotspot, _strEventsFrom, _strAudioFromHotspot);
     }
 
     /// <summary>
@@ -814,6 +797,15 @@ public static class MAUSL
     /// </summary>
     public static IEnumerator ShowVideoFullScreenConv_Coroutine(string _strVideo, bool _bAllowSkip, string _strRowsFromHotspot = "", string _strEventsFrom = "", string _strAudioFromHotspot = "")
     {
+        return PlayVideoFullScreen(_strVideo, _bAllowSkip, true, _strRowsFromHotspot, _strEventsFrom, _strAudioFromHotspot);
+    }
+
+    /// <summary>
+    /// Ends when the full screen video ends; with _bKeepOpen the viewport stays open on the last
+    /// frame.
+    /// </summary>
+    private static IEnumerator PlayVideoFullScreen(string _strVideo, bool _bAllowSkip, bool _bKeepOpen, string _strRowsFromHotspot, string _strEventsFrom, string _strAudioFromHotspot)
+    {
         bool bEnded = false;
         MAUViewportVideo video = ShowVideoFullScreen(_strVideo, () => bEnded = true, _strRowsFromHotspot, _strEventsFrom, _strAudioFromHotspot);
         if (video == null)
@@ -821,8 +813,11 @@ public static class MAUSL
             yield break;
         }
 
-        video.m_AutoClose = false;
-        video.AvoidAutoclose = true;
+        if (_bKeepOpen)
+        {
+            video.m_AutoClose = false;
+            video.AvoidAutoclose = true;
+        }
         video.AllowSkip = _bAllowSkip;
         while (!bEnded && video != null && video.VideoState != VideoState.End)
         {
@@ -890,7 +885,7 @@ public static class MAUSL
     /// With _bCache the object is cached first, so that EnableGameObject finds it again once it is
     /// inactive.
     /// </summary>
-    public static void DisableGameObject(string _strGameObject, bool _bCache = false)
+    public static void DisableGameObject(string _strGameObject, bool _bCache)
     {
         if (_bCache)
         {

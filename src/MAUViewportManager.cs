@@ -132,7 +132,6 @@ public class MAUViewportManager : MonoBehaviour
     /// </summary>
     public bool UIButtonsLocked
     {
-        get { return m_UIButtonsLocked; }
         set
         {
             m_UIButtonsLocked = value;
@@ -299,7 +298,7 @@ public class MAUViewportManager : MonoBehaviour
     /// <summary>
     /// Opens a registered viewport by name. Returns it, or null when no viewport has that name.
     /// </summary>
-    public MAUIViewport OpenViewport(string _strName, bool _bInstant, bool _bFromCenter, bool _bAnimate = true)
+    public MAUIViewport OpenViewport(string _strName, bool _bInstant, bool _bFromCenter, bool _bAnimate)
     {
         MAUIViewport viewport = FindViewport(_strName);
         if (viewport == null)
@@ -338,7 +337,8 @@ public class MAUViewportManager : MonoBehaviour
         if (m_OpenedViewports.ContainsKey(_viewport) && !viewport3D.IsClosingViewport &&
             (_viewport.State == UIElementState.Showing || _viewport.State == UIElementState.Visible))
         {
-            SetCurrentOpened(_viewport);
+            AddOpened(_viewport);
+            m_CurrentViewport = _viewport;
             return;
         }
 
@@ -437,13 +437,12 @@ public class MAUViewportManager : MonoBehaviour
         {
             return;
         }
-        if (!IsAlive(_viewport))
-        {
-            RemoveOpened(_viewport);
-            return;
-        }
 
         RemoveOpened(_viewport);
+        if (!IsAlive(_viewport))
+        {
+            return;
+        }
 
         MAUViewport3D viewport3D = _viewport as MAUViewport3D;
         if (viewport3D == null)
@@ -817,12 +816,6 @@ public class MAUViewportManager : MonoBehaviour
         }
         m_OpenedViewports.Add(_viewport, m_OpenCounter++);
         m_OpenTimes[_viewport] = Time.time;
-    }
-
-    private void SetCurrentOpened(MAUIViewport _viewport)
-    {
-        AddOpened(_viewport);
-        m_CurrentViewport = _viewport;
     }
 
     /// <summary>

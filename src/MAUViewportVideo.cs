@@ -60,7 +60,6 @@ public class MAUViewportVideo : MAUViewport3D
     /// </summary>
     public float CameraDepth
     {
-        get { return m_CameraDepth; }
         set
         {
             m_CameraDepth = value;

@@ -93,17 +93,12 @@ public abstract class Tweener : MonoBehaviour
             return;
         }
 
-        m_Factor += (duration > 0.0f) ? deltaTime / duration : 1.0f;
+        m_Factor = Mathf.Min(1.0f, m_Factor + ((duration > 0.0f) ? deltaTime / duration : 1.0f));
+        Sample(m_Factor);
 
         if (m_Factor >= 1.0f)
         {
-            m_Factor = 1.0f;
-            Sample(1.0f);
             Finish();
-        }
-        else
-        {
-            Sample(m_Factor);
         }
     }
 

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         [SerializeField] private float m_Length = 1f;
 
-        public AnimationClip() { }
-
         public float length { get { return m_Length; } set { m_Length = value; } }
     }
 }

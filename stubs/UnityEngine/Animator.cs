@@ -132,10 +132,7 @@ namespace UnityEngine
         }
 
         public void Play(string stateName) { Play(StringToHash(stateName), -1, float.NegativeInfinity); }
-        public void Play(string stateName, int layer) { Play(StringToHash(stateName), layer, float.NegativeInfinity); }
         public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime); }
-        public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity); }
-        public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, float.NegativeInfinity); }
 
         // A normalizedTime of -Infinity keeps the state running if it is already the current one, else starts it at 0.
         public void Play(int stateNameHash, int layer, float normalizedTime)
@@ -164,7 +161,6 @@ namespace UnityEngine
             SetState(layer, decl, full, shortHash, normalizedTime);
         }
 
-        public void CrossFade(string stateName, float normalizedTransitionDuration) { CrossFade(StringToHash(stateName), normalizedTransitionDuration, -1); }
 
         // The stand-in does not blend: the state changes at once.
         public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
@@ -224,7 +220,7 @@ namespace UnityEngine
         private AnimatorStateInfo Info(LayerState l)
         {
             State s = l.state;
-            return new AnimatorStateInfo(l.fullHash, l.shortHash, l.normalizedTime, s != null ? s.length : 1f, s != null ? s.speed : 1f, s != null && s.loop);
+            return new AnimatorStateInfo(l.fullHash, l.shortHash, l.normalizedTime);
         }
 
         private static long LayerKey(int layer, int hash) { return ((long)layer << 32) | (uint)hash; }

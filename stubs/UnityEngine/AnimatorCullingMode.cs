@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine: AnimatorCullingMode.
 namespace UnityEngine
 {
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
+    public enum AnimatorCullingMode { AlwaysAnimate = 0 }
 }

@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine: AnimatorUpdateMode.
 namespace UnityEngine
 {
-    public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
+    public enum AnimatorUpdateMode { Normal = 0 }
 }

@@ -5,15 +5,6 @@ namespace UnityEngine
     {
         [SerializeField] private float m_Length = 1f;
 
-        public AudioClip() { }
-
-        // Stand-in only.
-        public AudioClip(string name, float length)
-        {
-            this.name = name;
-            m_Length = length;
-        }
-
         public float length { get { return m_Length; } set { m_Length = value; } }
     }
 }

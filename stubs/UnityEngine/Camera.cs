@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         [SerializeField] private Rect m_NormalizedViewPortRect = new Rect(0f, 0f, 1f, 1f);
         [SerializeField] private float m_Depth;
-        [SerializeField] private bool m_Orthographic;
         [SerializeField] private float m_OrthographicSize = 5f;
         [SerializeField] private float m_FieldOfView = 60f;
         [SerializeField] private Color m_BackgroundColor = new Color(49f / 255f, 77f / 255f, 121f / 255f, 5f / 255f);
@@ -57,9 +56,7 @@ namespace UnityEngine
         }
 
         public float depth { get { return m_Depth; } set { m_Depth = value; } }
-        public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-        public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
         public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
         public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
         public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
@@ -73,7 +70,7 @@ namespace UnityEngine
             Transform t = transform;
             Vector3 d = position - t.position;
             float x = Dot(d, t.right), y = Dot(d, t.up), z = Dot(d, t.forward);
-            float halfHeight = m_Orthographic ? m_OrthographicSize : System.MathF.Abs(z) * System.MathF.Tan(m_FieldOfView * 0.5f * System.MathF.PI / 180f);
+            float halfHeight = System.MathF.Abs(z) * System.MathF.Tan(m_FieldOfView * 0.5f * System.MathF.PI / 180f);
             if (halfHeight <= 0f) halfHeight = 1e-6f;
             float halfWidth = halfHeight * aspect;
             Rect r = pixelRect;

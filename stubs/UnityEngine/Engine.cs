@@ -170,20 +170,6 @@ namespace UnityEngine
             return condition();
         }
 
-        // Sends OnApplicationFocus(hasFocus) to the scripts of the active objects, as when the player window
-        // gains or loses focus.
-        public static void SetApplicationFocus(bool hasFocus)
-        {
-            foreach (Component c in ActiveComponents())
-            {
-                MethodInfo method = Messages.For(c.GetType()).OnApplicationFocus;
-                if (method != null)
-                {
-                    Messages.Invoke(c, method, new object[] { hasFocus });
-                }
-            }
-        }
-
         #endregion
 
         #region Threads, deferral and assets
@@ -886,10 +872,15 @@ namespace UnityEngine
 
         internal static void SendLevelWasLoaded(int buildIndex)
         {
-            object[] args = { buildIndex };
+            Broadcast(m => m.OnLevelWasLoaded, new object[] { buildIndex });
+        }
+
+        // Sends a message to the scripts of the active objects (those destroyed on the way get nothing).
+        private static void Broadcast(Func<Messages.Set, MethodInfo> message, object[] args = null)
+        {
             foreach (Component c in new List<Component>(ActiveComponents()))
             {
-                MethodInfo method = Messages.For(c.GetType()).OnLevelWasLoaded;
+                MethodInfo method = message(Messages.For(c.GetType()));
                 if (method != null && !c.m_Destroyed)
                 {
                     Send(c, method, args);
@@ -904,14 +895,7 @@ namespace UnityEngine
                 return;
             }
             QuitRequested = true;
-            foreach (Component c in new List<Component>(ActiveComponents()))
-            {
-                MethodInfo method = Messages.For(c.GetType()).OnApplicationQuit;
-                if (method != null && !c.m_Destroyed)
-                {
-                    Send(c, method);
-                }
-            }
+            Broadcast(m => m.OnApplicationQuit);
         }
 
         #endregion

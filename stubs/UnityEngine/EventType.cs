@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine: EventType (of the immediate-mode GUI).
 namespace UnityEngine
 {
-    public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8 }
+    public enum EventType { Repaint = 7 }
 }

@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine: FilterMode.
 namespace UnityEngine
 {
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+    public enum FilterMode { Point = 0, Bilinear = 1 }
 }

@@ -3,7 +3,5 @@ namespace UnityEngine
 {
     public sealed class Font : Object
     {
-        public Font() { }
-        public Font(string name) { this.name = name; }
     }
 }

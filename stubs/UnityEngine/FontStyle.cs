@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine: FontStyle.
 namespace UnityEngine
 {
-    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+    public enum FontStyle { Normal = 0 }
 }

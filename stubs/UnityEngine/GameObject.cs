@@ -146,16 +146,10 @@ namespace UnityEngine
             {
                 foreach (RequireComponent require in type.GetCustomAttributes<RequireComponent>(true))
                 {
-                    foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                    Type required = require.m_Type0;
+                    if (required != null && GetComponent(required) == null && (required == typeof(RectTransform) || !required.IsAbstract))
                     {
-                        if (required == null || GetComponent(required) != null)
-                        {
-                            continue;
-                        }
-                        if (required == typeof(RectTransform) || !required.IsAbstract)
-                        {
-                            AddComponentInternal(required);
-                        }
+                        AddComponentInternal(required);
                     }
                 }
                 Component component = (Component)Activator.CreateInstance(type, true);

@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine: HorizontalWrapMode.
 namespace UnityEngine
 {
-    public enum HorizontalWrapMode { Wrap, Overflow }
+    public enum HorizontalWrapMode { Wrap }
 }

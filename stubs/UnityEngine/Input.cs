@@ -31,7 +31,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Keys.Contains(key) && !s_PrevKeys.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => !s_Keys.Contains(key) && s_PrevKeys.Contains(key);
         public static bool GetMouseButton(int button) => s_Mouse.Contains(button);
         public static bool GetMouseButtonDown(int button) => s_Mouse.Contains(button) && !s_PrevMouse.Contains(button);
         public static bool GetMouseButtonUp(int button) => !s_Mouse.Contains(button) && s_PrevMouse.Contains(button);
@@ -39,27 +38,9 @@ namespace UnityEngine
         public static bool GetButtonDown(string buttonName) => s_Buttons.Contains(buttonName) && !s_PrevButtons.Contains(buttonName);
         public static bool GetButtonUp(string buttonName) => !s_Buttons.Contains(buttonName) && s_PrevButtons.Contains(buttonName);
         public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out float value) ? value : 0f;
-        public static float GetAxisRaw(string axisName) => s_Axes.TryGetValue(axisName, out float value) ? value : 0f;
+        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 
-        public static bool anyKeyDown
-        {
-            get
-            {
-                foreach (KeyCode key in s_Keys)
-                {
-                    if (!s_PrevKeys.Contains(key)) return true;
-                }
-                foreach (int button in s_Mouse)
-                {
-                    if (!s_PrevMouse.Contains(button)) return true;
-                }
-                foreach (string button in s_Buttons)
-                {
-                    if (!s_PrevButtons.Contains(button)) return true;
-                }
-                return false;
-            }
-        }
+        public static bool anyKeyDown => !s_Keys.IsSubsetOf(s_PrevKeys) || !s_Mouse.IsSubsetOf(s_PrevMouse) || !s_Buttons.IsSubsetOf(s_PrevButtons);
 
         public static Vector3 mousePosition => s_MousePosition;
         public static Touch[] touches => (Touch[])s_Touches.Clone();
@@ -69,18 +50,20 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            (s_PrevKeys, s_Keys) = (s_Keys, s_PrevKeys);
-            s_Keys.Clear();
-            s_Keys.UnionWith(s_KeysSet);
-            (s_PrevMouse, s_Mouse) = (s_Mouse, s_PrevMouse);
-            s_Mouse.Clear();
-            s_Mouse.UnionWith(s_MouseSet);
-            (s_PrevButtons, s_Buttons) = (s_Buttons, s_PrevButtons);
-            s_Buttons.Clear();
-            s_Buttons.UnionWith(s_ButtonsSet);
+            Take(ref s_Keys, ref s_PrevKeys, s_KeysSet);
+            Take(ref s_Mouse, ref s_PrevMouse, s_MouseSet);
+            Take(ref s_Buttons, ref s_PrevButtons, s_ButtonsSet);
             s_Axes = new Dictionary<string, float>(s_AxesSet);
             s_MousePosition = s_MouseSetPosition;
             s_Touches = s_TouchesSet;
+        }
+
+        // This frame's state becomes the previous one; the state set by the host becomes this frame's.
+        private static void Take<T>(ref HashSet<T> now, ref HashSet<T> prev, HashSet<T> set)
+        {
+            (prev, now) = (now, prev);
+            now.Clear();
+            now.UnionWith(set);
         }
 
         internal static void ResetDefaults()

@@ -11,7 +11,6 @@ namespace UnityEngine
         private float m_InTangent;
         private float m_OutTangent;
 
-        public Keyframe(float time, float value) { m_Time = time; m_Value = value; m_InTangent = 0f; m_OutTangent = 0f; }
         public Keyframe(float time, float value, float inTangent, float outTangent) { m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent; }
 
         public float time { get => m_Time; set => m_Time = value; }

@@ -9,7 +9,6 @@ namespace UnityEngine
         private static readonly int s_Color = Shader.PropertyToID("_Color");
         private static readonly int s_MainTex = Shader.PropertyToID("_MainTex");
 
-        [SerializeField] private Shader m_Shader;
         private Dictionary<int, float> m_Floats;
         private Dictionary<int, Color> m_Colors;
         private Dictionary<int, Texture> m_Textures;
@@ -17,20 +16,16 @@ namespace UnityEngine
 
         public Material() { }
 
-        public Material(Shader shader) { m_Shader = shader; }
-
         public Material(Material source)
         {
             if (source == null) return;
             name = source.name;
-            m_Shader = source.m_Shader;
             if (source.m_Floats != null) m_Floats = new Dictionary<int, float>(source.m_Floats);
             if (source.m_Colors != null) m_Colors = new Dictionary<int, Color>(source.m_Colors);
             if (source.m_Textures != null) m_Textures = new Dictionary<int, Texture>(source.m_Textures);
             if (source.m_Keywords != null) m_Keywords = new List<string>(source.m_Keywords);
         }
 
-        public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
         public Color color { get { return GetColor(s_Color); } set { SetColor(s_Color, value); } }
         public Texture mainTexture { get { return GetTexture(s_MainTex); } set { SetTexture(s_MainTex, value); } }
 
@@ -51,7 +46,6 @@ namespace UnityEngine
 
         public void SetTexture(string name, Texture value) { SetTexture(Shader.PropertyToID(name), value); }
         public void SetTexture(int nameID, Texture value) { (m_Textures ??= new Dictionary<int, Texture>())[nameID] = value; }
-        public Texture GetTexture(string name) { return GetTexture(Shader.PropertyToID(name)); }
         public Texture GetTexture(int nameID) { return m_Textures != null && m_Textures.TryGetValue(nameID, out Texture t) ? t : null; }
 
         public void EnableKeyword(string keyword)
@@ -59,7 +53,5 @@ namespace UnityEngine
             m_Keywords ??= new List<string>();
             if (!m_Keywords.Contains(keyword)) m_Keywords.Add(keyword);
         }
-        public void DisableKeyword(string keyword) { m_Keywords?.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return m_Keywords != null && m_Keywords.Contains(keyword); }
     }
 }

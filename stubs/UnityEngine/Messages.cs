@@ -11,7 +11,7 @@ namespace UnityEngine
         internal sealed class Set
         {
             internal MethodInfo Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnGUI, OnDisable, OnDestroy;
-            internal MethodInfo OnLevelWasLoaded, OnApplicationFocus, OnApplicationQuit;
+            internal MethodInfo OnLevelWasLoaded, OnApplicationQuit;
             internal bool HasFrameMessages;
         }
 
@@ -35,7 +35,6 @@ namespace UnityEngine
                 OnDisable = Find(type, "OnDisable"),
                 OnDestroy = Find(type, "OnDestroy"),
                 OnLevelWasLoaded = Find(type, "OnLevelWasLoaded", typeof(int)),
-                OnApplicationFocus = Find(type, "OnApplicationFocus", typeof(bool)),
                 OnApplicationQuit = Find(type, "OnApplicationQuit"),
             };
             set.HasFrameMessages = set.FixedUpdate != null || set.Update != null || set.LateUpdate != null || set.OnGUI != null;

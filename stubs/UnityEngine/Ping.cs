@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine: Ping. There is no network: a ping is done at once and got no answer (time -1).
+// Stand-in of the Unity engine: Ping. There is no network: a ping is done at once and got no answer.
 namespace UnityEngine
 {
     public sealed class Ping
@@ -6,6 +6,5 @@ namespace UnityEngine
         public Ping(string address) { }
 
         public bool isDone { get { return true; } }
-        public int time { get { return -1; } }
     }
 }

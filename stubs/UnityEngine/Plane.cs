@@ -4,15 +4,12 @@ namespace UnityEngine
     public struct Plane
     {
         private Vector3 m_Normal;
-        private float m_Distance;
 
         public Plane(Vector3 a, Vector3 b, Vector3 c)
         {
             m_Normal = Vector3.Normalize(Vector3.Cross(b - a, c - a));
-            m_Distance = -Vector3.Dot(m_Normal, a);
         }
 
         public Vector3 normal { get => m_Normal; set => m_Normal = value; }
-        public float distance { get => m_Distance; set => m_Distance = value; }
     }
 }

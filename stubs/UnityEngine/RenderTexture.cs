@@ -7,29 +7,19 @@ namespace UnityEngine
 
         [SerializeField] private int m_Width;
         [SerializeField] private int m_Height;
-        [SerializeField] private int m_Depth;
-        [SerializeField] private RenderTextureFormat m_Format;
         [SerializeField] private int m_AntiAliasing = 1;
         [System.NonSerialized] private bool m_Created;
 
         public RenderTexture() { }
 
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
+        public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; }
 
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
-        {
-            m_Width = width;
-            m_Height = height;
-            m_Depth = depth;
-            m_Format = format;
-        }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
 
         public static RenderTexture active { get { return s_Active; } set { s_Active = value; } }
 
         public override int width { get { return m_Width; } set { m_Width = value; } }
         public override int height { get { return m_Height; } set { m_Height = value; } }
-        public int depth { get { return m_Depth; } set { m_Depth = value; } }
-        public RenderTextureFormat format { get { return m_Format; } set { m_Format = value; } }
         public int antiAliasing { get { return m_AntiAliasing; } set { m_AntiAliasing = value; } }
 
         public bool Create() { m_Created = true; return true; }

@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine: RenderTextureFormat.
 namespace UnityEngine
 {
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
+    public enum RenderTextureFormat { ARGB32 = 0 }
 }

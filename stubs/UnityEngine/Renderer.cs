@@ -17,12 +17,6 @@ namespace UnityEngine
             set { Material[] m = (Material[])Shared().Clone(); if (m.Length == 0) m = new Material[1]; m[0] = value; m_Materials = m; }
         }
 
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])Shared().Clone(); }
-            set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); m_Instanced = false; }
-        }
-
         public Material material
         {
             get { Material[] m = Instances(); return m.Length > 0 ? m[0] : null; }

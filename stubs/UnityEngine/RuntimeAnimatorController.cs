@@ -1,6 +1,6 @@
 // Stand-in of the Unity engine: RuntimeAnimatorController. Unity compiles its controllers from editor assets; the
 // stand-in lets a controller be declared in code instead (all of it stand-in only): parameters, layers, states (with
-// their length, speed, loop flag and StateMachineBehaviours) and transitions. A blank controller has one layer,
+// their length, speed and StateMachineBehaviours) and transitions. A blank controller has one layer,
 // "Base Layer", and nothing else. The first state declared on a layer is its default state.
 using System;
 using System.Collections.Generic;
@@ -23,7 +23,6 @@ namespace UnityEngine
             public int layer;
             public float length = 1f;
             public float speed = 1f;
-            public bool loop;
             public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
         }
 

@@ -10,7 +10,6 @@ namespace UnityEngine
         IPhonePlayer = 8,
         Android = 11,
         LinuxPlayer = 13,
-        LinuxEditor = 16,
         PSM = 26,
         PS4 = 25,
         XboxOne = 27,

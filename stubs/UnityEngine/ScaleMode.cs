@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine: ScaleMode.
 namespace UnityEngine
 {
-    public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+    public enum ScaleMode { StretchToFill }
 }

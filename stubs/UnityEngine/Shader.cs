@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public sealed class Shader : Object
     {
-        public Shader() { }
-
         public static int PropertyToID(string name) { return Animator.StringToHash(name); }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
         private sealed class LocalUser : ILocalUser
         {
             public void Authenticate(Action<bool> callback) { callback?.Invoke(false); }
-            public bool authenticated { get { return false; } }
         }
 
         private static readonly ILocalUser s_LocalUser = new LocalUser();

@@ -11,7 +11,6 @@ namespace UnityEngine
         private UILineInfo[] m_Lines = { new UILineInfo() };
         private float m_Width;
 
-        public int characterCount { get { return m_Chars.Length; } }
         public int lineCount { get { return m_Lines.Length; } }
 
         public UICharInfo[] GetCharactersArray() { return (UICharInfo[])m_Chars.Clone(); }
@@ -23,24 +22,18 @@ namespace UnityEngine
         internal static float Advance(int fontSize) { return fontSize * 0.5f; }
 
         // Stand-in only: fills the arrays for the text. wrapWidth <= 0 means no wrapping.
-        internal void Populate(string text, int fontSize, float lineSpacing, bool richText, float wrapWidth)
+        internal void Populate(string text, int fontSize, bool richText, float wrapWidth)
         {
             text ??= string.Empty;
             float advance = Advance(fontSize);
-            int lineHeight = Mathf.RoundToInt(fontSize * lineSpacing);
             UICharInfo[] chars = new UICharInfo[text.Length + 1];
             bool[] zero = new bool[text.Length];
             if (richText) MarkTags(text, zero);
 
-            List<UILineInfo> lines = new List<UILineInfo>();
+            List<UILineInfo> lines = new List<UILineInfo> { new UILineInfo() };
             int lineStart = 0;
             float x = 0;
             int lastBreak = -1;   // index of the last space on the current line
-            void NewLine(int start)
-            {
-                lines.Add(new UILineInfo { startCharIdx = start, height = lineHeight, topY = -lines.Count * lineHeight });
-            }
-            NewLine(0);
             for (int i = 0; i < text.Length; i++)
             {
                 char c = text[i];
@@ -50,27 +43,23 @@ namespace UnityEngine
                     // Break before the current word if the line has a space, else before this character.
                     int start = lastBreak >= lineStart ? lastBreak + 1 : i;
                     lineStart = start;
-                    NewLine(start);
+                    lines.Add(new UILineInfo { startCharIdx = start });
                     x = 0;
-                    for (int j = start; j < i; j++)
-                    {
-                        chars[j].cursorPos = new Vector2(x, lines[lines.Count - 1].topY);
-                        x += chars[j].charWidth;
-                    }
+                    for (int j = start; j < i; j++) x += chars[j].charWidth;
                     lastBreak = -1;
                 }
-                chars[i] = new UICharInfo { cursorPos = new Vector2(x, lines[lines.Count - 1].topY), charWidth = w };
+                chars[i] = new UICharInfo { charWidth = w };
                 x += w;
                 if (c == ' ') lastBreak = i;
                 if (c == '\n')
                 {
                     lineStart = i + 1;
-                    NewLine(lineStart);
+                    lines.Add(new UILineInfo { startCharIdx = lineStart });
                     x = 0;
                     lastBreak = -1;
                 }
             }
-            chars[text.Length] = new UICharInfo { cursorPos = new Vector2(x, lines[lines.Count - 1].topY), charWidth = 0 };
+            chars[text.Length] = new UICharInfo();
             m_Chars = chars;
             m_Lines = lines.ToArray();
             m_Width = 0;

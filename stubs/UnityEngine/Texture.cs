@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         [SerializeField] private FilterMode m_FilterMode = FilterMode.Bilinear;
 
-        public Texture() { }
-
         public virtual int width { get { return 0; } set { throw new System.NotSupportedException("Texture.width cannot be set"); } }
         public virtual int height { get { return 0; } set { throw new System.NotSupportedException("Texture.height cannot be set"); } }
         public FilterMode filterMode { get { return m_FilterMode; } set { m_FilterMode = value; } }

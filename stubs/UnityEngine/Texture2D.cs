@@ -15,13 +15,10 @@ namespace UnityEngine
         [SerializeField] private int m_Width;
         [SerializeField] private int m_Height;
         [SerializeField] private TextureFormat m_Format = TextureFormat.RGBA32;
-        [SerializeField] private bool m_MipChain;
         [SerializeField] private Color[] m_Pixels = new Color[0];
 
         // A blank texture (Resources placeholder) is 0 x 0.
         public Texture2D() { }
-
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
@@ -29,13 +26,11 @@ namespace UnityEngine
             m_Width = width;
             m_Height = height;
             m_Format = textureFormat;
-            m_MipChain = mipChain;
             m_Pixels = new Color[width * height];
         }
 
         public override int width { get { return m_Width; } set { throw new NotSupportedException("Texture2D.width cannot be set"); } }
         public override int height { get { return m_Height; } set { throw new NotSupportedException("Texture2D.height cannot be set"); } }
-        public TextureFormat format { get { return m_Format; } }
 
         // Writes outside the texture are ignored.
         public void SetPixel(int x, int y, Color color)

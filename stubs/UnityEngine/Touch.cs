@@ -3,9 +3,5 @@ namespace UnityEngine
 {
     public struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public int tapCount { get; set; }
     }
 }

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public struct UICharInfo
     {
-        public Vector2 cursorPos;
         public float charWidth;
     }
 }

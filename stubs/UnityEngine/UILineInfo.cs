@@ -4,7 +4,5 @@ namespace UnityEngine
     public struct UILineInfo
     {
         public int startCharIdx;
-        public int height;
-        public float topY;
     }
 }

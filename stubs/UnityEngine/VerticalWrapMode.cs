@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine: VerticalWrapMode.
 namespace UnityEngine
 {
-    public enum VerticalWrapMode { Truncate, Overflow }
+    public enum VerticalWrapMode { Truncate }
 }

@@ -8,8 +8,7 @@ namespace RenderHeads.Media.AVProVideo
 {
     public enum ErrorCode
     {
-        None,
-        LoadFailed
+        None
     }
 
     public interface IMediaControl

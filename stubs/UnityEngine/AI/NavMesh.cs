@@ -6,8 +6,6 @@ namespace UnityEngine.AI
 {
     public static class NavMesh
     {
-        public const int AllAreas = -1;
-
         private static readonly List<string> s_Areas = new List<string> { "Walkable", "Not Walkable", "Jump" };
 
         public static int GetAreaFromName(string areaName)
@@ -25,7 +23,7 @@ namespace UnityEngine.AI
 
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit(sourcePosition, 0f, areaMask, true);
+            hit = new NavMeshHit(sourcePosition);
             return true;
         }
     }

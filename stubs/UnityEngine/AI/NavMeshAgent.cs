@@ -48,7 +48,6 @@ namespace UnityEngine.AI
         public bool hasPath { get { return m_HasPath; } }
         public NavMeshPathStatus pathStatus { get { return NavMeshPathStatus.PathComplete; } }
         public Vector3 velocity { get { return m_Velocity; } }
-        public Vector3 destination { get { return m_HasPath ? m_Destination : nextPosition; } }
         public Vector3 pathEndPosition { get { return m_HasPath ? m_Destination : nextPosition; } }
 
         // The agent's own position; the transform follows it when updatePosition is set.
@@ -68,7 +67,7 @@ namespace UnityEngine.AI
             get
             {
                 if (!m_HasPath) return new NavMeshPath();
-                return new NavMeshPath(new[] { nextPosition, m_Destination }, NavMeshPathStatus.PathComplete);
+                return new NavMeshPath(new[] { nextPosition, m_Destination });
             }
         }
 

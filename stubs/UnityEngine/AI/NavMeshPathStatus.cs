@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine: NavMeshPathStatus.
 namespace UnityEngine.AI
 {
-    public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
+    public enum NavMeshPathStatus { PathComplete = 0 }
 }

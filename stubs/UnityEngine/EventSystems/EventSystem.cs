@@ -52,8 +52,8 @@ namespace UnityEngine.EventSystems
 
         // Stand-in only: delivers one pointer event ("enter", "down", "up", "click" or "exit") to the target. Enter and
         // exit go to the target's own handlers; down, up and click go, as in Unity, to the first object from the target
-        // up its parents that handles them. Only enabled components of an active target receive events; EventTrigger
-        // entries run through EventTrigger's handlers. Returns whether any handler ran.
+        // up its parents that handles them. Only enabled components of an active target receive events. Returns
+        // whether any handler ran.
         public static bool Deliver(GameObject target, string pointerEvent)
         {
             if (target == null || !target.activeInHierarchy) return false;

@@ -1,46 +1,12 @@
-// Stand-in of the Unity engine: EventTrigger, a component whose entries run when the pointer events reach it.
+// Stand-in of the Unity engine: EventTrigger (the game only uses its TriggerEvent type).
 using System;
-using System.Collections.Generic;
 using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler,
-        IPointerUpHandler, IPointerClickHandler, ISelectHandler, IDeselectHandler
+    public class EventTrigger : MonoBehaviour
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData> { }
-
-        [Serializable]
-        public class Entry
-        {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
-            public TriggerEvent callback = new TriggerEvent();
-        }
-
-        [SerializeField] private List<Entry> m_Delegates;
-
-        public List<Entry> triggers
-        {
-            get { return m_Delegates ??= new List<Entry>(); }
-            set { m_Delegates = value; }
-        }
-
-        private void Execute(EventTriggerType id, BaseEventData eventData)
-        {
-            if (m_Delegates == null) return;
-            foreach (Entry entry in m_Delegates.ToArray())
-            {
-                if (entry != null && entry.eventID == id && entry.callback != null) entry.callback.Invoke(eventData);
-            }
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData) { Execute(EventTriggerType.PointerEnter, eventData); }
-        public virtual void OnPointerExit(PointerEventData eventData) { Execute(EventTriggerType.PointerExit, eventData); }
-        public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
-        public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
-        public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
-        public virtual void OnSelect(BaseEventData eventData) { Execute(EventTriggerType.Select, eventData); }
-        public virtual void OnDeselect(BaseEventData eventData) { Execute(EventTriggerType.Deselect, eventData); }
     }
 }

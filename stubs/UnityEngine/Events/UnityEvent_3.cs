@@ -7,7 +7,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0, T1, T2> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2> call) { AddDelegate(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveDelegate(call); }
 
         public void Invoke(T0 arg0, T1 arg1, T2 arg2)
         {

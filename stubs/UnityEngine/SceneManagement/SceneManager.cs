@@ -56,7 +56,6 @@ namespace UnityEngine.SceneManagement
 
         internal static bool IsLoading => s_LoadsInProgress > 0;
 
-        internal static bool IsLoaded(SceneData data) => s_Loaded.Contains(data) || data == s_DontDestroyOnLoad;
 
         internal static IEnumerable<SceneData> AllScenes()
         {

@@ -8,15 +8,11 @@ namespace UnityEngine.UI
         [SerializeField] private Color m_HighlightedColor;
         [SerializeField] private Color m_PressedColor;
         [SerializeField] private Color m_DisabledColor;
-        [SerializeField] private float m_ColorMultiplier;
-        [SerializeField] private float m_FadeDuration;
 
         public Color normalColor { get { return m_NormalColor; } set { m_NormalColor = value; } }
         public Color highlightedColor { get { return m_HighlightedColor; } set { m_HighlightedColor = value; } }
         public Color pressedColor { get { return m_PressedColor; } set { m_PressedColor = value; } }
         public Color disabledColor { get { return m_DisabledColor; } set { m_DisabledColor = value; } }
-        public float colorMultiplier { get { return m_ColorMultiplier; } set { m_ColorMultiplier = value; } }
-        public float fadeDuration { get { return m_FadeDuration; } set { m_FadeDuration = value; } }
 
         public static ColorBlock defaultColorBlock
         {
@@ -28,8 +24,6 @@ namespace UnityEngine.UI
                     m_HighlightedColor = new Color(245f / 255f, 245f / 255f, 245f / 255f, 1f),
                     m_PressedColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 1f),
                     m_DisabledColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 128f / 255f),
-                    m_ColorMultiplier = 1f,
-                    m_FadeDuration = 0.1f,
                 };
             }
         }

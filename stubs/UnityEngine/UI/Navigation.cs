@@ -5,7 +5,7 @@ namespace UnityEngine.UI
     public struct Navigation
     {
         [System.Flags]
-        public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
+        public enum Mode { None = 0, Automatic = 3 }
 
         [SerializeField] private Mode m_Mode;
 

@@ -12,7 +12,6 @@ namespace UnityEngine.UI
         public enum MovementType { Unrestricted, Elastic, Clamped }
 
         [SerializeField] private RectTransform m_Content;
-        [SerializeField] private RectTransform m_Viewport;
         [SerializeField] private bool m_Horizontal = true;
         [SerializeField] private bool m_Vertical = true;
         [SerializeField] private MovementType m_MovementType = MovementType.Elastic;
@@ -28,16 +27,8 @@ namespace UnityEngine.UI
         [System.NonSerialized] private Vector2 m_ViewMin, m_ViewSize, m_ContentMin, m_ContentSize;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
-        public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
-        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
-        public float elasticity { get { return m_Elasticity; } set { m_Elasticity = value; } }
-        public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
-        public float decelerationRate { get { return m_DecelerationRate; } set { m_DecelerationRate = value; } }
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 
-        private RectTransform viewRect { get { return m_Viewport != null ? m_Viewport : GetComponent<RectTransform>(); } }
 
         public override bool IsActive() { return base.IsActive() && m_Content != null; }
 
@@ -176,7 +167,7 @@ namespace UnityEngine.UI
         // Content bounds in the view's space; content smaller than the view counts as view-sized, around its pivot.
         private void UpdateBounds()
         {
-            RectTransform view = viewRect;
+            RectTransform view = GetComponent<RectTransform>();
             if (view == null) return;
             Rect viewRectangle = view.rect;
             m_ViewMin = viewRectangle.min;

@@ -56,7 +56,7 @@ namespace UnityEngine.UI
         private TextGenerator Generate(float wrapWidth)
         {
             m_TextCache ??= new TextGenerator();
-            m_TextCache.Populate(m_Text, m_FontSize, m_LineSpacing, m_RichText, wrapWidth);
+            m_TextCache.Populate(m_Text, m_FontSize, m_RichText, wrapWidth);
             return m_TextCache;
         }
     }
