@@ -14,7 +14,6 @@ namespace Host
         public static void Register()
         {
             Resources.RegisterPrefab("MAUv1/MAUWorld", World);
-            Resources.RegisterPrefab("MAUv1/CALVETIAWorld", World);
             Resources.RegisterPrefab("UI/VeilCamera", Veil);
             Resources.RegisterPrefab("UI/Canvas_UI", CanvasUI);
             Resources.RegisterPrefab("UI/UIEventSystem", go => go.AddComponent<EventSystem>());

@@ -143,25 +143,6 @@ public class MAUWorld : MonoBehaviour
     public string CurrentLoadedScene { get { return m_strCurrentLoadedScene; } }
     public char? PreviousLoadedBlock { get { return m_previousLoadedBlock; } }
     public char? CurrentLoadedBlock { get { return m_currentLoadedBlock; } }
-
-    /// <summary>
-    /// Player numbers of CurrentPlayerControl: John is player 1 and Pauline player 2.
-    /// </summary>
-    public static class Player
-    {
-        public const int JOHN = 1;
-        public const int PAULINE = 2;
-    }
-
-    /// <summary>
-    /// Entry point IDs of scene C02, compared with CurrentEntryPointPlayer1.
-    /// </summary>
-    public enum EntryPoints
-    {
-        SUPORTS_ZONES = 0,
-        CHAMBER_ROUND = 1,
-        CHAMBER_WALL = 2,
-    }
     #endregion
 
     #region UI

@@ -180,6 +180,27 @@ public class InputTests
     }
 
     [Fact]
+    public void OnceAllowedTheUpArrowSwitchesTheCameraToThePathTwo()
+    {
+        BootToProfileScreen();
+        Test test = AddSceneObject<Test>("Test", t =>
+        {
+            t.m_CameraController = t.gameObject.AddComponent<MAUCameraPathController>();
+            t.m_PathOne = new GameObject("PathOne").AddComponent<CameraPathAnimator>();
+            t.m_PathTwo = new GameObject("PathTwo").AddComponent<CameraPathAnimator>();
+            t.m_CameraController.m_CurrentPath = t.m_PathOne;
+        });
+
+        Host.Devices.Execute("key UpArrow");
+        Assert.Same(test.m_PathOne, test.m_CameraController.m_CurrentPath);
+        test.AllowChangePath();
+        Host.Devices.Execute("key UpArrow");
+        Assert.False(test.m_PathOne.enabled);
+        Assert.True(test.m_PathTwo.enabled);
+        Assert.Same(test.m_PathTwo, test.m_CameraController.m_CurrentPath);
+    }
+
+    [Fact]
     public void ThreeTapsOfThreeFingersToggleTheLogConsole()
     {
         BootToProfileScreen();

@@ -50,6 +50,18 @@ public class SaveTests
     }
 
     [Fact]
+    public void EnteringAnotherBlockReachesItsInitBlockProgressAndAutosavesThere()
+    {
+        TestGame.BootToProfileScreen();
+        TestGame.StartNewGame();
+
+        TestGame.OpenScene("B01_Street|0");
+        TestGame.WaitForSlotFile();
+        Assert.True(MAUProgress.Instance.incidentsToCheck["BP_InitBlock"]);
+        Assert.Equal("B01_Street", MAUSavedGamesManager.Instance.currentSlot.autoSaveGame.CurrentLevel);
+    }
+
+    [Fact]
     public void SavedUserSettingsComeBackWhenTheSlotIsChosenOnTheNextBoot()
     {
         string folder = TestGame.CreateSavedProfile();

@@ -64,9 +64,15 @@ public static class TestGame
         RunUntilSceneOpened(sceneAndEntry.Split('|')[0]);
     }
 
+    /// <summary>
+    /// Runs until the scene is open and takes input, and the autosave that entering it may start has ended (a save
+    /// asked for while another runs is dropped).
+    /// </summary>
     public static void RunUntilSceneOpened(string scene)
     {
-        Assert.True(Engine.RunUntil(() => MAUWorld.Instance.CurrentLoadedScene == scene && !MAUWorld.Instance.LockInput, 30 * 30));
+        MAUSavedGamesManager saves = MAUSavedGamesManager.Instance;
+        Assert.True(Engine.RunUntil(() => MAUWorld.Instance.CurrentLoadedScene == scene && !MAUWorld.Instance.LockInput
+            && !saves.isSavingGame && !saves.isWritingToDisk, 30 * 30));
     }
 
     /// <summary>

@@ -80,6 +80,25 @@ public class ViewportTests
     }
 
     [Fact]
+    public void AScriptLineShowsAFullScreenVideoWithItsSubtitleRowsAtTheTimesOfItsEvents()
+    {
+        BootIntoScene();
+        Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Movies/Mobile/VJ"));
+        File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "Movies/Mobile/VJ/VJ_ClothFlask.mp4"), new byte[0]);
+        MAUUIController ui = MAUWorld.Instance.UIController;
+
+        // Resources/Movies/VJ_ClothFlaskEvents: the first row at 0.2 s, the narrator's at 1 s, cleared at 1.8 s.
+        MAUScriptEngine.Instance.ExecuteScript("SHOWVIDEOFULLSCREEN(VJ_ClothFlask)");
+        MAUViewportVideo video = (MAUViewportVideo)MAUViewportManager.Instance.CurrentViewport;
+        Assert.True(Engine.RunUntil(() => video.VideoState == VideoState.Playing, 30));
+        float start = Time.time;
+        Assert.True(Engine.RunUntil(() => ui.defaultDialogCanvas.text.text == "THE CLOTH IS SOAKED.", 30));
+        Assert.InRange(Time.time - start, 0.15f, 0.4f);
+        Assert.True(Engine.RunUntil(() => ui.godDialogCanvas.text.text == "IT SMELLS OF GIN.", 30));
+        Assert.InRange(Time.time - start, 0.95f, 1.2f);
+    }
+
+    [Fact]
     public void MissingVideoEndsAtOnceSoItsScriptGoesOn()
     {
         BootIntoScene();
