@@ -3,7 +3,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Reflection;
+using RenderHeads.Media.AVProVideo;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -29,15 +31,18 @@ namespace Host
             string data = Path.Combine(Path.GetDirectoryName(persistent.TrimEnd('/', '\\')), "Data");
             Directory.CreateDirectory(persistent);
             Directory.CreateDirectory(data);
-            ShipMovies(persistent);
             Application.platform = RuntimePlatform.Android;
             Application.identifier = Identifier;
             Application.persistentDataPath = persistent.Replace('\\', '/');
-            Application.dataPath = data.Replace('\\', '/');
-            Application.streamingAssetsPath = "jar:file://" + Application.dataPath + "/main." + ObbVersion + "." + Identifier + ".obb!/assets";
+            // As Unity has it on Android with an expansion file: dataPath is the main expansion file itself.
+            Application.dataPath = Path.Combine(data, "main." + ObbVersion + "." + Identifier + ".obb").Replace('\\', '/');
+            Application.streamingAssetsPath = "jar:file://" + Application.dataPath + "!/assets";
             Application.systemLanguage = SystemLanguage.English;
             Input.SetTouchSupported(true);
             Resources.RootFolder = FindResources();
+            WritePatchFile(persistent, data);
+            // The credits pause their video 3 s in and roll over it, so its blank file plays longer than the others.
+            MediaPlayer.Durations["VX_Hans"] = 6f;
             Scenes.Register();
             Prefabs.Register();
         }
@@ -72,23 +77,29 @@ namespace Host
             return slots;
         }
 
-        // The blank video files the boot plays, copied from the build output when a custom folder lacks them.
-        private static void ShipMovies(string persistent)
+        // A fresh install: while the persistent folder has no movies, the patch expansion file beside the main one holds
+        // the blank movies that MoviesPaths lists (assets/<path>), for the game's boot to extract.
+        private static void WritePatchFile(string persistent, string data)
         {
-            string shipped = Path.Combine(AppContext.BaseDirectory, "PersistentData", "Movies");
-            if (!Directory.Exists(shipped))
+            string movies = Path.Combine(persistent, "Movies");
+            if (Directory.Exists(movies) && Directory.GetFiles(movies, "*", SearchOption.AllDirectories).Length > 0)
             {
                 return;
             }
-            foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+            string patch = Path.Combine(data, "patch." + ObbVersion + "." + Identifier + ".obb");
+            File.Delete(patch);
+            string[] lines = File.ReadAllLines(Path.Combine(Resources.RootFolder, "MoviesPaths.txt"));
+            using (ZipArchive zip = ZipFile.Open(patch, ZipArchiveMode.Create))
             {
-                string target = Path.Combine(persistent, "Movies", Path.GetRelativePath(shipped, file));
-                if (!File.Exists(target))
+                for (int i = 1; i < lines.Length; i++)
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(target));
-                    File.Copy(file, target);
+                    if (lines[i].Trim().Length > 0)
+                    {
+                        zip.CreateEntry("assets/" + lines[i].Trim());
+                    }
                 }
             }
+            Console.WriteLine("[Host] Fresh install: the patch expansion file " + patch);
         }
 
         // The copy beside the host's build output, else the repository's Resources/ found walking up.

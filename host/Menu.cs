@@ -2,7 +2,7 @@
 // named after a MAUMenuWindowManager.Window and carrying its MAUMenuWindow class: the buttons of the focus columns the
 // window walks (sliding in and out where the window sets their animations), the named buttons, sliders, check boxes,
 // images and texts its code dereferences, and the handlers the prefab wires to them (Calls). Web (it opens a scene's
-// viewport Web_VP), Credits (its video VX_Hans is not shipped) and Demo (the paywall viewport) hold only their fields.
+// viewport Web_VP), Credits (its roll's length set) and Demo (the paywall viewport) hold only their fields.
 using UnityEngine;
 using UnityEngine.UI;
 using Window = MAUMenuWindowManager.Window;
@@ -25,7 +25,9 @@ namespace Host
             Controls(windows, "Controls", Window.Settings);
             Controls(windows, "ControlsPC", Window.Main);
             Placeholder.Fill(Create<MAUMenuWindowWeb>(windows, "Web", Window.Main).gameObject);
-            Placeholder.Fill(Create<MAUMenuWindowCredits>(windows, "Credits", Window.Main).gameObject);
+            MAUMenuWindowCredits credits = Create<MAUMenuWindowCredits>(windows, "Credits", Window.Main);
+            credits.time = 20f;
+            Placeholder.Fill(credits.gameObject);
             Placeholder.Fill(Create<MAUMenuWindowDemoFinalWindow>(windows, "DemoFinalWindow", Window.NONE).gameObject);
             Placeholder.Fill(Create<MAUMenuWindowDemo>(windows, "Demo", Window.NONE).gameObject);
         }

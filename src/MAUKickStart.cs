@@ -151,7 +151,8 @@ public class MAUKickStart : MonoBehaviour
 	{
 		foreach (var filename in paths)
 		{
-			var path = Application.streamingAssetsPath + "/" + filename;
+			var path = Application.persistentDataPath + "/" + filename;
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			// Files that already exist are skipped, so a second run copies only the ones still
 			// missing.
 			if (!File.Exists(path))

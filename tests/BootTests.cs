@@ -28,6 +28,21 @@ public class BootTests
     }
 
     [Fact]
+    public void BootExtractsTheMoviesOfThePatchExpansionFileThenDeletesIt()
+    {
+        string folder = TestGame.Setup();
+        string patch = Path.Combine(Path.GetDirectoryName(Application.dataPath), "patch." + Boot.ObbVersion + "." + Boot.Identifier + ".obb");
+        Assert.True(File.Exists(patch));
+
+        Assert.True(Boot.RunToProfileScreen());
+        Assert.False(File.Exists(patch));
+        Assert.True(File.Exists(Path.Combine(folder, "Movies/Mobile/VX/VX_LorvevikIntro.mp4")));
+        Assert.True(File.Exists(Path.Combine(folder, "Movies/Mobile/VX/VX_Hans.mp4")));
+        TestGame.Setup(folder);
+        Assert.False(File.Exists(patch));
+    }
+
+    [Fact]
     public void NewGameInTheEmptySlotStartsInTheCellAtEntryOne()
     {
         TestGame.BootToProfileScreen();

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -60,6 +62,45 @@ public class InterfaceTests
         Assert.Contains("A01_Door", InterfaceRoom.A01.Calls);
         Assert.Equal(new[] { "A01_Door_OnOpen_Enable_1" }, InterfaceRoom.Rows);
         Assert.True(MAUDialogManager.Instance.IsShowingDialog);
+    }
+
+    [Fact]
+    public void ZoneSavedIntoTheMainExpansionFileLoadsAndAClickOverItWalksToItsHotspotAndOpensIt()
+    {
+        // The editor, A01_Cell open: the bunk's zone (a disc round the screen's centre, imported from a PNG) saved
+        // under streamingAssetsPath, there a plain folder that the build packs as the main expansion file's assets/.
+        TestGame.Setup();
+        string build = Path.GetFullPath(Path.Combine(Application.persistentDataPath, "../Build"));
+        Application.streamingAssetsPath = build + "/assets";
+        SceneManager.RegisterScene("A01_Cell", () => { });
+        SceneManager.LoadScene("A01_Cell");
+        Engine.Step();
+        MAUHotZone editor = new GameObject("Bunk").AddComponent<MAUHotZone>();
+        Texture2D drawing = new Texture2D(1920, 1080, TextureFormat.RGBA32, false);
+        for (int i = 0; i < 120 * 120; i++)
+        {
+            int x = i % 120 - 60, y = i / 120 - 60;
+            drawing.SetPixel(960 + x, 540 + y, x * x + y * y < 3600 ? Color.white : Color.clear);
+        }
+        File.WriteAllBytes(build + ".png", drawing.EncodeToPNG());
+        editor.Show();
+        Engine.Step();
+        editor.ImportPNG(build + ".png");
+        Engine.Step();
+        editor.SaveHotZone();
+
+        MAUHotspot bunk = null;
+        InterfaceRoom.NewGame(settings => (bunk = InterfaceRoom.Hotspot("Bunk", new Vector3(6f, 0f, 0f))).gameObject.AddComponent<MAUHotZone>(),
+            () => ZipFile.CreateFromDirectory(build, Application.dataPath));
+        Assert.NotNull(bunk.GetComponent<MAUHotZone>().hotZoneData);
+        List<string> opened = InterfaceRoom.Opened();
+
+        // A touch at the centre puts the pointer there; the host's click line presses and releases.
+        Input.SetMousePosition(new Vector3(960f, 540f, 0f));
+        TestGame.Play("click Bunk");
+        Assert.True(Engine.RunUntil(() => opened.Count > 0, 90));
+        Assert.Equal(new[] { "Bunk" }, opened);
+        Assert.True(MAUWorld.Instance.CurrentPlayer.transform.position.x > 5f);
     }
 
     [Fact]

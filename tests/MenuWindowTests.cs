@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using RenderHeads.Media.AVProVideo;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -14,16 +13,10 @@ using Window = MAUMenuWindowManager.Window;
 /// after a new game: Escape, clicks on the host's menu windows, keys and the mouse. Not here: the demo paywall (job
 /// 24) needs the lite version's buy video viewport and teaser canvases; restoring purchases (job 13) is an empty stub.
 /// </summary>
-public class MenuWindowTests : IDisposable
+public class MenuWindowTests
 {
-    private readonly float videoLength = MediaPlayer.PlaceholderDuration;
     private MAUMenuWindowManager menu;
     private string folder;
-
-    public void Dispose()
-    {
-        MediaPlayer.PlaceholderDuration = videoLength;
-    }
 
     [Fact]
     public void GraphicsQualityIsWrittenToTheConfigOnCloseBehindTheRestartMessage()
@@ -107,9 +100,7 @@ public class MenuWindowTests : IDisposable
     public void CreditsRollTheScriptCreditsOverTheirVideoThenGoBackToMainAtTheEndOrWhenLeft()
     {
         NewGame();
-        // The video (a placeholder file) outlasts the credits' opening; the prefab sets the roll's length.
-        MediaPlayer.PlaceholderDuration = 5f;
-        Movie("VX_Hans");
+        // A shorter roll than the host's window has.
         MAUMenuWindowCredits credits = (MAUMenuWindowCredits)menu.GetMenuWindow(Window.Credits);
         credits.time = 2f;
         Play("key Escape", "click Windows/Main/Credits");
@@ -139,6 +130,7 @@ public class MenuWindowTests : IDisposable
     public void CreditsWithoutTheirVideoFileGoStraightBackToMain()
     {
         NewGame();
+        File.Delete(Path.Combine(folder, "Movies/Mobile/VX/VX_Hans.mp4"));
         MAUMenuWindowCredits credits = (MAUMenuWindowCredits)menu.GetMenuWindow(Window.Credits);
         Play("key Escape", "click Windows/Main/Credits");
         Assert.True(MAUWorld.Instance.LockInput);
@@ -310,16 +302,6 @@ public class MenuWindowTests : IDisposable
         Engine.Step();
         Input.SetMouseButton(1, false);
         Engine.Step();
-    }
-
-    /// <summary>
-    /// A placeholder video file where the game looks for it.
-    /// </summary>
-    private void Movie(string name)
-    {
-        string file = Path.Combine(folder, "Movies", "Mobile", name.Substring(0, 2), name + ".mp4");
-        Directory.CreateDirectory(Path.GetDirectoryName(file));
-        File.WriteAllBytes(file, new byte[0]);
     }
 
     private static string[] FloatingTexts()

@@ -44,6 +44,8 @@ namespace RenderHeads.Media.AVProVideo
 
         /// <summary>Seconds every opened file plays for (the video files are blank placeholders).</summary>
         public static float PlaceholderDuration = 2f;
+        /// <summary>Seconds that a named file (its name without extension) plays for instead.</summary>
+        public static readonly System.Collections.Generic.Dictionary<string, float> Durations = new System.Collections.Generic.Dictionary<string, float>();
         public static int PlaceholderWidth = 1920;
         public static int PlaceholderHeight = 1080;
 
@@ -59,6 +61,7 @@ namespace RenderHeads.Media.AVProVideo
         [System.NonSerialized] private bool m_startedSent;
         [System.NonSerialized] private bool m_looping;
         [System.NonSerialized] private float m_timeMs;
+        [System.NonSerialized] private string m_name;
 
         public IMediaControl Control { get { return this; } }
         public IMediaInfo Info { get { return this; } }
@@ -74,6 +77,7 @@ namespace RenderHeads.Media.AVProVideo
                 return false;
             }
             m_opened = true;
+            m_name = Path.GetFileNameWithoutExtension(path);
             m_playing = autoPlay;
             return true;
         }
@@ -142,7 +146,7 @@ namespace RenderHeads.Media.AVProVideo
         public void SetLooping(bool looping) { m_looping = looping; }
         public void Seek(float timeMs) { m_timeMs = Mathf.Clamp(timeMs, 0f, GetDurationMs()); }
         public float GetCurrentTimeMs() { return m_timeMs; }
-        public float GetDurationMs() { return m_opened ? PlaceholderDuration * 1000f : 0f; }
+        public float GetDurationMs() { return m_opened ? (Durations.TryGetValue(m_name, out float seconds) ? seconds : PlaceholderDuration) * 1000f : 0f; }
         public int GetVideoWidth() { return m_opened ? PlaceholderWidth : 0; }
         public int GetVideoHeight() { return m_opened ? PlaceholderHeight : 0; }
     }
