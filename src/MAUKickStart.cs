@@ -163,6 +163,7 @@ public class MAUKickStart : MonoBehaviour
 				yield return www;
 				// Each file is read whole into memory before it is written.
 				File.WriteAllBytes(path, www.bytes);
+				Debug.Log("[MAUKickStart] Extracted " + path);
 			}
 		}
 	}
