@@ -37,7 +37,8 @@ namespace Host
 
         // A conversation scene: its root, named after the scene (the world finds it by that name). A game scene: the
         // "Scene" object (scene scripts are looked up on it), the main camera, the scene settings with the player (its
-        // skinned body a child, for its materials), and the entry points the world was asked for.
+        // skinned body a child, for its materials) and the player's inventory items file, and the entry points the world
+        // was asked for.
         private static void Blank(string name)
         {
             if (name.StartsWith("Conv_"))
@@ -52,6 +53,7 @@ namespace Host
             GameObject player = Placeholder.Make("Player", null, typeof(Animator), typeof(NavMeshAgent));
             Placeholder.Make("Body", player.transform, typeof(SkinnedMeshRenderer));
             settings.GetComponent<MAUSceneSettings>().m_PlayerOne = player.AddComponent<MAUPlayer>();
+            settings.GetComponent<MAUSceneSettings>().m_InventoryItems = Resources.Load<TextAsset>("Inventory/Inventory");
             MAUWorld world = MAUWorld.Instance;
             if (world != null)
             {
