@@ -20,18 +20,21 @@ namespace Host
             public MonoBehaviour target;
             public string method;
             public string argument;
+            public UnityEngine.Object reference;
         }
 
         public List<Call> calls = new List<Call>();
 
         // On the source's object: the source's event (a Button's onClick, a MAUMenuButton's onClick, onFocus or
         // onUnfocus, a MAUMenuSlider's onValueChanged) calls target.method() or target.method(argument), the argument
-        // converted to the parameter's type (a slider's event passes the slider).
+        // converted to the parameter's type (a slider's event passes the slider; a copied call holds "" for none). An
+        // object argument is passed as it is (in a copy of the prefab, the copy's own object).
         public static void Add(Component source, MonoBehaviour target, string method, object argument = null, string evt = "onClick")
         {
             Calls holder = source.GetComponent<Calls>() ?? source.gameObject.AddComponent<Calls>();
-            string text = argument == null ? null : Convert.ToString(argument, CultureInfo.InvariantCulture);
-            holder.calls.Add(new Call { source = source, evt = evt, target = target, method = method, argument = text });
+            UnityEngine.Object reference = argument as UnityEngine.Object;
+            string text = argument == null || reference != null ? null : Convert.ToString(argument, CultureInfo.InvariantCulture);
+            holder.calls.Add(new Call { source = source, evt = evt, target = target, method = method, argument = text, reference = reference });
         }
 
         private void Awake()
@@ -62,7 +65,7 @@ namespace Host
             object[] arguments = new object[parameters.Length];
             for (int i = 0; i < arguments.Length; i++)
             {
-                arguments[i] = i > 0 ? Type.Missing : value ?? (call.argument == null ? Type.Missing
+                arguments[i] = i > 0 ? Type.Missing : value ?? call.reference ?? (string.IsNullOrEmpty(call.argument) ? Type.Missing
                     : Convert.ChangeType(call.argument, parameters[0].ParameterType, CultureInfo.InvariantCulture));
             }
             method.Invoke(call.target, BindingFlags.DoNotWrapExceptions, null, arguments, null);

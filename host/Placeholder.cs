@@ -21,6 +21,7 @@ namespace Host
             ["MAUMain.m_buttonSlots"] = 4,
             ["MAUStoryBoard.gridButtons"] = 5,
             ["MAUMenuWindowCredits.borderFades"] = 2,
+            ["MAUItemToUseWith.questionMarkImage"] = 2,
         };
 
         // Names of the children made for a field ("Class.field" -> name), instead of the field's own name.

@@ -108,11 +108,16 @@ namespace Host
                 Calls.Add(slot.gameObject.AddComponent<Button>(), main, nameof(MAUMain.SelectSlot), i + 1);
                 Calls.Add(slot.m_deleteIcon.AddComponent<Button>(), main, nameof(MAUMain.DeleteSlot), i + 1);
             }
+            Calls.Add(controller.m_InventoryButton.AddComponent<Button>(), controller, nameof(MAUUIController.OnInventoryButton));
+            Calls.Add(controller.m_HotspotsButton.AddComponent<Button>(), controller, nameof(MAUUIController.OnHotspotHelperButton));
+            Calls.Add(controller.m_OptionsButton.AddComponent<Button>(), controller, nameof(MAUUIController.OnOptionsButton));
             Transform skip = controller.m_skipVideoRoot.transform;
             Calls.Add(Placeholder.Make("SkipVideoButton", skip, typeof(Button)).GetComponent<Button>(), controller, nameof(MAUUIController.OnSkipVideoButton));
             Calls.Add(Placeholder.Make("PauseVideoButton", skip, typeof(Button)).GetComponent<Button>(), controller, nameof(MAUUIController.OnPauseVideoButton));
             Calls.Add(Placeholder.Make("ResumeVideoButton", skip, typeof(Button)).GetComponent<Button>(), controller, nameof(MAUUIController.OnPauseVideoButton));
             StoryBoard(controller.StoryBoard);
+            MAUConversationOptionController option = controller.ConversationController.m_OptionTemplate.GetComponent<MAUConversationOptionController>();
+            Calls.Add(option.button, controller.ConversationController, nameof(MAUConversationController.OnOptionClick), option.gameObject);
         }
 
         // The storyboard's grid buttons (2 to 6 columns), each with the image it fades, and its close button.
@@ -191,7 +196,8 @@ namespace Host
         }
 
         // UI/InventoryTemplate: the bar with the two player buttons, the items and info items scroll views with their
-        // contents, and the events wall.
+        // contents, and the events wall. The players' area is measured from its bottom left corner (pivot 0, 0); each
+        // button's circle (its place and width) is that of the two-player layout, player 1 selected.
         private static void InventoryBar<T>(GameObject go) where T : MAUInventory
         {
             T bar = Rect(go).AddComponent<T>();
@@ -199,11 +205,17 @@ namespace Host
             bar.Players = players.AddComponent<MAUInventoryPlayers>();
             bar.Players.Inventory = bar;
             bar.PlayersRect = players.GetComponent<RectTransform>();
+            bar.PlayersRect.pivot = Vector2.zero;
             bar.Players.playerButton = new MAUPlayerButton[2];
             for (int i = 0; i < bar.Players.playerButton.Length; i++)
             {
-                bar.Players.playerButton[i] = Placeholder.Make("Player" + (i + 1), players.transform, typeof(Image), typeof(MAUPlayerButton)).GetComponent<MAUPlayerButton>();
-                bar.Players.playerButton[i].playerId = i + 1;
+                MAUPlayerButton button = Placeholder.Make("Player" + (i + 1), players.transform, typeof(Image), typeof(MAUPlayerButton)).GetComponent<MAUPlayerButton>();
+                button.playerId = i + 1;
+                button.Selected = i == 0;
+                RectTransform rect = button.GetComponent<RectTransform>();
+                rect.sizeDelta = button.Selected ? button.normalSizeSelected : button.normalSizeUnselected;
+                rect.anchoredPosition = button.Selected ? new Vector2(-12f, 8f) : new Vector2(44f, -36f);
+                bar.Players.playerButton[i] = button;
             }
             bar.inventoryScrollRect = Placeholder.Make("ItemsScroll", go.transform, typeof(MAUScrollRect)).GetComponent<MAUScrollRect>();
             bar.m_ItemsScroll = bar.inventoryScrollRect.GetComponent<RectTransform>();

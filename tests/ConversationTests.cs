@@ -29,7 +29,7 @@ public class ConversationTests
         Assert.Equal(new[] { "HELLO.", "BYE." }, Options(ui));
 
         // Option 1: its answer, then CONV_SETNEXTLEVEL(1) brings level 1 back with option 1 ticked.
-        Choose(ui, 1);
+        Choose(1);
         Assert.Empty(Options(ui));
         Assert.Equal("HE IGNORES YOU.", Balloon(ui.godDialogCanvas));
         Engine.Run(30);
@@ -40,7 +40,7 @@ public class ConversationTests
         Assert.Equal(1, MAUSL.Conv_Option_GetChosenTimes("A01_Guard", 1, 1));
 
         // Option 2 runs CONV_EXIT(): the conversation stops and its scene is unloaded.
-        Choose(ui, 2);
+        Choose(2);
         Assert.True(Engine.RunUntil(() => GameObject.Find(Scene) == null, 60));
         Assert.False(dialog.IsShowingConversation);
         Assert.Null(dialog.CurrentConversationName);
@@ -120,10 +120,9 @@ public class ConversationTests
         return Array.ConvertAll(ui.ConversationController.GetComponentsInChildren<MAUConversationOptionController>(), o => o.text.text);
     }
 
-    // As the option's button does.
-    private static void Choose(MAUUIController ui, int option)
+    // A click on the option's button.
+    private static void Choose(int option)
     {
-        ui.ConversationController.OnOptionClick(ui.ConversationController.transform.Find("Ch" + option).gameObject);
-        Engine.Step();
+        Host.Devices.Execute("click Ch" + option + "/Button");
     }
 }

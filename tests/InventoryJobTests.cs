@@ -60,7 +60,7 @@ public class InventoryJobTests
         NewGame("Taken", null);
         List<GameEvent> sent = InterfaceRoom.Record(GameEvent.ShowInventory, GameEvent.InventoryOpened, GameEvent.InventoryClosed);
 
-        MAUWorld.Instance.UIController.OnInventoryButton();
+        Host.Devices.Execute("click InventoryButton");
         Assert.False(MAUInventoryManager.Instance.IsShowing);
         Engine.Run(30);
         Assert.Equal(new[] { GameEvent.ShowInventory, GameEvent.InventoryOpened }, sent);
@@ -134,6 +134,55 @@ public class InventoryJobTests
         Assert.Equal(2, InterfaceRoom.Rows.Count);
         Assert.Equal(1, key.GetUsedTimesWithObject("Door_Handle"));
         Assert.Equal(0, note.GetUsedTimesWithObject("Door_Handle"));
+    }
+
+    [Fact]
+    public void AnItemUsedOnAHotspotNeedingTwoWaitsBesideAQuestionMarkForTheOther()
+    {
+        NewGame("Taken", settings =>
+        {
+            MAUHotspot door = InterfaceRoom.Door(new Vector3(6f, 0f, 0f));
+            door.transform.Find("Handle").gameObject.AddComponent<MAUNeedsItems>().m_ItemsName = new[] { "Key", "Wire" };
+            InterfaceRoom.CloseUp(door);
+        });
+        List<string> exceptions = new List<string>();
+        Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+        MAUHotspotManager.Instance.OpenHotspot("Door");
+        Engine.Run(30);
+        InterfaceRoom.Tap();
+        Engine.Run(30);
+
+        // The key's row plays; once it is done, a question mark beside the key's window waits for the second item.
+        Host.Devices.Execute("click InventoryItem - Key");
+        Engine.Run(30);
+        InterfaceRoom.Tap();
+        Engine.Run(60);
+        MAUUseWindowController window = MAUInventoryManager.Instance.UseWindowController;
+        Assert.Equal(new[] { "ItemToUseWith_Key", "ItemToUseWith_QM" }, window.GetComponentsInChildren<MAUItemToUseWith>().Select(w => w.name));
+        Assert.True(window.CurrentItemToUseWith.ShowingQuestionMark);
+        Assert.Empty(exceptions);
+    }
+
+    [Fact]
+    public void TappingTheSecondCharacterButtonTwiceGivesPlayerTwoControlOnceTheChangeIsRead()
+    {
+        NewGame("Taken", settings => settings.m_PlayerTwo = InterfaceRoom.Player("Pauline", new Vector3(2f, 0f, 0f)));
+        // The bar shows both players' buttons, as block B's script sets it once Pauline joins.
+        MAUInventoryManager.Instance.SetButtonsMode(PlayerButtonsMode.Double);
+        Host.Devices.Execute("click InventoryButton");
+        Engine.Run(30);
+
+        // On a touch screen the first tap on Pauline's button brings it forward, the second one changes character.
+        MAUInventoryPlayers players = MAUInventoryManager.Instance.CurrentInventory.Players;
+        Input.SetMousePosition(players.GetComponent<RectTransform>().anchoredPosition3D + players.playerButton[1].Center);
+        Host.Devices.Execute("click Player2");
+        Host.Devices.Execute("click Player2");
+        Engine.Run(30);
+        Assert.Equal("CHANGE OF CHARACTER", MAUWorld.Instance.UIController.godDialogCanvas.text.text);
+        Assert.Equal(1, MAUWorld.Instance.CurrentPlayerControl);
+        InterfaceRoom.Tap();
+        Assert.Equal(2, MAUWorld.Instance.CurrentPlayerControl);
+        Assert.Same(MAUSceneSettings.Instance.PlayerTwo, MAUWorld.Instance.CurrentPlayer);
     }
 
     [Fact]
