@@ -23,7 +23,8 @@ namespace Host
             Resources.RegisterPrefab("Sound/KickStart_Sound", KickStartSound);
             for (char block = 'A'; block <= 'N'; block++)
             {
-                Resources.RegisterPrefab("Sound/" + block + "_Sound", go => { });
+                char bank = block;
+                Resources.RegisterPrefab("Sound/" + block + "_Sound", go => BlockSound(go, bank));
             }
             Resources.RegisterPrefab("Movies/MAUVideoPlayer_AVPro", VideoPlayer);
             Resources.RegisterAsset("MasterMixer", new AudioMixer { name = "MasterMixer" });
@@ -176,9 +177,41 @@ namespace Host
             Channel(go, "StepTest", typeof(MAUChannelFX));
         }
 
+        // A channel with its clip; a music channel plays its clip as its one fragment.
         private static void Channel(GameObject go, string name, Type channel)
         {
-            Placeholder.Make(name, go.transform, typeof(AudioSource), channel).GetComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sound/" + name);
+            GameObject sound = Placeholder.Make(name, go.transform, typeof(AudioSource), channel);
+            AudioClip clip = Resources.Load<AudioClip>("Sound/" + name);
+            sound.GetComponent<AudioSource>().clip = clip;
+            if (sound.GetComponent<MAUChannel>() is MAUChannelMusic music)
+            {
+                music.fragments = new[] { clip };
+            }
+        }
+
+        // The channels that a block's scripts play by name (MAUSL.PlaySound, PlaySoundOnce, FadeSound, StopSound).
+        private static readonly (char Block, string Name, Type Channel)[] BlockChannels =
+        {
+            ('A', "Gines", typeof(MAUChannelMusic)), ('A', "NightAmbience", typeof(MAUChannelAmbience)), ('A', "A_MOVER_ALCANTARILLA_A03", typeof(MAUChannelFX)),
+            ('B', "B01_Pauline", typeof(MAUChannelMusic)), ('B', "B01_Ducha", typeof(MAUChannelFX)), ('B', "B_BEEP_MSG_RECIBIDO", typeof(MAUChannelFX)),
+            ('E', "Ursus", typeof(MAUChannelMusic)), ('E', "Ambiente_Choirs", typeof(MAUChannelAmbience)), ('E', "Ambiente_Ventisca", typeof(MAUChannelAmbience)),
+            ('I', "Amanda", typeof(MAUChannelMusic)), ('I', "Parque", typeof(MAUChannelAmbience)),
+            ('J', "Scotland", typeof(MAUChannelMusic)), ('J', "Valle", typeof(MAUChannelAmbience)),
+            ('N', "N03_Baxter", typeof(MAUChannelMusic)), ('N', "N03_LittleVic", typeof(MAUChannelMusic)), ('N', "Paris", typeof(MAUChannelAmbience)),
+            ('N', "D_TELEFONILLO_CALLE", typeof(MAUChannelFX)),
+        };
+
+        // A block's sound bank (Sound/<block>_Sound): the reverb zone the reverb commands set, and the block's channels.
+        private static void BlockSound(GameObject go, char block)
+        {
+            go.AddComponent<AudioReverbZone>();
+            foreach ((char b, string name, Type channel) in BlockChannels)
+            {
+                if (b == block)
+                {
+                    Channel(go, name, channel);
+                }
+            }
         }
 
         // The sound bank of the KickStart "block": the choir the profile screen plays.

@@ -29,6 +29,24 @@ public class AudioTests
         Assert.Equal(0.5f, sound.FXVolume);
     }
 
+    [Fact]
+    public void BlockSoundBankPlaysItsChannelsByNameAndTakesTheReverbPreset()
+    {
+        TestGame.BootToProfileScreen();
+        TestGame.StartNewGame();
+        TestGame.OpenScene("N04_AtriumAlley|0");
+        MAUSoundController sound = MAUWorld.Instance.SoundController;
+        MAUChannel paris = System.Array.Find(sound.channelsPerBlock["N"], c => c.name == "Paris");
+
+        // As N01's script does.
+        MAUSL.PlaySound(MAUSoundType.Ambience, "Paris", false, 0f);
+        Assert.True(paris.IsPlaying);
+        MAUSL.PresetReverb(AudioReverbPreset.City, 5f, 20f);
+        Assert.Same(paris.transform.parent.gameObject, sound.reverbZone.gameObject);
+        Assert.Equal(AudioReverbPreset.City, sound.reverbZone.reverbPreset);
+        Assert.Equal(20f, sound.reverbZone.maxDistance);
+    }
+
     private static float Level(AudioMixer mixer, string parameter)
     {
         mixer.GetFloat(parameter, out float value);
