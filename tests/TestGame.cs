@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -91,13 +92,15 @@ public static class TestGame
     }
 
     /// <summary>
-    /// Runs until the selected slot's file has been written (the game saves on worker threads).
+    /// Runs until the selected slot's file has been written (the game saves on worker threads; the disk writer takes
+    /// the slot saved in memory from its buffer once a second).
     /// </summary>
     public static void WaitForSlotFile()
     {
         MAUSavedGamesManager saves = MAUSavedGamesManager.Instance;
         string file = saves.GetSaveFilePath(saves.SelectedSlot);
-        Assert.True(Engine.RunUntil(() => File.Exists(file) && !saves.isSavingGame && !saves.isWritingToDisk, 30 * 30));
+        FieldInfo buffer = typeof(MAUSavedGamesManager).GetField("m_memorySlot", BindingFlags.Instance | BindingFlags.NonPublic);
+        Assert.True(Engine.RunUntil(() => File.Exists(file) && !saves.isSavingGame && buffer.GetValue(saves) == null && !saves.isWritingToDisk, 30 * 30));
     }
 
     /// <summary>
