@@ -25,6 +25,7 @@ namespace Host
         // (blank), and the prefabs. persistentDataPath: the folder for saves (null: the default under the build output).
         public static void Setup(string persistentDataPath = null)
         {
+            EndSaveThreads();
             Engine.Reset();
             Statics.Reload();
             string persistent = Path.GetFullPath(persistentDataPath ?? DefaultPersistentDataPath);
@@ -79,6 +80,21 @@ namespace Host
 
         // A fresh install: while the persistent folder has no movies, the patch expansion file beside the main one holds
         // the blank movies that MoviesPaths lists (assets/<path>), for the game's boot to extract.
+        // A game booted before in the process may still save on its worker threads, which read the statics; they end
+        // before the statics are put back.
+        private static void EndSaveThreads()
+        {
+            if (MAUSavedGamesManager.Instance == null)
+            {
+                return;
+            }
+            foreach (string name in new[] { "m_thread", "m_threadWriting" })
+            {
+                FieldInfo field = typeof(MAUSavedGamesManager).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+                (field.GetValue(MAUSavedGamesManager.Instance) as System.Threading.Thread)?.Join();
+            }
+        }
+
         private static void WritePatchFile(string persistent, string data)
         {
             string movies = Path.Combine(persistent, "Movies");
