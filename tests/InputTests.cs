@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -11,12 +10,6 @@ using Xunit;
 /// </summary>
 public class InputTests
 {
-    private static void BootToProfileScreen()
-    {
-        Host.Boot.Setup(Path.Combine(Path.GetTempPath(), "mau-input-" + Guid.NewGuid().ToString("N")));
-        Assert.True(Host.Boot.RunToProfileScreen());
-    }
-
     // A scene object of KickStart: the component on an object that wakes up with its fields set.
     private static T AddSceneObject<T>(string name, Action<T> setup) where T : MonoBehaviour
     {
@@ -55,7 +48,7 @@ public class InputTests
     [Fact]
     public void FourTouchesOnKickStartShowTheBuildVersionForFiveSeconds()
     {
-        BootToProfileScreen();
+        TestGame.BootToProfileScreen();
         Text label = AddLabel("VersionLabel");
         AddSceneObject<MAUShowVersion>("ShowVersion", v => v.versionText = label);
         Engine.Step();
@@ -75,7 +68,7 @@ public class InputTests
     [Fact]
     public void VersionCombinationFollowsTheInputMode()
     {
-        BootToProfileScreen();
+        TestGame.BootToProfileScreen();
         Text label = AddLabel("VersionLabel");
         AddSceneObject<MAUShowVersion>("ShowVersion", v => v.versionText = label);
         MAUMessaging.Send(GameEvent.InputModeChange, MAUInputMode.Mouse);
@@ -107,7 +100,7 @@ public class InputTests
     [Fact]
     public void InputModeChangeSetsTheWorldModeThePadAndTheUiLayout()
     {
-        BootToProfileScreen();
+        TestGame.BootToProfileScreen();
         MAUUIController ui = MAUWorld.Instance.UIController;
         // The world announces Touch when it starts.
         Assert.Equal(MAUInputMode.Touch, MAUWorld.Instance.InputMode);
@@ -137,7 +130,7 @@ public class InputTests
     [Fact]
     public void PadButtonsAreSentAsEventsButNoPadIsEverPresentForTheProfileScreen()
     {
-        BootToProfileScreen();
+        TestGame.BootToProfileScreen();
         List<string> events = RecordGamepadEvents();
 
         Host.Devices.Execute("button XBox_Button_B");
@@ -154,7 +147,7 @@ public class InputTests
     [Fact]
     public void DirectionsAndTriggersSendOnePressAndOneRelease()
     {
-        BootToProfileScreen();
+        TestGame.BootToProfileScreen();
         List<string> events = RecordGamepadEvents();
 
         // The D-pad presses past 0.5 and releases below 0.2, naming the direction it pressed.
@@ -182,7 +175,7 @@ public class InputTests
     [Fact]
     public void OnceAllowedTheUpArrowSwitchesTheCameraToThePathTwo()
     {
-        BootToProfileScreen();
+        TestGame.BootToProfileScreen();
         Test test = AddSceneObject<Test>("Test", t =>
         {
             t.m_CameraController = t.gameObject.AddComponent<MAUCameraPathController>();
@@ -203,7 +196,7 @@ public class InputTests
     [Fact]
     public void ThreeTapsOfThreeFingersToggleTheLogConsole()
     {
-        BootToProfileScreen();
+        TestGame.BootToProfileScreen();
         GameObject row = new GameObject("Row");
         row.AddComponent<Text>();
         MAUDebugConsole console = AddSceneObject<MAUDebugConsole>("DebugConsole", c => c.DebugGui = row);
