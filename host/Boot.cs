@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Reflection;
+using System.Threading;
 using RenderHeads.Media.AVProVideo;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -78,8 +79,6 @@ namespace Host
             return slots;
         }
 
-        // A fresh install: while the persistent folder has no movies, the patch expansion file beside the main one holds
-        // the blank movies that MoviesPaths lists (assets/<path>), for the game's boot to extract.
         // A game booted before in the process may still save on its worker threads, which read the statics; they end
         // before the statics are put back.
         private static void EndSaveThreads()
@@ -91,10 +90,12 @@ namespace Host
             foreach (string name in new[] { "m_thread", "m_threadWriting" })
             {
                 FieldInfo field = typeof(MAUSavedGamesManager).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
-                (field.GetValue(MAUSavedGamesManager.Instance) as System.Threading.Thread)?.Join();
+                (field.GetValue(MAUSavedGamesManager.Instance) as Thread)?.Join();
             }
         }
 
+        // A fresh install: while the persistent folder has no movies, the patch expansion file beside the main one holds
+        // the blank movies that MoviesPaths lists (assets/<path>), for the game's boot to extract.
         private static void WritePatchFile(string persistent, string data)
         {
             string movies = Path.Combine(persistent, "Movies");
