@@ -9,7 +9,7 @@ namespace Host
 {
     public static class Devices
     {
-        public const string Help = "input lines: wait SECONDS | key KEYCODE | click PATH | button NAME | quit   (# starts a comment)";
+        public const string Help = "input lines: wait SECONDS | key KEYCODE | click PATH | tap X Y | button NAME | quit   (# starts a comment)";
 
         public static void Execute(string line)
         {
@@ -28,6 +28,13 @@ namespace Host
                     Input.SetKey(key, true);
                     Engine.Step();
                     Input.SetKey(key, false);
+                    Engine.Step();
+                    break;
+                case "tap" when TryParsePoint(argument, out Vector3 point):
+                    Input.SetMousePosition(point);
+                    Input.SetMouseButton(0, true);
+                    Engine.Step();
+                    Input.SetMouseButton(0, false);
                     Engine.Step();
                     break;
                 case "button" when argument.Length > 0:
@@ -49,6 +56,21 @@ namespace Host
                     }
                     break;
             }
+        }
+
+        // "X Y": a screen pixel from the bottom left, as Input.mousePosition has it.
+        private static bool TryParsePoint(string argument, out Vector3 point)
+        {
+            string[] parts = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            point = Vector3.zero;
+            if (parts.Length != 2
+                || !float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                || !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
+            {
+                return false;
+            }
+            point = new Vector3(x, y, 0f);
+            return true;
         }
 
         // The pointer enters the object, presses, releases (a click), and leaves, one frame apart; the mouse button

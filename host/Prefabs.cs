@@ -18,6 +18,8 @@ namespace Host
             Resources.RegisterPrefab("UI/Canvas_UI", CanvasUI);
             Resources.RegisterPrefab("UI/UIEventSystem", go => go.AddComponent<EventSystem>());
             Resources.RegisterPrefab("3DItems/ItemViewport", ItemViewport);
+            // The 3D items of Resources/Inventory/Inventory.xml (isinfoitem="false"): blank.
+            Resources.RegisterPrefab("3DItems/Key", go => { });
             Resources.RegisterPrefab("Sound/MAUSoundController", SoundController);
             Resources.RegisterPrefab("Sound/VoicePrefab", Voice);
             Resources.RegisterPrefab("Sound/KickStart_Sound", KickStartSound);

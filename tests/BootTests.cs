@@ -36,8 +36,9 @@ public class BootTests
 
         Assert.True(Boot.RunToProfileScreen());
         Assert.False(File.Exists(patch));
-        Assert.True(File.Exists(Path.Combine(folder, "Movies/Mobile/VX/VX_LorvevikIntro.mp4")));
-        Assert.True(File.Exists(Path.Combine(folder, "Movies/Mobile/VX/VX_Hans.mp4")));
+        // Every movie the code plays: Resources/MoviesPaths.txt lists 48.
+        Assert.Equal(48, Directory.GetFiles(Path.Combine(folder, "Movies"), "*.mp4", SearchOption.AllDirectories).Length);
+        Assert.True(File.Exists(Path.Combine(folder, "Movies/Mobile/VJ/VJ_ClothFlask.mp4")));
         TestGame.Setup(folder);
         Assert.False(File.Exists(patch));
     }

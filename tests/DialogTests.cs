@@ -116,8 +116,7 @@ public class DialogTests
     [Fact]
     public void VideoEventsShowAndClearSubtitlesAtTheirTimes()
     {
-        string persistent = Boot(false);
-        Movie(persistent, "VJ_ClothFlask");
+        Boot(false);
         ShipResource("Movies/VJ_ClothFlaskEvents.xml",
             "<ArrayOfVideoEvent>" + Event(0.2f, "ShowSub", "0", "960", "800", "0", "-1") + Event(0.8f, "ClearSub")
             + Event(1.2f, "ShowSub", "1", "960", "800", "0", "-1") + "</ArrayOfVideoEvent>");
@@ -150,8 +149,7 @@ public class DialogTests
     [Fact]
     public void VideoOverlapsTheCurrentViewportAndGoesBackToThePoolAtItsEnd()
     {
-        string persistent = Boot();
-        Movie(persistent, "VB_DryerOpens");
+        Boot();
         GameObject dryer = new GameObject("Dryer");
         GameObject cameraObject = new GameObject("Camera");
         cameraObject.transform.SetParent(dryer.transform);
@@ -173,7 +171,7 @@ public class DialogTests
         Assert.True(MAUWorld.Instance.VideoManager.players[player]);
     }
 
-    private static string Boot(bool toProfileScreen = true)
+    private static void Boot(bool toProfileScreen = true)
     {
         string persistent = Path.Combine(Path.GetTempPath(), "mau-dialog-" + Guid.NewGuid().ToString("N"), "PersistentData");
         Host.Boot.Setup(persistent);
@@ -181,15 +179,6 @@ public class DialogTests
         {
             Assert.True(Host.Boot.RunToProfileScreen());
         }
-        return persistent;
-    }
-
-    // A blank video file where the Android build looks for it (the stand-in player plays it for two seconds).
-    private static void Movie(string persistent, string name)
-    {
-        string file = Path.Combine(persistent, "Movies", "Mobile", name.Substring(0, 2), name + ".mp4");
-        Directory.CreateDirectory(Path.GetDirectoryName(file));
-        File.WriteAllBytes(file, new byte[0]);
     }
 
     // The game's Resources folder as a build that ships one more file would have it.

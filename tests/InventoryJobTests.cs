@@ -67,8 +67,7 @@ public class InventoryJobTests
         Assert.Equal(UIElementState.Visible, MAUInventoryManager.Instance.State);
         Assert.False(MAUWorld.Instance.LockInput);
 
-        Input.SetMousePosition(new Vector3(Screen.width * 0.5f, Screen.height * 0.8f, 0f));
-        InterfaceRoom.Tap();
+        Host.Devices.Execute("tap 960 900");
         Engine.Run(15);
         Assert.Equal(GameEvent.InventoryClosed, sent.Last());
         Assert.Equal(UIElementState.Hidden, MAUInventoryManager.Instance.State);
@@ -197,6 +196,9 @@ public class InventoryJobTests
         Assert.Same(viewer.Viewport, MAUViewportManager.Instance.CurrentViewport);
         Assert.True(MAUWorld.Instance.IsInventoryViewportOpen);
         Assert.Equal("Key", viewer.CurrentItem.name);
+        // The host's blank 3D prefab: the key is shown as an item, not as a video.
+        Assert.Equal(Viewport3DType.Items, viewer.Viewport.Type);
+        Assert.False(viewer.CurrentItem.GetComponent<MAUItemViewportInfo>().IsVideo);
         Assert.True(viewer.CurrentItem.activeInHierarchy);
         Assert.Same(MAUInventoryManager.Instance.GetItem("Key"), MAUWorld.Instance.CurrentInventoryItem);
         Assert.Equal(new[] { "A00_Key_OnOpen_Enable_1" }, InterfaceRoom.Rows);
@@ -248,7 +250,6 @@ public class InventoryJobTests
             block.m_incidents.Add(ItemIncident("A00_Key", keyStatus, keyStatus == "Taken" ? "NotTaken" : "Taken"));
             block.m_incidents.Add(ItemIncident("A00_Note", "Taken"));
             Resources.RegisterAsset("Incidents/Incidents_A", block);
-            Resources.RegisterPrefab("3DItems/Key", model => model.AddComponent<MeshRenderer>());
         });
     }
 

@@ -1,4 +1,3 @@
-using System.IO;
 using RenderHeads.Media.AVProVideo;
 using UnityEngine;
 using Xunit;
@@ -9,14 +8,13 @@ public class VideoTests
     public void VideoPlaysThroughToItsEnd()
     {
         TestGame.BootToProfileScreen();
-        File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "Movies/Mobile/VX/VX_Test.mp4"), new byte[0]);
         MAUWorld world = MAUWorld.Instance;
         Camera main = Camera.main;
         MAUVideoPlayer player = world.VideoManager.Get();
         bool? loaded = null;
         bool finished = false;
 
-        player.LoadFromStreamingAssetsSync("VX_Test", 1920, 1080, success => loaded = success);
+        player.LoadFromStreamingAssetsSync("VX_LorvevikIntro", 1920, 1080, success => loaded = success);
         Assert.True(Engine.RunUntil(() => loaded != null, 30));
         Assert.True(loaded);
 

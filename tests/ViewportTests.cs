@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using RenderHeads.Media.AVProVideo;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -83,8 +82,6 @@ public class ViewportTests
     public void AScriptLineShowsAFullScreenVideoWithItsSubtitleRowsAtTheTimesOfItsEvents()
     {
         BootIntoScene();
-        Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Movies/Mobile/VJ"));
-        File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "Movies/Mobile/VJ/VJ_ClothFlask.mp4"), new byte[0]);
         MAUUIController ui = MAUWorld.Instance.UIController;
 
         // Resources/Movies/VJ_ClothFlaskEvents: the first row at 0.2 s, the narrator's at 1 s, cleared at 1.8 s.
