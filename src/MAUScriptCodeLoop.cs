@@ -35,15 +35,12 @@ public class MAUScriptCodeLoop
 	}
 
 	/// <summary>
-	/// Lines run in the order they were filled and each goes to the engine separately, passing null
+	/// The lines go to the engine as one script, in the order they were filled, passing null
 	/// as the second argument.
 	/// </summary>
 	public void Do()
 	{
-		foreach(var cb in m_vCodeLines)
-		{
-			MAUScriptEngine.Instance.ExecuteScript(cb, null);
-		}
+		MAUScriptEngine.Instance.ExecuteScript(string.Join("\n", m_vCodeLines), null);
 	}
 
 	/// <summary>

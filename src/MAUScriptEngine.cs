@@ -170,8 +170,8 @@ public class MAUScriptEngine : MonoBehaviour
 		m_Caller = _caller;
 
 	    // Each call starts with an empty IF stack and clears the break flag. An IF left open in
-	    // one script does not leak into the next. Delayed code runs through here, so its IF blocks
-	    // are scoped the same way.
+	    // one script does not leak into the next. Delayed code and each pass of a loop's body run
+	    // through here, so their IF blocks are scoped the same way.
 	    m_vIfLevels.Clear();
 		m_bBreakCode = false;
 
@@ -200,7 +200,7 @@ public class MAUScriptEngine : MonoBehaviour
 	private void ParseCodeLine(string _strCode)
 	{
 		// While the newest loop is still collecting, every line goes into it raw. Comment
-		// stripping and IF handling are not applied until the loop runs the body. ENDWHILE is
+		// stripping and IF handling wait until the loop runs the body as one script. ENDWHILE is
 		// matched before the fill check, so it always closes the newest loop.
 		if (m_vLoops.Count > 0)
 		{
@@ -454,8 +454,12 @@ public class MAUScriptEngine : MonoBehaviour
 		        for (int i = 0; i < vParams.Count; ++i)
 		        {
 		            // Keyword replacement needs a caller. With a null caller, "this.hotspot" and
-		            // similar tokens stay as literal text. The exact-match checks run before
-		            // trimming, so a keyword with surrounding spaces is not replaced.
+		            // similar tokens stay as literal text.
+                    // Before this, remove any "s
+                    vParams[i] = vParams[i].Replace("\"", string.Empty);
+                    // Remove Blank Spaces at star and end.
+                    vParams[i] = vParams[i].Trim();
+
 		            if (bDoNotProcessParameters && m_Caller != null)
 		            {
                         if (m_bLogEnabled)
@@ -514,11 +518,6 @@ public class MAUScriptEngine : MonoBehaviour
                             vParams[i] = ((MAUScriptRow)m_Caller).Hotspot + "_" + ((MAUScriptRow)m_Caller).SubHotspot;
                         }
                     }
-                
-                    // Before this, remove any "s
-                    vParams[i] = vParams[i].Replace("\"", string.Empty);
-                    // Remove Blank Spaces at star and end.
-                    vParams[i] = vParams[i].Trim();
 					
 					// Unless told, process each parameter
 					if(bDoNotProcessParameters)

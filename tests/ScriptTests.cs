@@ -70,6 +70,17 @@ public class ScriptTests
     }
 
     [Fact]
+    public void KeywordsTakeTheCallingRowsValuesWithOrWithoutASpaceAfterTheComma()
+    {
+        TestGame.BootToProfileScreen();
+        MAUScriptRow row = MAUWorld.Instance.Script.GetRow("A01", "OnOpen", "OnOpen", "Enable", 1);
+
+        MAUScriptEngine.Instance.ExecuteScript("SETVAR(k,this.row.hotspot)\nSETVAR(spaced, this.row.hotspot)", row);
+        Assert.Equal(row.Hotspot, Var("k"));
+        Assert.Equal(row.Hotspot, Var("spaced"));
+    }
+
+    [Fact]
     public void DelayedCodeRunsItsRawCodeOnceItsSecondsHavePassed()
     {
         TestGame.BootToProfileScreen();
@@ -96,6 +107,23 @@ public class ScriptTests
         }
         Engine.Run(5);
         Assert.Equal("3", Var("i"));
+    }
+
+    [Fact]
+    public void AnIfInsideAWhileGuardsItsLinesOnEachPass()
+    {
+        TestGame.BootToProfileScreen();
+        var logs = new System.Collections.Generic.List<string>();
+        Application.LogCallback log = (message, stack, type) => logs.Add(message);
+        Application.logMessageReceived += log;
+
+        Run("SETVAR(i, 0)", "SETVAR(hits, 0)", "WHILE ISLOWER(GETVAR(i),3)", "IF ISEQUAL(GETVAR(i),1)",
+            "SETVAR(hits,SUM(GETVAR(hits),1))", "ENDIF", "SETVAR(i,SUM(GETVAR(i),1))", "ENDWHILE");
+        Engine.Run(5);
+        Application.logMessageReceived -= log;
+        Assert.Equal("3", Var("i"));
+        Assert.Equal("1", Var("hits"));
+        Assert.DoesNotContain(logs, message => message.Contains("ENDIF called WITHOUT IF"));
     }
 
     [Fact]
