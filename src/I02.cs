@@ -586,14 +586,14 @@ public class I02 : MonoBehaviour
 	#region I02_Bank1_OnOpen
 	public void I02_Bank1_OnOpen_Enable_2()
 	{
-		// The visit count is read under the name of the bench that ran last ("Bank" + ilastBank),
+		// The visit count is read under the name of the bench being searched ("Bank" + ilastBank),
 		// so a first visit to bench 3 checks "Bank3_OnOpen" even though this shared script belongs
-		// to Bank1.
-		if (MAUSL.GetActivatedTimes("Bank" + this.ilastBank + "_OnOpen") == 1)
+		// to Bank1. The index goes back to 1 after reading it, so the next lookup starts from Bank1
+		// unless another bench sets it again first.
+		int iActivatedTimes = MAUSL.GetActivatedTimes("Bank" + this.ilastBank + "_OnOpen");
+		this.ilastBank = 1;
+		if (iActivatedTimes == 1)
 		{
-			// Put the index back to 1 after reading it, so the next lookup starts from Bank1
-			// unless another bench sets it again first.
-			this.ilastBank = 1;
 			// The LookAnyBank incident works as a counter from 0 to 3. The first state that
 			// matches picks the phrase and then moves the counter on by one. For example, state
 			// "2" keeps phrase 4 and sets state "3".

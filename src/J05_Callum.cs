@@ -8,8 +8,8 @@ public class J05_Callum : MonoBehaviour
 
     public void Conv_J05_Callum_Lv1()
     {                
-        // Option 4 needs both option 2 of level 3 and option 4 of level 1 chosen at least once.
-        if (MAUSL.Conv_Option_GetChosenTimes("J05_Callum", 3, 2) == 0 || MAUSL.Conv_Option_GetChosenTimes("J05_Callum", 1, 4) == 0)
+        // Option 4 needs option 2 of level 3 chosen at least once, and goes once option 4 of level 1 was chosen.
+        if (MAUSL.Conv_Option_GetChosenTimes("J05_Callum", 3, 2) == 0 || MAUSL.Conv_Option_GetChosenTimes("J05_Callum", 1, 4) > 0)
             MAUSL.Conv_RemoveOption("4");
 
         // Option 5 appears only after the leather stripes have been activated at least once.

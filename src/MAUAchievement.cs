@@ -151,10 +151,11 @@ public class MAUAchievement
 					if(MAUSL.HasIncident( t.m_incident == ETypeIncident.CONVERSATION ? t.m_name.Substring(0, t.m_name.Length -4):t.m_name)){
 						switch (t.m_incident) 
 						{
-						// For an UNDEFINED incident, the state comparison decides the result for
-						// the whole achievement right away, and later targets are skipped.
+						// For an UNDEFINED incident, the state comparison decides this target.
 						case ETypeIncident.UNDEFINED:
-							return (MAUSL.GetCurrentIncidentState (t.m_name) == t.m_string);
+							if (MAUSL.GetCurrentIncidentState (t.m_name) != t.m_string)
+								return false;
+							continue;
 						case ETypeIncident.CONVERSATION:
 							string[] substr = t.m_name.Split('_');
 							string s = substr[0] + "_" + substr[1] + "_" + substr[2];

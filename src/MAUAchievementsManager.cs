@@ -457,9 +457,7 @@ public class MAUAchievementsManager : MonoBehaviour
 
         for (int i = 0; i < toRemoveID.Count; i++)
         {
-            // Removes the database object, so only an entry that is that same object leaves the
-            // list; a clone does not.
-            MAUAchievementVariable toRemove = database.m_variablesList.Find(x => x.m_id == toRemoveID[i]);
+            MAUAchievementVariable toRemove = variablesList.Find(x => x.m_id == toRemoveID[i]);
             if (toRemove != null)
                 variablesList.Remove(toRemove);
         }

@@ -542,9 +542,8 @@ public class MAUDialogCanvas : MonoBehaviour
         
         for(int i = 0; i < linesInfo.Length; ++i)
         {
-            // The last line ends at Length − 1, so its final character is not measured. The clamp
-            // keeps the substring length from going negative.
-            int nextLineStartCharIdx = (i < linesInfo.Length - 1) ? linesInfo[i + 1].startCharIdx : dialog.Length - 1; 
+            // The clamp keeps the substring length from going negative.
+            int nextLineStartCharIdx = (i < linesInfo.Length - 1) ? linesInfo[i + 1].startCharIdx : dialog.Length; 
             this.text.text = dialog.Substring(linesInfo[i].startCharIdx, Mathf.Clamp(nextLineStartCharIdx - linesInfo[i].startCharIdx, 0, dialog.Length));
             dialogSize.x = this.text.preferredWidth > dialogSize.x ? this.text.preferredWidth : dialogSize.x;
             // Example: font 40, fit 8 and spacing 1 give 50 per line, so three lines make 150.

@@ -406,16 +406,12 @@ public class MAUDialogManager : MonoBehaviour {
         m_vSkipPhrase.Clear();
     }
 
-    /// <summary>
-    /// Dequeuing while comparing against Count runs the loop only about half the queue: with 4
-    /// rows, i=0..1 consumes 2. The rest are cleared by StopDialog without running their script.
-    /// </summary>
     public void ForceSkipAll()
     {
         if (!m_bShowConversation)
         {
 
-            for (int i = 0; i < m_vDialogsQueue.Count; ++i)
+            while (m_vDialogsQueue.Count > 0)
             {
                 MAUScriptEngine.Instance.ForceExecuteDelayedCode();
                 MAUScriptRow row = m_vDialogsQueue.Dequeue();

@@ -114,39 +114,6 @@ public class DialogTests
     }
 
     [Fact]
-    public void VideoEventsShowAndClearSubtitlesAtTheirTimes()
-    {
-        Boot(false);
-        ShipResource("Movies/VJ_ClothFlaskEvents.xml",
-            "<ArrayOfVideoEvent>" + Event(0.2f, "ShowSub", "0", "960", "800", "0", "-1") + Event(0.8f, "ClearSub")
-            + Event(1.2f, "ShowSub", "1", "960", "800", "0", "-1") + "</ArrayOfVideoEvent>");
-        Assert.True(Host.Boot.RunToProfileScreen());
-        MAUUIController ui = MAUWorld.Instance.UIController;
-
-        MAUScriptEngine.Instance.ExecuteScript("SHOWVIDEOFULLSCREEN(VJ_ClothFlask)");
-        MAUViewportVideo video = GameObject.Find("VJ_ClothFlask").GetComponent<MAUViewportVideo>();
-        MAUDialogManager dialog = MAUDialogManager.Instance;
-
-        // Subtitle rows are the video's rows of Videos.xml, by index; no voice is played.
-        Assert.True(Engine.RunUntil(() => dialog.CurrentDialogRow != null, 30));
-        Assert.InRange(video.CurrentTime, 0.2f, 0.3f);
-        Assert.Equal("THE CLOTH IS SOAKED.", Balloon(ui.defaultDialogCanvas));
-        Assert.Null(GameObject.Find("Voice_JOHN"));
-
-        Assert.True(Engine.RunUntil(() => !ui.defaultDialogCanvas.imageBalloon.enabled, 30));
-        Assert.InRange(video.CurrentTime, 0.8f, 0.9f);
-
-        Assert.True(Engine.RunUntil(() => dialog.CurrentDialogRow.PharseID == 2, 30));
-        Assert.InRange(video.CurrentTime, 1.2f, 1.3f);
-        Assert.Equal("IT SMELLS OF GIN.", Balloon(ui.godDialogCanvas));
-
-        // The end of the video ends its subtitle row.
-        Assert.True(Engine.RunUntil(() => !MAUDialogManager.Instance.IsShowingDialog, 60));
-        Assert.Equal(VideoState.End, video.VideoState);
-        Assert.False(ui.godDialogCanvas.imageBalloon.enabled);
-    }
-
-    [Fact]
     public void VideoOverlapsTheCurrentViewportAndGoesBackToThePoolAtItsEnd()
     {
         Boot();
@@ -171,37 +138,11 @@ public class DialogTests
         Assert.True(MAUWorld.Instance.VideoManager.players[player]);
     }
 
-    private static void Boot(bool toProfileScreen = true)
+    private static void Boot()
     {
         string persistent = Path.Combine(Path.GetTempPath(), "mau-dialog-" + Guid.NewGuid().ToString("N"), "PersistentData");
         Host.Boot.Setup(persistent);
-        if (toProfileScreen)
-        {
-            Assert.True(Host.Boot.RunToProfileScreen());
-        }
-    }
-
-    // The game's Resources folder as a build that ships one more file would have it.
-    private static void ShipResource(string path, string text)
-    {
-        string root = Path.Combine(Path.GetDirectoryName(Application.persistentDataPath), "Resources");
-        foreach (string file in Directory.GetFiles(Resources.RootFolder, "*", SearchOption.AllDirectories))
-        {
-            string copy = Path.Combine(root, Path.GetRelativePath(Resources.RootFolder, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(copy));
-            File.Copy(file, copy);
-        }
-        Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(root, path)));
-        File.WriteAllText(Path.Combine(root, path), text);
-        Resources.RootFolder = root;
-    }
-
-    // One timed event of a video's events file (the XML of List<VideoEvent>).
-    private static string Event(float seconds, string method, params string[] parameters)
-    {
-        string values = string.Concat(Array.ConvertAll(parameters, p => "<string>" + p + "</string>"));
-        return "<VideoEvent><startSeconds>" + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture) + "</startSeconds><runOnSkip>false</runOnSkip><method>"
-            + method + "</method><parameters>" + values + "</parameters></VideoEvent>";
+        Assert.True(Host.Boot.RunToProfileScreen());
     }
 
     // The balloon's text once it is built and shown (null if it does not show within two seconds).

@@ -94,6 +94,48 @@ public class IncidentTests
     }
 
     [Fact]
+    public void AnAchievementIsReadyOnlyWhenEveryTargetHolds()
+    {
+        TestGame.BootToProfileScreen();
+        MAUAchievement achievement = new MAUAchievement { m_id = "Door", m_targets = new[]
+        {
+            new MAUAchievement.Target { m_incidentType = true, m_incident = ETypeIncident.UNDEFINED, m_name = "X", m_string = "Done" },
+            new MAUAchievement.Target { m_incidentType = true, m_incident = ETypeIncident.INTEGER, m_name = "V", m_value = 1, m_type = MAUAchievement.Target.TargetType.EqualOrMore },
+        } };
+        MAUSL.RegisterIncident("X", new[] { "Open", "Done" });
+        MAUAchievementsManager.IncrementIncident("V", 0);
+
+        MAUSL.SetIncident("X", "Done");
+        Assert.False(achievement.isReadyToUnlock);
+        MAUAchievementsManager.IncrementIncident("V");
+        Assert.True(achievement.isReadyToUnlock);
+        MAUSL.SetIncident("X", "Open");
+        Assert.False(achievement.isReadyToUnlock);
+    }
+
+    [Fact]
+    public void ASaveKeepsOnlyTheAchievementVariablesOfTheDatabase()
+    {
+        string folder = TestGame.BootToProfileScreen();
+        TestGame.StartNewGame();
+        MAUAchievementsManager.database.m_variablesList.AddRange(new[]
+        {
+            new MAUAchievementVariable { m_id = "MINUTE_COUNTER" }, new MAUAchievementVariable { m_id = "SKIP_VIDEO_COUNTER" },
+        });
+        MAUAchievementsManager.variables.AddRange(new[]
+        {
+            new MAUAchievementVariable { m_id = "MINUTE_COUNTER", Value = 5 }, new MAUAchievementVariable { m_id = "OLD_VAR", Value = 7 },
+        });
+
+        TestGame.OpenScene("B01_Street|0");
+        TestGame.WaitForSlotFile();
+        TestGame.BootToProfileScreen(folder);
+        List<MAUAchievementVariable> saved = MAUSavedGamesManager.Instance.GetSlot(1).m_achievementsVariablesList;
+        Assert.Equal(new[] { "MINUTE_COUNTER", "SKIP_VIDEO_COUNTER" }, saved.Select(variable => variable.m_id));
+        Assert.Equal(5, saved[0].Value);
+    }
+
+    [Fact]
     public void PlayTimeCountsMinutesInTheGameOnly()
     {
         TestGame.BootToProfileScreen();

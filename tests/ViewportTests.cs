@@ -84,15 +84,23 @@ public class ViewportTests
         BootIntoScene();
         MAUUIController ui = MAUWorld.Instance.UIController;
 
-        // Resources/Movies/VJ_ClothFlaskEvents: the first row at 0.2 s, the narrator's at 1 s, cleared at 1.8 s.
+        // Resources/Movies/VJ_ClothFlaskEvents: the first row at 0.2 s, the narrator's at 1 s, cleared at 1.8 s. The
+        // rows are the video's rows of Videos.xml, by index; no voice is played.
         MAUScriptEngine.Instance.ExecuteScript("SHOWVIDEOFULLSCREEN(VJ_ClothFlask)");
         MAUViewportVideo video = (MAUViewportVideo)MAUViewportManager.Instance.CurrentViewport;
         Assert.True(Engine.RunUntil(() => video.VideoState == VideoState.Playing, 30));
         float start = Time.time;
         Assert.True(Engine.RunUntil(() => ui.defaultDialogCanvas.text.text == "THE CLOTH IS SOAKED.", 30));
         Assert.InRange(Time.time - start, 0.15f, 0.4f);
+        Assert.Null(GameObject.Find("Voice_JOHN"));
         Assert.True(Engine.RunUntil(() => ui.godDialogCanvas.text.text == "IT SMELLS OF GIN.", 30));
         Assert.InRange(Time.time - start, 0.95f, 1.2f);
+        Assert.True(Engine.RunUntil(() => ui.godDialogCanvas.imageBalloon.enabled, 30));
+        Assert.True(Engine.RunUntil(() => !ui.godDialogCanvas.imageBalloon.enabled, 30));
+        Assert.InRange(Time.time - start, 1.75f, 2f);
+
+        Assert.True(Engine.RunUntil(() => video.VideoState == VideoState.End, 300));
+        Assert.False(MAUDialogManager.Instance.IsShowingDialog);
     }
 
     [Fact]
