@@ -125,9 +125,7 @@ public class MAUSceneEntryPoint : MonoBehaviour {
 
 		if( m_walkToPointAfterAnim != null)
 		{
-			// The walk after the animation moves the current player, not necessarily the one
-			// passed in.
-			yield return StartCoroutine( MAUSL.Character_Goto_Coroutine( MAUWorld.Instance.CurrentPlayer, m_walkToPointAfterAnim));
+			yield return StartCoroutine( MAUSL.Character_Goto_Coroutine( player, m_walkToPointAfterAnim));
 		}
 		
 		// Flag is cleared before giving control back, so isExecutingAnim is false once input
@@ -138,8 +136,8 @@ public class MAUSceneEntryPoint : MonoBehaviour {
 			isExecutingAnimP2 = false;
 
 		// Input is unlocked only when this entry's player is the one currently controlled.
-		if( m_onEndGiveControlP1 && playerID == MAUWorld.Instance.CurrentPlayerControl ||
-		   m_onEndGiveControlP2 && playerID == MAUWorld.Instance.CurrentPlayerControl)
+		if( m_onEndGiveControlP1 && playerID == 1 && playerID == MAUWorld.Instance.CurrentPlayerControl ||
+		   m_onEndGiveControlP2 && playerID == 2 && playerID == MAUWorld.Instance.CurrentPlayerControl)
 		{
 			MAUSL.UnlockInputAndShowCursor();
 		}

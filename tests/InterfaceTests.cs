@@ -312,6 +312,57 @@ public class InterfaceTests
         Assert.False(MAUWorld.Instance.LockInput);
     }
 
+    [Fact]
+    public void AfterPlayerTwosEntryAnimationPlayerTwoWalksOnWhilePlayerOneInControlStays()
+    {
+        EnterParis("B01_Paris|2|3", () =>
+        {
+            InterfaceRoom.Furnish(2, new Vector3(10f, 0f, 5f)).m_PlayerTwo = InterfaceRoom.Player("Pauline", Vector3.zero);
+            MAUSceneEntryPoint point = InterfaceRoom.EntryPoint(3, new Vector3(8f, 0f, 5f), "WalkIn");
+            point.m_walkToPointAfterAnim = new GameObject("Bench").transform;
+            point.m_walkToPointAfterAnim.position = new Vector3(4f, 0f, 5f);
+        });
+
+        // Player one keeps control and stays at the entry point; Pauline walks from hers to the bench.
+        Engine.Run(90);
+        Assert.Equal(new Vector3(10f, 0f, 5f), MAUSceneSettings.Instance.PlayerOne.transform.position);
+        Assert.Equal(4f, MAUSceneSettings.Instance.PlayerTwo.transform.position.x, 0.2f);
+    }
+
+    [Fact]
+    public void PlayerOnesEntryLeavesTheInputLockedWhenOnlyPlayerTwosFlagGivesControl()
+    {
+        EnterParis("B01_Paris|2", () =>
+        {
+            InterfaceRoom.Furnish(2, Vector3.zero, "WalkIn");
+            GameObject.Find("EntryPoint_2").GetComponent<MAUSceneEntryPoint>().m_onEndGiveControlP1 = false;
+        });
+
+        // The exit locked the input; player one's entry animation ends without giving it back.
+        Engine.Run(30);
+        Assert.True(MAUWorld.Instance.LockInput);
+    }
+
+    /// <summary>
+    /// From A01_Cell, the player walks out through an exit to B01_Paris (built by furnish) at the entry points given;
+    /// runs until it is the loaded scene.
+    /// </summary>
+    private static void EnterParis(string sceneAndEntries, Action furnish)
+    {
+        MAUHotspot exit = null;
+        InterfaceRoom.NewGame(settings =>
+        {
+            exit = InterfaceRoom.Hotspot("Exit", new Vector3(-4f, 0f, 0f));
+            exit.gameObject.AddComponent<MAUActionOpenScene>().m_OpenScene = sceneAndEntries;
+        }, () => SceneManager.RegisterScene("B01_Paris", () =>
+        {
+            new GameObject("Scene");
+            furnish();
+        }));
+        MAUWorld.Instance.CurrentPlayer.GoToHotspot(exit);
+        Assert.True(Engine.RunUntil(() => MAUWorld.Instance.CurrentLoadedScene == "B01_Paris", 10 * 30));
+    }
+
     private static string[] Children(Transform parent)
     {
         return Enumerable.Range(0, parent.childCount).Select(i => parent.GetChild(i).name).ToArray();
@@ -387,12 +438,18 @@ internal static class InterfaceRoom
         MAUSceneSettings settings = new GameObject("SceneSettings").AddComponent<MAUSceneSettings>();
         settings.gameObject.tag = "SceneSettings";
         settings.m_PlayerOne = Player("John", Vector3.zero);
+        EntryPoint(entry, entryPosition, entryAnimation);
+        return settings;
+    }
+
+    public static MAUSceneEntryPoint EntryPoint(int entry, Vector3 entryPosition, string entryAnimation)
+    {
         GameObject entryPoint = new GameObject("EntryPoint_" + entry);
         entryPoint.transform.position = entryPosition;
         MAUSceneEntryPoint point = entryPoint.AddComponent<MAUSceneEntryPoint>();
         point.m_EntryID = entry;
         point.m_InitialPlayerAnimState = entryAnimation;
-        return settings;
+        return point;
     }
 
     public static MAUPlayer Player(string name, Vector3 position)
