@@ -1950,10 +1950,8 @@ public class MAUWorld : MonoBehaviour
                     {
                         hotspot = mainSubHotspot;
                     }
-                    else
+                    else if (!MAUHotspotManager.Instance.HotspotsDictionary[MAUHotspotManager.Instance.currentHotspot.Name].ContainsKey(MAUHotspotManager.Instance.currentHotspot.Name + "_OnOpen"))
                     {
-                        // The forbidden feedback can show here even though the OnOpen search that
-                        // follows may still find an action.
                         _item.ShowForbidden();
                     }
                 }

@@ -136,6 +136,36 @@ public class InventoryJobTests
     }
 
     [Fact]
+    public void ItemWithNoActionOnTheMainSubHotspotPlaysItsOnOpenRowsAndOneWithNeitherIsForbiddenOnce()
+    {
+        NewGame("Taken", settings =>
+        {
+            MAUHotspot desk = InterfaceRoom.Hotspot("Desk", new Vector3(6f, 0f, 0f));
+            InterfaceRoom.Hotspot("Desk", desk.transform.position, desk);
+            InterfaceRoom.Hotspot("OnOpen", desk.transform.position, desk);
+            InterfaceRoom.CloseUp(desk);
+        });
+        // The refusal's sound, as the sound controller's prefab holds it.
+        AudioClip forbidden = MAUWorld.Instance.SoundController.ForbidenClip = Resources.Load<AudioClip>("Sound/Forbidden");
+        // Arriving at the desk opens its close-up.
+        MAUHotspotManager.Instance.OpenHotspot("Desk");
+        Engine.Run(30);
+        InterfaceRoom.Tap();
+        Engine.Run(30);
+
+        // Desk_Desk has no rows for the key, Desk_OnOpen has one; the note has rows on neither.
+        Host.Devices.Execute("click InventoryItem - Key");
+        Engine.Run(30);
+        Assert.Equal(new[] { "A01_Desk_OnOpen_Key_1" }, InterfaceRoom.Rows);
+        Assert.Empty(Forbidden(forbidden));
+        InterfaceRoom.Tap();
+        Engine.Run(30);
+        Host.Devices.Execute("click InventoryItem - Note");
+        Engine.Run(15);
+        Assert.Single(Forbidden(forbidden));
+    }
+
+    [Fact]
     public void AnItemUsedOnAHotspotNeedingTwoWaitsBesideAQuestionMarkForTheOther()
     {
         NewGame("Taken", settings =>
@@ -214,6 +244,11 @@ public class InventoryJobTests
         MAUSL.ShowItem("Key");
         Engine.Run(2);
         Assert.Equal(new[] { "A00_Key", "A00_Key_OnOpen", "A00_Key_OnOpen_Enable_1" }, A00.Calls);
+    }
+
+    private static AudioSource[] Forbidden(AudioClip clip)
+    {
+        return MAUWorld.Instance.SoundController.GetComponentsInChildren<AudioSource>().Where(s => s.clip == clip && s.isPlaying).ToArray();
     }
 
     /// <summary>
