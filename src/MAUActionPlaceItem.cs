@@ -129,11 +129,11 @@ public class MAUActionPlaceItem : MonoBehaviour, MAUIAction
         }
         else if (m_UseCutout)
         { // Se usa efecto de CORTE progresivo
-            m_fCutoutValue += (m_CutoutSpeed * Time.deltaTime);
+            m_fCutoutValue -= (m_CutoutSpeed * Time.deltaTime);
             m_fCutoutValue = Mathf.Clamp(m_fCutoutValue, 0.0f, 1.0f);
             m_MeshRenderer.materials[0].SetFloat("_Cutoff", m_fCutoutValue);
 
-            if (m_fCutoutValue >= 0.99f)
+            if (m_fCutoutValue <= 0.0f)
             {// FIN
                 m_bPlaceItem = false;
             }

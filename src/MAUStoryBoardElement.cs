@@ -260,7 +260,7 @@ public class MAUStoryBoardElement : MonoBehaviour, IPointerEnterHandler, IPointe
 				                                 time == -1 ? storyBoard.aniShadowTime : time);
 			else
 				aniShadow = new MAUAnimatedColor(aniShadow != null ? aniShadow.Value : storyBoard.shadowedElementsColor, Color.clear,
-				                                 storyBoard.aniShadowTime);
+				                                 time == -1 ? storyBoard.aniShadowTime : time);
 		}
 	}
 	

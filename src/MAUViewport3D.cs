@@ -675,10 +675,7 @@ public class MAUViewport3D : MonoBehaviour, MAUIViewport {
             case ViewControllerState.Idle:
                 break;
             case ViewControllerState.WaitingForDrag:
-                // Compares the distances from the origin rather than the distance between the
-                // points, so a movement that keeps the same distance from the origin does not
-                // start a drag.
-                if (Mathf.Abs((MAUInput.mousePosition.magnitude - MousePositionOnBeginDrag.magnitude)) > 1f) {
+                if ((MAUInput.mousePosition - MousePositionOnBeginDrag).magnitude > 1f) {
                     if (!IsFullScreen && !cursorHideSent) {
                         MAUMessaging.Send(GameEvent.BeginDrag);
                         cursorHideSent = true;

@@ -154,7 +154,7 @@ public class N01 : MonoBehaviour
         // Spreads the viewport over five steps across a 1760-wide band starting at x=160. For
         // example, with Width 560, num is 240, so the first open places it at x=400 and the fourth
         // at x=1120.
-        int num = (1760 - this.m_Pauline_VP.Width) / 5;
+        int num = (1760 - this.m_Pauline_VP.OriginalWidth) / 5;
         if (MAUSL.GetActivatedTimes("PaulineTablet_OnOpen") == 1)
         {
             base.StartCoroutine(this.IntroN01_Parte1_Coroutine(1f, 160 + num, 180, true));
