@@ -8,7 +8,5 @@ public enum MAUInputMode
     GamePad,
     Mouse,
     Touch,
-    Keyboard,
-    MouseAndKeyboard,
     Emulated,
 }

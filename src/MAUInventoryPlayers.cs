@@ -375,9 +375,9 @@ public class MAUInventoryPlayers : MonoBehaviour, IPointerEnterHandler, IPointer
     {
         if (MAUWorld.Instance.LockInput) return;
         if (!Interactable) return;
-        // Hover tracking applies only to the Keyboard input mode; touch goes through
+        // Hover tracking applies only to the Mouse input mode; touch goes through
         // OnPointerClick and FindFocused.
-        if (MAUWorld.Instance.InputMode != MAUInputMode.Keyboard) return;
+        if (MAUWorld.Instance.InputMode != MAUInputMode.Mouse) return;
 
         cursorInsidePlayersArea = true;
     }
@@ -386,7 +386,7 @@ public class MAUInventoryPlayers : MonoBehaviour, IPointerEnterHandler, IPointer
     {
         if (MAUWorld.Instance.LockInput) return;
         if (!Interactable) return;
-        if (MAUWorld.Instance.InputMode != MAUInputMode.Keyboard) return;
+        if (MAUWorld.Instance.InputMode != MAUInputMode.Mouse) return;
 
         FocusPlayer(-1);
         cursorInsidePlayersArea = false;

@@ -166,7 +166,7 @@ public class MAUMenuWindowCredits : MAUMenuWindow, IPointerDownHandler
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        if(MAUWorld.Instance.InputMode == MAUInputMode.MouseAndKeyboard
+        if(MAUWorld.Instance.InputMode == MAUInputMode.Mouse
             || MAUWorld.Instance.InputMode == MAUInputMode.Touch)
             Pause();
     }
