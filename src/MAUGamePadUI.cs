@@ -226,8 +226,6 @@ public class MAUGamePadUI : MonoBehaviour
       return defaultHotspot;
     }
 
-    // Player y is flattened to 0 but the hotspot position keeps its y, so hotspot height still
-    // adds to the distance.
     Vector3 playerPosition = new Vector3(MAUWorld.Instance.CurrentPlayerGameObject.transform.position.x, 0, MAUWorld.Instance.CurrentPlayerGameObject.transform.position.z);
     float distance = System.Single.PositiveInfinity;
 
@@ -238,7 +236,7 @@ public class MAUGamePadUI : MonoBehaviour
         foreach (var key2 in key.Value)
         {
           Vector3 position = key2.Key.PlayerPosition;
-          float distanceToPlayer = Vector3.Distance(playerPosition, new Vector3(position.x, position.y, position.z));
+          float distanceToPlayer = Vector3.Distance(playerPosition, new Vector3(position.x, 0, position.z));
           if (distanceToPlayer < distance && key2.Value.Visible)
           {
             closestUIHotspot = key2.Value;

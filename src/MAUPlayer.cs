@@ -236,10 +236,9 @@ public class MAUPlayer : MonoBehaviour {
   {
     Vector3 vectorA = A * Vector3.forward;
     Vector3 vectorB = B * Vector3.forward;
-    float angleA = Mathf.Atan2(vectorA.x, vectorA.z);
-    float angleB = Mathf.Atan2(vectorB.x, vectorB.z);
-    // Mathf.DeltaAngle treats its arguments as degrees, while Atan2 returns radians; only the sign
-    // of the result is used to pick the turn animation.
+    float angleA = Mathf.Atan2(vectorA.x, vectorA.z) * Mathf.Rad2Deg;
+    float angleB = Mathf.Atan2(vectorB.x, vectorB.z) * Mathf.Rad2Deg;
+    // Only the sign of the result is used to pick the turn animation.
     float angleC = Mathf.DeltaAngle(angleA, angleB);
     return angleC > 0;
   }

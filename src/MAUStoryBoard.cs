@@ -717,7 +717,7 @@ public class MAUStoryBoard : MonoBehaviour {
 			currentRow = focusedRow - halfColumns + (totalColumns % 2 == 0 ? 1 : 0);
 			if (currentRow < 0) {
 				currentRow = 0;
-			} else if (currentRow >= totalRows - 1 - halfColumns) {
+			} else if (currentRow > totalRows - totalColumns) {
 				currentRow = totalRows - totalColumns;
 			}
 
