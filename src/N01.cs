@@ -152,7 +152,7 @@ public class N01 : MonoBehaviour
     public void N01_PaulineTablet_OnOpen_Enable_4()
     {
         // Spreads the viewport over five steps across a 1760-wide band starting at x=160. For
-        // example, with Width 560, num is 240, so the first open places it at x=400 and the fourth
+        // example, with OriginalWidth 560, num is 240, so the first open places it at x=400 and the fourth
         // at x=1120.
         int num = (1760 - this.m_Pauline_VP.OriginalWidth) / 5;
         if (MAUSL.GetActivatedTimes("PaulineTablet_OnOpen") == 1)
