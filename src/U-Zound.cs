@@ -190,6 +190,7 @@ public class MAUChannelMusic : MAUChannel {
     }
     if (incident != null) {
       if (!incident.suspended) {
+        currentFragmentIndex = incident.fragmentIndex;
         switch (incident.channelState) {
           case MAUChannel.MAUChannelState.Playing:
             Play(incident.time, false);

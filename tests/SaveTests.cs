@@ -89,6 +89,41 @@ public class SaveTests
     }
 
     [Fact]
+    public void ALoadedGameResumesTheMusicFragmentItsSaveWasPlaying()
+    {
+        string folder = TestGame.BootToProfileScreen();
+        TwoFragmentGines();
+        TestGame.StartNewGame();
+        MAUSL.PlaySound(MAUSoundType.Music, "Gines");
+        MAUChannelMusic gines = Gines();
+        Assert.True(Engine.RunUntil(() => gines.AudioSource.clip == gines.fragments[1], 30 * 130));
+        // An autosave while the second fragment plays; the slot chosen on the next boot loads it.
+        MAUSL.SetProgressIncident("AP_MultipleCorpseClothGuardPoisoned");
+        TestGame.WaitForSlotFile();
+
+        TestGame.Setup(folder);
+        TwoFragmentGines();
+        Assert.True(Host.Boot.RunToProfileScreen());
+        TestGame.Play("click Slot1", "click Slot1");
+        TestGame.RunUntilSceneOpened("A01_Cell");
+        gines = Gines();
+        Assert.True(gines.IsPlaying);
+        Assert.Same(gines.fragments[1], gines.AudioSource.clip);
+    }
+
+    // Gines, block A's music, in two fragments: the second plays after the first and a pause of 60 to 120 s.
+    private static void TwoFragmentGines()
+    {
+        MAUChannelMusic gines = Resources.Load<GameObject>("Sound/A_Sound").transform.Find("Gines").GetComponent<MAUChannelMusic>();
+        gines.fragments = new[] { gines.fragments[0], Resources.Load<AudioClip>("Sound/Gines_2") };
+    }
+
+    private static MAUChannelMusic Gines()
+    {
+        return (MAUChannelMusic)System.Array.Find(MAUWorld.Instance.SoundController.channelsPerBlock["A"], c => c.name == "Gines");
+    }
+
+    [Fact]
     public void TheConfigFileIsCreatedWithTheAchievementsAndReadBackOnTheNextBoot()
     {
         string folder = TestGame.BootToProfileScreen();
