@@ -630,9 +630,10 @@ public class MAUSoundController : UnityEngine.MonoBehaviour {
     }
     // A block is the first character of the scene name, or all of "KickStart". Its sound prefab is
     // loaded only when the block changes, so scenes within the same block reuse the same channels.
-    if (string.IsNullOrEmpty(currentBlock) || !sceneName.StartsWith(currentBlock)) {
+    string block = sceneName == "KickStart" ? sceneName : sceneName.Substring(0, 1);
+    if (string.IsNullOrEmpty(currentBlock) || block != currentBlock) {
       StartCoroutine(UnloadPreviousBlockSound(currentBlock));
-      currentBlock = sceneName == "KickStart" ? sceneName : sceneName.Substring(0, 1);
+      currentBlock = block;
       reverbZone = null;
       UnityEngine.GameObject blockSound = UnityEngine.Resources.Load<UnityEngine.GameObject>("Sound/" + currentBlock + "_Sound");
       if (blockSound != null) {

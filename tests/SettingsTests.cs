@@ -178,5 +178,23 @@ public class SettingsTests
         Engine.Run(Frames(1f));
         Assert.Equal(blockA, sound.Find("A_Sound(Clone)").gameObject);
         Assert.Single(sound.GetComponentsInChildren<Transform>(true), t => t.name == "A_Sound(Clone)");
+
+        // Back to the profile screen its bank replaces the block's, also from block K, whose letter starts KickStart
+        // (its bank given a channel here: a bank goes with its block's channels).
+        BackToKickStartFrom(sound, "A_Sound(Clone)");
+        Resources.RegisterPrefab("Sound/K_Sound", go => new GameObject("Houseboat", typeof(AudioSource), typeof(MAUChannelAmbience)).transform.SetParent(go.transform));
+        MAUSL.OpenScene("K01_Houseboat|1");
+        Assert.True(Engine.RunUntil(() => sound.Find("K_Sound(Clone)") != null, Frames(5f)));
+        BackToKickStartFrom(sound, "K_Sound(Clone)");
+    }
+
+    // The pause menu's main menu button, then the sound banks once the old block's has had its 4 s to fade out.
+    private static void BackToKickStartFrom(Transform sound, string block)
+    {
+        TestGame.Play("key Escape", "wait 1", "click Windows/Main/MainMenu");
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "KickStart" && Host.Boot.ProfileScreenShown(), Frames(30f)));
+        Engine.Run(Frames(5f));
+        Assert.NotNull(sound.Find("KickStart_Sound(Clone)"));
+        Assert.Null(sound.Find(block));
     }
 }
