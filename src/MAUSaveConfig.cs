@@ -36,6 +36,11 @@ public class MAUSaveConfig
 
     public MAUGraphicQuality GetGraphicQuality()
     {
+        if (graphicQuality != null)
+        {
+            return (MAUGraphicQuality)(Enum.Parse(typeof(MAUGraphicQuality), graphicQuality));
+        }
+
         return MAUWorld.DetectQualitySettings();
     }
 

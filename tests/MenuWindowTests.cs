@@ -35,8 +35,10 @@ public class MenuWindowTests
         Assert.False(MAUWorld.Instance.LockInput);
         Assert.False(MAUWorld.Instance.SoundController.GeneralSoundPaused);
 
+        // The next start applies it in place of the detected quality.
         TestGame.BootToProfileScreen(folder);
         Assert.Equal("High", MAUSavedGamesManager.Instance.config.graphicQuality);
+        Assert.Equal((int)MAUGraphicQuality.High, QualitySettings.GetQualityLevel());
     }
 
     [Fact]
