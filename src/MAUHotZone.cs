@@ -606,12 +606,14 @@ public class MAUHotZone : MonoBehaviour {
             }
         }
 
+        maxX += 1;
+        maxY += 1;
         file.rect = new int[4] { minX, maxX, minY, maxY };
 
         if (!compress)
         {
-            // The size is max minus min, so the last row and column of the box are left out; the
-            // loops below use the same exclusive bounds.
+            // The max values are one past the last painted pixel, so the size is max minus min and
+            // the loops below use the same exclusive bounds.
             file.rawData = new byte[maxX - minX, maxY - minY];
 
 
@@ -633,9 +635,7 @@ public class MAUHotZone : MonoBehaviour {
             List<MAUHotZoneFile.CompData> compressedData = new List<MAUHotZoneFile.CompData>();
             c = tex.GetPixel(minX, minY);
             float lastAlpha = c.a;
-            // The count starts at 1 for the first pixel, and the loop then reads that same pixel
-            // again, so the first run counts it twice.
-            int localCount = 1;
+            int localCount = 0;
 
             for (int y = minY; y < maxY; y++)
             {
@@ -660,6 +660,7 @@ public class MAUHotZone : MonoBehaviour {
                     }
                 }
             }
+            compressedData.Add(new MAUHotZoneFile.CompData { count = localCount, value = (byte)(lastAlpha * 255) });
 
             file.compressedData = compressedData.ToArray();
         }

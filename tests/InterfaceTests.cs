@@ -64,11 +64,14 @@ public class InterfaceTests
         Assert.True(MAUDialogManager.Instance.IsShowingDialog);
     }
 
-    [Fact]
-    public void ZoneSavedIntoTheMainExpansionFileLoadsAndAClickOverItWalksToItsHotspotAndOpensIt()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ZoneSavedIntoTheMainExpansionFileLoadsAndAClickOverItWalksToItsHotspotAndOpensIt(bool compress)
     {
-        // The editor, A01_Cell open: the bunk's zone (a disc round the screen's centre, imported from a PNG) saved
-        // under streamingAssetsPath, there a plain folder that the build packs as the main expansion file's assets/.
+        // The editor, A01_Cell open: the bunk's zone (a block round the screen's centre but its first pixel, so two
+        // runs when compressed, imported from a PNG) saved, plain or compressed, under streamingAssetsPath, there a
+        // plain folder that the build packs as the main expansion file's assets/.
         TestGame.Setup();
         string build = Path.GetFullPath(Path.Combine(Application.persistentDataPath, "../Build"));
         Application.streamingAssetsPath = build + "/assets";
@@ -76,11 +79,11 @@ public class InterfaceTests
         SceneManager.LoadScene("A01_Cell");
         Engine.Step();
         MAUHotZone editor = new GameObject("Bunk").AddComponent<MAUHotZone>();
+        editor.compress = compress;
         Texture2D drawing = new Texture2D(1920, 1080, TextureFormat.RGBA32, false);
-        for (int i = 0; i < 120 * 120; i++)
+        for (int i = 1; i < 120 * 120; i++)
         {
-            int x = i % 120 - 60, y = i / 120 - 60;
-            drawing.SetPixel(960 + x, 540 + y, x * x + y * y < 3600 ? Color.white : Color.clear);
+            drawing.SetPixel(900 + i % 120, 480 + i / 120, Color.white);
         }
         File.WriteAllBytes(build + ".png", drawing.EncodeToPNG());
         editor.Show();
@@ -92,7 +95,23 @@ public class InterfaceTests
         MAUHotspot bunk = null;
         InterfaceRoom.NewGame(settings => (bunk = InterfaceRoom.Hotspot("Bunk", new Vector3(6f, 0f, 0f))).gameObject.AddComponent<MAUHotZone>(),
             () => ZipFile.CreateFromDirectory(build, Application.dataPath));
-        Assert.NotNull(bunk.GetComponent<MAUHotZone>().hotZoneData);
+        // Exactly the painted pixels are set, and clickable (at their centres, as the cursor asks the zones): the box's
+        // first, middle and last rows and columns, and none round it.
+        byte[,] data = bunk.GetComponent<MAUHotZone>().hotZoneData;
+        Assert.Equal(120 * 120, data.Length);
+        Assert.Equal(0, data[0, 0]);
+        Assert.Equal(120 * 120 - 1, data.Cast<byte>().Count(b => b == 255));
+        foreach (int x in new[] { 899, 900, 901, 960, 1019, 1020 })
+        {
+            foreach (int y in new[] { 479, 480, 540, 599, 600 })
+            {
+                Input.SetMousePosition(new Vector3(x + 0.5f, y + 0.5f, 0f));
+                Engine.Step();
+                MAUHotspotManager.Instance.CurrentHotspotUnderCursor = null;
+                MAUMessaging.Send(GameEvent.CheckHotspotUnderCursor);
+                Assert.Equal(x >= 900 && x < 1020 && y >= 480 && y < 600 && (x, y) != (900, 480), MAUHotspotManager.Instance.CurrentHotspotUnderCursor == bunk);
+            }
+        }
         List<string> opened = InterfaceRoom.Opened();
 
         // A touch at the centre puts the pointer there; the host's click line presses and releases.
