@@ -195,17 +195,19 @@ public class MAUDebugConsole : MonoBehaviour
         else
         {
             elapsedTime += Time.deltaTime;
-            // When the window expires the counter resets. A press on that same frame is lost,
-            // because the new-touch branch is not reached.
+            // When the window expires the counter resets, and a press on that same frame counts as
+            // the first of a new sequence.
             if (elapsedTime >= maxTimeBetweenTouches)
             {
-                touchCounter = 0;
+                touchCounter = newTouch ? 1 : 0;
+                elapsedTime = 0f;
             }
             else
             {
                 if (newTouch)
                 {
                     touchCounter ++;
+                    elapsedTime = 0f;
                     // The third press in the sequence fires once and then restarts counting from
                     // zero.
                     if (touchCounter >= 3)

@@ -212,5 +212,16 @@ public class InputTests
         Assert.Contains(console.GetComponentsInChildren<Text>(), t => t.text == "[InputTests] shown on the console");
         TapThreeFingersThrice();
         Assert.False(row.activeSelf);
+
+        // Each press opens a new 0.75 s window, and a press on the frame one runs out counts as a first: four presses
+        // 0.77, 0.4 and 0.4 s apart (23 and 12 frames of 1/30 s).
+        foreach (int frames in new[] { 22, 11, 11, 0 })
+        {
+            Input.SetTouches(new Touch[3]);
+            Engine.Step();
+            Input.SetTouches(null);
+            Engine.Run(frames);
+        }
+        Assert.True(row.activeSelf);
     }
 }
