@@ -285,9 +285,8 @@ public class MAUMenuWindowControls : MAUMenuWindow
 
                 for (int j = 0; j < words.Length; j++)
                 {
-                    // The +1 counts the joining space. If currentLine is still empty this still
-                    // flushes an empty line, which then adds a blank line.
-                    if (currentLine.Length + words[j].Length + 1 > maxChars)
+                    // The +1 counts the joining space.
+                    if (currentLine != string.Empty && currentLine.Length + words[j].Length + 1 > maxChars)
                     {
                         finalString += (finalString != string.Empty ? "\n" : string.Empty) + currentLine;
                         currentLine = string.Empty;
