@@ -660,7 +660,10 @@ public class MAUHotZone : MonoBehaviour {
                     }
                 }
             }
-            compressedData.Add(new MAUHotZoneFile.CompData { count = localCount, value = (byte)(lastAlpha * 255) });
+            MAUHotZoneFile.CompData lastPixels = new MAUHotZoneFile.CompData();
+            lastPixels.count = localCount;
+            lastPixels.value = (byte)(lastAlpha * 255);
+            compressedData.Add(lastPixels);
 
             file.compressedData = compressedData.ToArray();
         }
