@@ -95,6 +95,7 @@ public class A03 : MonoBehaviour
     private bool OnDialogEnds(GameEvent gameEvent, object[] param)
     {
         // Clearing characterSpeaking below is what releases the wait loops in Take0 and Take1.
+        MAUMessaging.RemoveListener(GameEvent.DialogEnds, OnDialogEnds);
         MAUSL.LockInputAndHideCursor(); //Para que el input haga sus cosas bien.
 
         characterSpeaking = false;
