@@ -239,14 +239,14 @@ public class BetterDictionary<TKey, TValue> : IDictionary<TKey, TValue>, ISerial
     #region IEnumerable implementation
 
     /// <summary>
-    /// With no storage this returns a default enumerator, so foreach over an empty instance does
-    /// nothing.
+    /// With no storage this returns an enumerator over an empty dictionary, so foreach over an
+    /// empty instance does nothing.
     /// </summary>
     public Dictionary<TKey, TValue>.Enumerator GetEnumerator()
     {
         if (_dict == null)
         {
-            return new Dictionary<TKey, TValue>.Enumerator();
+            return new Dictionary<TKey, TValue>().GetEnumerator();
         }
 
         return _dict.GetEnumerator();
