@@ -995,8 +995,8 @@ public class C02 : MonoBehaviour
 		MAUSL.SetIncident("C00_CertificatePauline", "Taken");
 
 		//USED INFO YEARS AND INFO CROSS
-		MAUSL.SetIncident("C00_InfoYears", "NotAvailable");
-		MAUSL.SetIncident("C00_InfoCrossPauline", "NotAvailable");
+		MAUSL.SetIncident("C00_InfoYears", "Used");
+		MAUSL.SetIncident("C00_InfoCrossPauline", "Used");
 	}
 
 	public void C02_Niou_Base_InfoCrossPauline_6()
