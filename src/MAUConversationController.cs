@@ -62,7 +62,15 @@ public class MAUConversationController : MonoBehaviour
 
     public bool IsShowingLevelOptions
     {
-        get { return conversationOptions.Count > 0; }
+        get
+        {
+            for (int i = 0; i < conversationOptions.Count; i++)
+            {
+                if (conversationOptions[i].gameObject.activeSelf)
+                    return true;
+            }
+            return false;
+        }
     }
 
     void Awake()
