@@ -154,66 +154,72 @@ public static class MAUMessaging
 		sendingMessage++;
 		
 		bool stop = false;
-		// The list is walked once per priority level. Within a level, listeners run in
-		// registration order.
-		foreach(object priorityObj in Enum.GetValues(typeof(Priority)))
+		try
 		{
-			Priority priority = (Priority)priorityObj;
-			foreach(Listener listener in listenerList)
+			// The list is walked once per priority level. Within a level, listeners run in
+			// registration order.
+			foreach(object priorityObj in Enum.GetValues(typeof(Priority)))
 			{
-                // Un listener de un objeto Unity destruido de otro bloque queda huerfano
-                if (listener.callback.Target is UnityEngine.Object && (listener.callback.Target as UnityEngine.Object) == null &&
-                    IsOtherBlockCallback(listener.callback.Method.ReflectedType.ToString()))
-                {
-                    // Each orphan is logged once and then dropped from this event's list after
-                    // dispatch. Destroyed listeners of the current block are still called.
-                    if (!orphanListeners.Contains(listener))
+				Priority priority = (Priority)priorityObj;
+				foreach(Listener listener in listenerList)
+				{
+                    // Un listener de un objeto Unity destruido de otro bloque queda huerfano
+                    if (listener.callback.Target is UnityEngine.Object && (listener.callback.Target as UnityEngine.Object) == null &&
+                        IsOtherBlockCallback(listener.callback.Method.ReflectedType.ToString()))
                     {
-                        orphanListeners.Add(listener);
-                        UnityEngine.Debug.LogError("[CALVETIAMessaging] Listener huerfano: {" + gameEvent.ToString() + "} " + listener.callback.Method.ReflectedType.ToString() + "::" + listener.callback.Method.ToString());
+                        // Each orphan is logged once and then dropped from this event's list after
+                        // dispatch. Destroyed listeners of the current block are still called.
+                        if (!orphanListeners.Contains(listener))
+                        {
+                            orphanListeners.Add(listener);
+                            UnityEngine.Debug.LogError("[CALVETIAMessaging] Listener huerfano: {" + gameEvent.ToString() + "} " + listener.callback.Method.ReflectedType.ToString() + "::" + listener.callback.Method.ToString());
+                        }
+
+                        continue; // skip this listener
                     }
 
-                    continue; // skip this listener
-                }
-
-				if (listener.priority == priority)
-				{
-					stop = listener.callback(gameEvent, param);
-
-					if (listener.oneShot)
+					if (listener.priority == priority)
 					{
-						// sendingMessage is above zero here, so this removal is queued and applied
-						// at the end of Send.
-						RemoveListener(gameEvent, listener.callback);
-					}
+						stop = listener.callback(gameEvent, param);
+
+						if (listener.oneShot)
+						{
+							// sendingMessage is above zero here, so this removal is queued and applied
+							// at the end of Send.
+							RemoveListener(gameEvent, listener.callback);
+						}
 					
-					if (stop)
-					{
-						break;
+						if (stop)
+						{
+							break;
+						}
 					}
 				}
-			}
 			
-			if (stop)
-			{
-				break;
+				if (stop)
+				{
+					break;
+				}
 			}
-		}
 
-        // Orphans are removed only from this event's list. The same listener stays in other
-        // events' lists until those events are sent.
-        if (orphanListeners.Count > 0)
-        {
-            foreach (var orphaned in orphanListeners)
+            // Orphans are removed only from this event's list. The same listener stays in other
+            // events' lists until those events are sent.
+            if (orphanListeners.Count > 0)
             {
-                eventTable[gameEvent].Remove(orphaned);
+                foreach (var orphaned in orphanListeners)
+                {
+                    eventTable[gameEvent].Remove(orphaned);
+                }
+                orphanListeners.Clear();
             }
-            orphanListeners.Clear();
-        }
 
-		// Decremented before processing, so only the outermost Send applies the queued changes.
-		sendingMessage--;
-		ProcessPendingListeners();
+		}
+		finally
+		{
+			// Decremented before processing, so only the outermost Send applies the queued changes.
+			sendingMessage--;
+			ProcessPendingListeners();
+		}
 		
 		return stop;
 	}
