@@ -323,6 +323,9 @@ public class MAUProfileButton : MAUUIFocusable
 
     public void HideDelete(bool animated = true)
     {
+        // A show still waiting to slide in would bring the icon back after this hide.
+        StopAllCoroutines();
+
         if (animated)
         {
             StartCoroutine(HideDelete_Coroutine());
@@ -349,6 +352,11 @@ public class MAUProfileButton : MAUUIFocusable
     {
         // Slides to 50 px under the top edge and deactivates the icon only after the tween
         // disables itself.
+        if (!m_deleteIcon.activeSelf)
+        {
+            yield break;
+        }
+
         tween = TweenPositionUI.Begin(m_deleteIcon, 0.15f, new Vector3(0f, (rectTransform.sizeDelta.y / 2) - 50, 0f));
 
         while (tween.enabled)
