@@ -46,12 +46,12 @@ public class MAUResolutionManager : MonoBehaviour {
 	float deltaTime = 0.0f;
 
 	/// <summary>
-	/// Polling the size each frame catches rotation and window resizing; the check against
-	/// WholeScreenRect also runs the first recalculation, since it starts empty.
+	/// Polling the size each frame catches window resizing (rotation alone keeps the same layout);
+	/// the check against WholeScreenRect also runs the first recalculation, since it starts empty.
 	/// </summary>
 	void Update()
 	{
-		if (WholeScreenRect.width != Screen.width || WholeScreenRect.height != Screen.height)
+		if (WholeScreenRect.width != Mathf.Max(Screen.width, Screen.height) || WholeScreenRect.height != Mathf.Min(Screen.width, Screen.height))
 		{
 			ChangeResolution();
 			changed = true;
