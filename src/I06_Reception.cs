@@ -238,6 +238,7 @@ public class I06_Reception : MonoBehaviour
 	{
 		// "Shari:( ANIM) I suppose it's..."
 		MAUSL.SetAnimParameter("SamanthaP", "InGestos", "B", "true");
+		MAUSL.ExecuteOnCurrentRowEnds(SamanthaReturnsToIdle);
 	}
 
 	public void Conv_I06_Reception_Lv2_Ch1_10()
