@@ -131,8 +131,10 @@ public class MAUCameraRender : MonoBehaviour
         // Height follows width at 16:9, e.g. 1920 wide gives 1080.
         m_Height = (Screen.width * 9.0f) / 16.0f; 
 
-        // If resolution change, reset cameras RenderTextures
-        if(m_iLastWidth != (int)Screen.width || m_iLastHeight != (int)m_Height)
+        // If resolution or a camera changes, reset cameras RenderTextures
+        if(m_iLastWidth != (int)Screen.width || m_iLastHeight != (int)m_Height
+            || (Camera.main != null && Camera.main.targetTexture != m_Rendered)
+            || (m_UICamera != null && m_UICamera.targetTexture != m_UIRendered))
         {
             // m_iLastWidth and m_iLastHeight start at 0, so this block always runs on the first
             // pass.
@@ -171,6 +173,11 @@ public class MAUCameraRender : MonoBehaviour
             // MainCamera RenderTexture resolution: 16:9 aspect ratio. Depth: 32bits - To support anti aliasing
             if (Camera.main != null)
             {
+                if (m_Rendered != null)
+                {
+                    m_Rendered.Release();
+                    Destroy(m_Rendered);
+                }
                 m_Rendered = new RenderTexture((int)Screen.width, (int)m_Height, 32);
                 m_Rendered.antiAliasing = QualitySettings.antiAliasing;
                 m_Rendered.filterMode = FilterMode.Point;
@@ -190,6 +197,11 @@ public class MAUCameraRender : MonoBehaviour
             {
                 // Full screen size rather than 16:9. ARGB32 keeps alpha, so transparent UI lets
                 // the layers beneath show through.
+                if (m_UIRendered != null)
+                {
+                    m_UIRendered.Release();
+                    Destroy(m_UIRendered);
+                }
                 m_UIRendered = new RenderTexture((int)Screen.width, (int)Screen.height, 32, RenderTextureFormat.ARGB32);
 
                 if (!m_UIRendered.Create())
