@@ -57,17 +57,19 @@ public class MAUChannelAmbience : MAUChannel
 
         // After loading, the channel is stopped first, then faded back in over 2 seconds only if
         // the saved state was Playing.
-        Stop();
-
-        state = MAUChannelState.Idle;
-
         MAUIncidentSound channelIncident = null;
 		if (MAUWorld.Instance.HasIncident("Audio_" + name))
         {
 			channelIncident = MAUWorld.Instance.GetIncident("Audio_" + name) as MAUIncidentSound;
         }
 
-        if (channelIncident != null && channelIncident.channelState == MAUChannelState.Playing)
+        bool wasPlaying = channelIncident != null && channelIncident.channelState == MAUChannelState.Playing;
+
+        Stop();
+
+        state = MAUChannelState.Idle;
+
+        if (wasPlaying)
         {
             Fade(0, volume, 2);
         }
