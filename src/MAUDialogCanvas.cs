@@ -47,6 +47,7 @@ public class MAUDialogCanvas : MonoBehaviour
     protected BallonPeakPosition currentPeak;
     protected float currentPeakOffsetPercent;
     protected bool buildingBalloon;
+    private Coroutine showBalloonCoroutine;
 
     private Sprite spriteMouseClick;
     private Sprite spriteTouchClick;
@@ -116,13 +117,17 @@ public class MAUDialogCanvas : MonoBehaviour
         BallonPeakPosition peak = BallonPeakPosition.NoPeak, float offsetPercent = 0.2f)
     {
         // Hide first, so the previous balloon's peaks, prompt and pending Invoke calls are cleared
-        // before the new one builds. The earlier coroutine is not stopped.
+        // before the new one builds. The earlier coroutine is stopped as well.
         this.Hide();
+        if(this.showBalloonCoroutine != null)
+        {
+            this.StopCoroutine(this.showBalloonCoroutine);
+        }
 
 		// Set before the coroutine starts, so any prompt call that arrives during measuring does
 		// nothing.
 		this.buildingBalloon = true;
-        this.StartCoroutine(this.ShowBalloon(dialog, fixedPosition, fixedWidth, peak, offsetPercent));
+        this.showBalloonCoroutine = this.StartCoroutine(this.ShowBalloon(dialog, fixedPosition, fixedWidth, peak, offsetPercent));
     }
 
     public virtual void Hide()
