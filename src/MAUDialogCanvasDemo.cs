@@ -12,6 +12,7 @@ public class MAUDialogCanvasDemo : MAUDialogCanvas
     public bool ending;
     private float fadeNormalizedTime;
     private float showingTime;
+    private Coroutine showBalloonRoutine;
 
     #region Main
 
@@ -24,9 +25,13 @@ public class MAUDialogCanvasDemo : MAUDialogCanvas
         showingTime = 0.1f * dialog.Length;
         fadeNormalizedTime = showingTime * 0.3f;
         
-        // Hide is not called first, unlike the base Show, so a balloon still showing is not reset.
+        // Hide is not called first, unlike the base Show; a balloon coroutine still running is stopped instead.
+        if(showBalloonRoutine != null)
+        {
+            this.StopCoroutine(showBalloonRoutine);
+        }
         this.buildingBalloon = true;
-        this.StartCoroutine(this.ShowBalloon(dialog, fixedPosition, fixedWidth, peak, offsetPercent));
+        showBalloonRoutine = this.StartCoroutine(this.ShowBalloon(dialog, fixedPosition, fixedWidth, peak, offsetPercent));
     }
     
     /// <summary>
@@ -40,9 +45,12 @@ public class MAUDialogCanvasDemo : MAUDialogCanvas
     public void HideNow()
     {
         this.buildingBalloon = false;
-        // The string given to StopCoroutine does not match the ShowBalloon method, and a coroutine
-        // started by IEnumerator is not stopped by name.
-        this.StopCoroutine("ShowBallon");
+        // Stops the running ShowBalloon coroutine, if any, through its stored reference.
+        if(showBalloonRoutine != null)
+        {
+            this.StopCoroutine(showBalloonRoutine);
+            showBalloonRoutine = null;
+        }
         
         // Fades the balloon and text out over 0.3 s.
         TweenAlphaUI.Begin(this.imageBalloon.gameObject, 0.3f, 0);
