@@ -19,6 +19,8 @@ public class MAUFXInventoryItemTweenLinked : MonoBehaviour
 	
 	private float 							fadeTime;
 	private float 							waitTime;
+
+	private HashSet<GameObject>				shownObjects = new HashSet<GameObject>();
 	
 	void Awake()
 	{
@@ -108,6 +110,7 @@ public class MAUFXInventoryItemTweenLinked : MonoBehaviour
 				{
 					mustFadeOut = false;
 					fadeInObjects.Add (objects[i]);
+					shownObjects.Add (objects[i].gameObject);
 					break;
 				}
 			}
@@ -116,6 +119,7 @@ public class MAUFXInventoryItemTweenLinked : MonoBehaviour
 			if(mustFadeOut)
 			{
                 Tweener tween = null;
+				shownObjects.Remove(objects[i].gameObject);
 				// Only the last child's tween is returned, so deactivation waits on that one
 				// tween.
 				tween = objects[i].FadeOut(instantFade ? 0.0f : fadeTime);
@@ -144,9 +148,13 @@ public class MAUFXInventoryItemTweenLinked : MonoBehaviour
     IEnumerator DisableGameObjectOnTweenEnds(Tweener tween, GameObject go)
     {
         // A null tween (no renderers) disables the object on the next frame.
-        while (tween != null && tween.enabled)
+        while (tween != null && tween.enabled && !shownObjects.Contains(go))
         {
             yield return null;
+        }
+        if (shownObjects.Contains(go))
+        {
+            yield break;
         }
         go.SetActive(false);
 
