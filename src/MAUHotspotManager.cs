@@ -486,7 +486,7 @@ public class MAUHotspotManager : MonoBehaviour {
 
 			_foundHotspot = GetHotspot(_viewer.CurrentItem.name + "_OnOpen_Item");
 
-			if (! _foundHotspot.HasAction(_item.Key)) {
+			if ((_foundHotspot == null || ! _foundHotspot.HasAction(_item.Key)) && m_vItemsHotspotsDictionary.ContainsKey(_viewer.CurrentItem.name)) {
 				foreach(MAUHotspot _hotspot in m_vItemsHotspotsDictionary[_viewer.CurrentItem.name].Values) {
 					if (_hotspot != null && _hotspot.gameObject.activeInHierarchy && _hotspot.IsSubHotspot && _hotspot.IsFocused && !_hotspot.FullName.Contains("OnOpen") && _hotspot.HasAction(_item.Key)) { // CUALQUIER SUBHOTSPOT QUE ESTÉ FOCUS Y NO SEA UN OnOpen
 						_foundHotspot = _hotspot;
@@ -496,7 +496,7 @@ public class MAUHotspotManager : MonoBehaviour {
 			}
 
 
-			if (Debug.isDebugBuild) Debug.Log("[MAUWorld][UseItem] Use item " + _item.Key + " with " + _foundHotspot.FullName);
+			if (Debug.isDebugBuild && _foundHotspot != null) Debug.Log("[MAUWorld][UseItem] Use item " + _item.Key + " with " + _foundHotspot.FullName);
 			UseItemInternal(_foundHotspot, _item);
 		}
 	}
