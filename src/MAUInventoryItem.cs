@@ -72,6 +72,7 @@ public class MAUInventoryItem : MonoBehaviour, IPointerClickHandler, IPointerEnt
 	public AnimationCurve m_scaleFromCurve;
 	public float m_scaleMax = 1.25f;
 	Vector3 backupMousePosition;
+	bool m_inputLockHeld = false;
 	MAUAnimatedVector2 itemAnimation;
 	MAUAnimatedFloat forbbidenAni;
 	MAUAnimatedFloat scaleAni;
@@ -128,6 +129,12 @@ public class MAUInventoryItem : MonoBehaviour, IPointerClickHandler, IPointerEnt
 		MAUMessaging.RemoveListener(GameEvent.IncidentRegistered, OnIncidentRegistered);
 		MAUMessaging.RemoveListener(GameEvent.Click, OnClick);
 		MAUMessaging.RemoveListener(GameEvent.ChangeLanguage, OnChangeLanguage);
+
+		if (m_inputLockHeld)
+		{
+			m_inputLockHeld = false;
+			MAUMessaging.Send(GameEvent.LockInputSemaphoreDecrement);
+		}
 	}
 
 	/// <summary>
@@ -146,6 +153,7 @@ public class MAUInventoryItem : MonoBehaviour, IPointerClickHandler, IPointerEnt
 			if (_Incident != null && _Incident.IncidentKey == m_IncidentKey)
 			{
 				m_Incident = _Incident;
+				ChangeStatus(m_Incident.CurrentStatus);
 				return true;
 			}
 		}
@@ -541,16 +549,27 @@ public class MAUInventoryItem : MonoBehaviour, IPointerClickHandler, IPointerEnt
 		// Input stays locked through the highlight grow and 0.3 s after the click, so a second tap
 		// cannot interrupt. The semaphore must be decremented to unlock.
 		MAUMessaging.Send(GameEvent.LockInputSemaphoreIncrement);
+		m_inputLockHeld = true;
 		MAUMessaging.Send(GameEvent.HighlightInventoryItem, new object[] { this });
 		yield return new WaitForSeconds(scrollRect.highlightAniTimeIn);
-		DoClick(null);
+		try
+		{
+			DoClick(null);
+		}
+		catch
+		{
+			m_inputLockHeld = false;
+			MAUMessaging.Send(GameEvent.LockInputSemaphoreDecrement);
+			throw;
+		}
 		yield return new WaitForSeconds(0.3f);
+		m_inputLockHeld = false;
 		MAUMessaging.Send(GameEvent.LockInputSemaphoreDecrement);
 	}
 
 	public void DoClick(PointerEventData eventData)
 	{
-		if (GetCurrentStatus().HideInInventory)
+		if (GetCurrentStatus() == null || GetCurrentStatus().HideInInventory)
 			return;
 
 		if (MAUDialogManager.Instance.IsWorking)
@@ -603,7 +622,7 @@ public class MAUInventoryItem : MonoBehaviour, IPointerClickHandler, IPointerEnt
 			return;
 		else
 		{
-			if (GetCurrentStatus().HideInInventory)
+			if (GetCurrentStatus() == null || GetCurrentStatus().HideInInventory)
 				return;
 			if (MAUDialogManager.Instance.IsWorking)
 				return;
@@ -623,7 +642,7 @@ public class MAUInventoryItem : MonoBehaviour, IPointerClickHandler, IPointerEnt
 			return;
 		else
 		{
-			if (GetCurrentStatus().HideInInventory)
+			if (GetCurrentStatus() == null || GetCurrentStatus().HideInInventory)
 				return;
 			MAUMessaging.Send(GameEvent.UIFocusChange, null);
 			MAUMessaging.Send(GameEvent.HighlightInventoryItem, null);
