@@ -113,7 +113,7 @@ public class MAUInventoryPlayers : MonoBehaviour, IPointerEnterHandler, IPointer
             {
                 // CurrentPlayerControl is 1-based (1 or 2); this picks the index of the player not
                 // in control.
-                FocusPlayer(MAUWorld.Instance.CurrentPlayerControl == 1 ? 0 : 1);
+                FocusPlayer(MAUWorld.Instance.CurrentPlayerControl == 1 ? 1 : 0);
             }
         }
 
