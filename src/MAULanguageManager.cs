@@ -255,12 +255,12 @@ public class MAULanguageManager : MonoBehaviour
         string siLanguageString =
 language.ToString(); //We have to do the next because SystemLanguage's enumerable is not uniform (Chinese* and -ish for some langauges)
         // Example: ChineseSimplified becomes "chinesesimplified", then "Chinesesimplified".
-        // Enum.Parse is case-sensitive by default and throws ArgumentException when no MAULanguage
-        // member has exactly that name.
+        // Enum.Parse is called with ignoreCase and throws ArgumentException when no MAULanguage
+        // member has that name.
         siLanguageString = siLanguageString.ToLower();
         siLanguageString = siLanguageString.Substring(0, 1).ToUpper() + siLanguageString.Substring(1,
         siLanguageString.Length - 1);
 
-        return GetLanguageFromEnum((MAULanguage) Enum.Parse(typeof(MAULanguage), siLanguageString));
+        return GetLanguageFromEnum((MAULanguage) Enum.Parse(typeof(MAULanguage), siLanguageString, true));
     }
 }
