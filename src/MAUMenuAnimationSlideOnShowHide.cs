@@ -27,6 +27,8 @@ public class MAUMenuAnimationSlideOnShowHide : MAUMenuAnimation {
                 showingPosition = rectTransform.anchoredPosition;
             }
         }
+
+        base.Initialize();
     }
 
 
