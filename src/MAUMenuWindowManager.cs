@@ -326,7 +326,8 @@ public class MAUMenuWindowManager : MonoBehaviour
 		MAUHotspotManager.Instance.DisableAllMainHotspots();
 
 		// si el inventario se estuviera mostrando, apagarlo
-		MAUInventoryManager.Instance.CurrentInventory.Show(false, 0);
+		if (MAUInventoryManager.Instance.CurrentInventory != null)
+			MAUInventoryManager.Instance.CurrentInventory.Show(false, 0);
 		// bloquear el inventario
 		MAUInventoryManager.Instance.Lock = true;
 		MAUSL.HideUI(); // ocultar todos los elemntos del ide
