@@ -65,7 +65,10 @@ public class MAUMenuWindowSettings : MAUMenuWindow {
 
         // Vibration can only be toggled in gamepad mode; OnInputModeChanged keeps this up to date
         // while the window is open.
-        buttonGamepadVibration.ButtonEnabled = MAUWorld.Instance.InputMode == MAUInputMode.GamePad;
+        if (buttonGamepadVibration != null)
+        {
+            buttonGamepadVibration.ButtonEnabled = MAUWorld.Instance.InputMode == MAUInputMode.GamePad;
+        }
 
     }
 
@@ -117,7 +120,10 @@ public class MAUMenuWindowSettings : MAUMenuWindow {
     {
         base.OnInputModeChanged(inputMode);
 
-        buttonGamepadVibration.ButtonEnabled = MAUWorld.Instance.InputMode == MAUInputMode.GamePad;
+        if (buttonGamepadVibration != null)
+        {
+            buttonGamepadVibration.ButtonEnabled = MAUWorld.Instance.InputMode == MAUInputMode.GamePad;
+        }
     }
 
 
