@@ -181,8 +181,8 @@ public class MAUNonPlayer : MonoBehaviour
     }
 
     /// <summary>
-    /// Every call pops a state right away, even if one is running, so adding while moving starts
-    /// the next state at once.
+    /// A state is popped right away only when not walking; while moving, added states wait for
+    /// Stop to launch them.
     /// </summary>
     public void AddState(params CharaState[] states)
     {
@@ -191,7 +191,10 @@ public class MAUNonPlayer : MonoBehaviour
             m_statesQueue.Add(states[i]);
         }
 
-        OnEndState();
+        if (m_Animator == null || !isWalking)
+        {
+            OnEndState();
+        }
     }
 
     internal void OnEndState()
@@ -231,16 +234,17 @@ public class MAUNonPlayer : MonoBehaviour
 	/// </summary>
 	public void Stop()
     {
-        // Stop ends the current state and starts the next one before the path is cleared, so a new
-        // MoveTo may begin first.
+        // Stop clears the path before ending the current state and starting the next one, so a new
+        // MoveTo keeps its path.
         Animator.SetBool("isWalking", false);
-        OnEndState();
 
         // ResetPath is only called on an enabled agent on a NavMesh, where the agent accepts it.
         if (m_NavMeshAgent != null && m_NavMeshAgent.enabled && m_NavMeshAgent.isOnNavMesh)
         {
             m_NavMeshAgent.ResetPath();
         }
+
+        OnEndState();
     }
 
     internal virtual void Start()
