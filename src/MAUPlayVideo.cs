@@ -52,14 +52,15 @@ public class MAUPlayVideo : MonoBehaviour
         // A second Play while a load is still pending is ignored, so only one pooled player is
         // held at a time.
         if (!loading) {
+            this.Reset();
             videoPlayer = MAUWorld.Instance.VideoManager.Get();
             // Saved so Reset can put the player's own renderer back before it returns to the pool.
             backupMesh = videoPlayer.MeshRenderer;
             videoPlayer.MeshRenderer = mesh;
             m_videoName = videoName;
             m_loop = loop;
-            videoPlayer.LoadFromStreamingAssetsSync(m_videoName, m_width, m_height, this.Play);
             loading = true;
+            videoPlayer.LoadFromStreamingAssetsSync(m_videoName, m_width, m_height, this.Play);
         }
 	}
 
@@ -74,6 +75,7 @@ public class MAUPlayVideo : MonoBehaviour
         else {
             Debug.LogError("No funciona leches!");
             this.Reset();
+            loading = false;
         }
     }
 }
