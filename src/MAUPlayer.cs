@@ -302,11 +302,15 @@ public class MAUPlayer : MonoBehaviour {
       break;
       case PlayerState.Walking:
       {
-        // If a fade-in was cut off, another fade is created back to full alpha, but Walking never
-        // reads aniAlpha, so the alpha is not stepped here.
+        // If a fade-in was cut off, it carries on here; otherwise (no fade, or a fade-out) a fade
+        // back to full alpha is created, and the alpha is stepped here.
         if (materialsCache[0].color.a < 1.0f)
         {
-          aniAlpha = new MAUAnimatedFloat(materialsCache[0].color.a, 1.0f, teleportFadeOutTime, teleportFadeOutEase);
+          if (aniAlpha == null || aniAlpha.IsDone || aniAlpha.EndValue < 1.0f)
+          {
+            aniAlpha = new MAUAnimatedFloat(materialsCache[0].color.a, 1.0f, teleportFadeOutTime, teleportFadeOutEase);
+          }
+          SetAlphaValue(aniAlpha.Value);
         }
 
         if (agent.remainingDistance <= stopDistance)
@@ -588,11 +592,12 @@ public class MAUPlayer : MonoBehaviour {
       }
     }
 
-    // The arrival callback is cleared after it runs, so each MoveTo callback fires at most once.
+    // The arrival callback is cleared before it runs, so each MoveTo callback fires at most once.
     if (onPlayerArrive != null)
     {
-      onPlayerArrive();
+      OnPlayerArrive arriveCallback = onPlayerArrive;
       onPlayerArrive = null;
+      arriveCallback();
     }
 
     doubleClick = false;
@@ -768,7 +773,12 @@ public class MAUPlayer : MonoBehaviour {
 
     // Save animator bool parameters
     int i = 0;
-    // Index i follows the parameter order, which must match the length set in FirstRun; trigger
+    if (m_IncidentAnimation.AnimationSettings.Length != animator.parameters.Length)
+    {
+      m_IncidentAnimation.AnimationSettings = new string[animator.parameters.Length];
+    }
+
+    // Index i follows the parameter order, which must match the array length resized above; trigger
     // parameters are saved as just "name|".
     foreach (UnityEngine.AnimatorControllerParameter paramter in animator.parameters)
     {
@@ -1156,6 +1166,7 @@ public class MAUPlayer : MonoBehaviour {
     // A teleport lock can be overridden only by an explicit TeleportTo.
     if (teleportLocked && !forceTeleport)
     {
+      allowTeleportInCurrentPath = false;
       return false;
     }
 
