@@ -24,7 +24,7 @@ public class MAURescaler : MonoBehaviour {
 	// Use this for initialization
 	public void Start () {
 		player = this.GetComponent<MAUPlayer>();
-		UpdateScale (1f);
+		if( m_scalePoints.Count > 1) UpdateScale (1f);
 	}
 
 	// Update is called once per frame
@@ -61,6 +61,7 @@ public class MAURescaler : MonoBehaviour {
 	/// Same scale as UpdateScale but applied at once, without blending.
 	/// </summary>
 	public void ForceUpdateScale(){
+		if( m_scalePoints.Count < 2) return;
 		points = GetNearestPoints();
 		var A = Vector3.Distance( points[0].transform.position, points[1].transform.position);
 		var B = Vector3.Distance( transform.position, points[1].transform.position);
