@@ -22,7 +22,8 @@ public class MAURotation : MonoBehaviour {
 	// Use this for initialization
 	public void Start () {
 		player = this.GetComponent<MAUPlayer>();
-		UpdateNormal( 1f);
+		if( m_rotationPoints.Count > 2)
+			UpdateNormal( 1f);
 	}
 	
 	/// <summary>
