@@ -736,7 +736,18 @@ public class MAUSavedGamesManager : MonoBehaviour
 
 				if (!connectionFailed)
 				{
-					m_threadWriting = new Thread(() => { SaveToDisk(tempMemorySlot); });
+					m_threadWriting = new Thread(() =>
+					{
+						try
+						{
+							SaveToDisk(tempMemorySlot);
+						}
+						catch (Exception e)
+						{
+							UnityEngine.Debug.LogError("[MAUSavedGamesManager][SaveToDisk] Error: " + e);
+							m_writingToDisk = false;
+						}
+					});
 					m_threadWriting.Start();
 
 					while (m_writingToDisk)
