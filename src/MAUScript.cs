@@ -214,6 +214,8 @@ public class MAUScript : MonoBehaviour
         foreach (XmlElement element in screenList)
         {
             string strScreenName = element.GetAttribute("name");
+            if (ScreensLoadedDictionary.ContainsKey(strScreenName))
+                continue;
             CyvaVikcreen currentScreen = new CyvaVikcreen(strScreenName);
 
             //Obtiene los hotspots de la pantalla
@@ -442,7 +444,7 @@ public class MAUScript : MonoBehaviour
         {
             //No estamos cargados, pero tampoco existe porque si no hubiera pasado por el if de arriba
             //Provar a cargarla
-            if (LoadScreen(screenName))
+            if (LoadScreen(screenName) && ScreensLoadedDictionary.ContainsKey(screenName))
                 rows = new List<MAUScriptRow>(ScreensLoadedDictionary[screenName].GetRowsFromHotspot(hotspotName));
             else
                 return null;
@@ -628,7 +630,7 @@ public class MAUScript : MonoBehaviour
 
         // Loads on demand only when forceLoad is set. Otherwise a missing screen logs an error and
         // returns null.
-        if (forceLoad && LoadScreen(_strScreenCode))
+        if (forceLoad && LoadScreen(_strScreenCode) && ScreensLoadedDictionary.ContainsKey(_strScreenCode))
             return ScreensLoadedDictionary[_strScreenCode];
 
         Debug.LogError("[MAUScript] ERROR: Screen with code " + _strScreenCode + "not loaded!");
@@ -993,7 +995,7 @@ public static class StringExtension
         // Between returns the text between the first findfrom and the next findto after it. For
         // "a[b]c" with "[" and "]", it returns "b". It returns an empty string when either
         // delimiter is not found.
-        int end = src.IndexOf(findto, start + findfrom.Length);
+        int end = start < 0 ? -1 : src.IndexOf(findto, start + findfrom.Length);
         if (start >= 0 && end >= 0)
         {
             string result = src.Substring(start + findfrom.Length, end - start - findfrom.Length);
