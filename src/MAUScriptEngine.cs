@@ -132,9 +132,14 @@ public class MAUScriptEngine : MonoBehaviour
 				MAUScriptCodeLoop loop = m_vLoops[i];
 				if (loop.Filled)
 				{
-					// bool.Parse throws on anything other than "True"/"False"; an exception here
-					// escapes Update.
-					bool result = bool.Parse(DoFunc(loop.Condition));
+					// A condition that is not "True"/"False" is logged and ends the loop.
+					bool result;
+					if (!bool.TryParse(DoFunc(loop.Condition), out result))
+					{
+						Debug.LogError("[MAUScriptEngine] CRITICAL ERROR! - Check the following WHILE: " + loop.Condition);
+						loop.Dispose();
+						continue;
+					}
 				
 					// if condition is normal and result is true OR happens to be something like NOT condition and the result is false, then enter the loop
 					if ( (!loop.NegativeCondition && result) ||  (loop.NegativeCondition && !result) ) 
@@ -265,10 +270,16 @@ public class MAUScriptEngine : MonoBehaviour
 				)
 			)
 			{
-				// The NOT form inverts the parsed result. Unlike the plain IF branch it has no
-				// try/catch here, so a result that is not "True"/"False" is logged and swallowed
-				// by DoFunc's caller chain, not by this branch.
-				newIfLevel.bIFResult = !bool.Parse(DoFunc(strCode));
+				// The NOT form inverts the parsed result. As in the plain IF branch, a result
+				// that is not "True"/"False" is logged and the block is treated as false.
+				try
+				{
+					newIfLevel.bIFResult = !bool.Parse(DoFunc(strCode));
+				}
+				catch(System.Exception e)
+				{
+					Debug.LogError("[MAUScriptEngine] CRITICAL ERROR! - Check the following IF: " + strCode + " -> Error given is: " + e.Message);
+				}
 			}
 			else
 			{
@@ -843,7 +854,7 @@ public class MAUScriptEngine : MonoBehaviour
                                 float.Parse(vParams[1], CultureInfo.InvariantCulture)).ToString();
                     case "SETANIMSTATE":
                         MAUSL.SetAnimState(vParams[0], vParams[1], int.Parse(vParams[2]),
-                            float.Parse(vParams[3]));
+                            float.Parse(vParams[3], CultureInfo.InvariantCulture));
                         return string.Empty;
                     case "SETANIMPARAMETER_BOOL":
                     case "SETANIMPARAMETER_INT":
@@ -890,7 +901,7 @@ public class MAUScriptEngine : MonoBehaviour
                     case "DELAY_CODE":
                         DelayedCode dcDelayed = new DelayedCode();
                         // Depending on what we got, get time or wait for video
-                        if (!float.TryParse(vParams[0], out dcDelayed.fTime))
+                        if (!float.TryParse(vParams[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dcDelayed.fTime))
                         {
                             dcDelayed.fTime = float.MaxValue;
                             // Something needs processing or is a video
