@@ -180,6 +180,7 @@ public class MAUScrollRectExtended : ScrollRect {
 
 		PointerEventData data2 = new PointerEventData(EventSystem.current);
 		data2.dragging = true;
+		data2.position = position;
 		data2.scrollDelta = Vector2.zero;
 		data2.delta = Vector2.zero;
 		this.OnBeginDrag(data2);
