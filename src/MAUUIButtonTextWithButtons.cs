@@ -136,7 +136,7 @@ public class MAUUIButtonTextWithButtons : MonoBehaviour
 		currentState = MAUUIButtonTextWithButtons.State.Focus;
 
 		// Only x and y are enlarged; z keeps its initial value.
-		TweenScale.Begin (gameObject, animationTime, new Vector3(animationOverScale, animationOverScale, initialScale.z));
+		TweenScale.Begin (gameObject, animationTime, new Vector3(initialScale.x * animationOverScale, initialScale.y * animationOverScale, initialScale.z));
 
 		if(onFocus != null){
 			onFocus.Invoke(null);
