@@ -235,6 +235,7 @@ public class MAUUIController : MonoBehaviour {
         MAUMessaging.RemoveListener(GameEvent.FullscreenCinematicModeChange, OnFullscreenCinematicModeChange);
         MAUMessaging.RemoveListener(GameEvent.InputModeChange, OnInputModeChange);
         MAUMessaging.RemoveListener(GameEvent.ResolutionChange, OnResolutionChange);
+        MAUMessaging.RemoveListener(GameEvent.VideoStateChange, OnVideoStateChange);
         MAUMessaging.RemoveListener(GameEvent.GamepadButtonPressed, OnGamepadButtonPressed);
     }
 
