@@ -125,6 +125,12 @@ public class MAUUIHotspotsController : MonoBehaviour
     if (!((Object) object2Destroy != (Object) null))
       return;
     this.m_UIHotspotIcons.Remove(object2Destroy);
+    if ((Object) ((Component) MAUWorld.Instance.UIController.GamePadUI.MiniA).transform.parent == (Object) ((Component) object2Destroy).gameObject.transform)
+    {
+      ((Component) MAUWorld.Instance.UIController.GamePadUI.MiniA).transform.SetParent(((Component) MAUWorld.Instance.UIController.GamePadUI).transform);
+      MAUWorld.Instance.UIController.GamePadUI.MiniA.SetPosition(new Vector2(0.0f, -100f));
+      MAUWorld.Instance.UIController.GamePadUI.MiniA.Show(false);
+    }
     Object.Destroy((Object) ((Component) object2Destroy).gameObject);
   }
 }
