@@ -138,7 +138,10 @@ public class MAUUITextWithButtons : MonoBehaviour
     foreach (MAUUITextWithButtons.IconInfo iconInfo in this.iconsToDraw)
     {
       float x = MAUGUIUtils.GetTextWidth(this.refText, this.m_currentAlignment, iconInfo.charPosition);
-      Image icon = this.GetIcon(this.GetButtonTexture(iconInfo.tag));
+      Texture2D texture = this.GetButtonTexture(iconInfo.tag);
+      if ((UnityEngine.Object) texture == (UnityEngine.Object) null)
+        continue;
+      Image icon = this.GetIcon(texture);
       ((Component) icon).GetComponent<RectTransform>().anchoredPosition = new Vector2(x, -((float) this.fontSize * this.iconsYPos));
       // A zero-length tween may not apply, so with no animation time the final alpha is set
       // directly.
