@@ -165,6 +165,10 @@ public static class MAUUtils
         {
             return new Vector2(16.0f, 9.0f);
         }
+        else if(ar >= 1.6f)
+        {
+            return new Vector2(16.0f, 10.0f);
+        }
         else if(ar >= 1.5f)
         {
             return new Vector2(3.0f, 2.0f);
