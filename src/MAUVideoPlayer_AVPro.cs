@@ -9,6 +9,7 @@ public class MAUVideoPlayer_AVPro : MAUVideoPlayer
 	public MediaPlayer mediaplayer;
 	bool loop = false;
 	private VideoState m_internalState = VideoState.Stopped;
+	private bool m_loadError = false;
 
 	//-------------------------------------------------------------------------------------------------
 	//
@@ -18,6 +19,7 @@ public class MAUVideoPlayer_AVPro : MAUVideoPlayer
     public override IEnumerator LoadFromStreamingAssets(string movieName, int width, int height, OnVideoLoaded onVideoLoaded = null, string hotspotName = "")
     {
 		m_videoState = VideoState.Loading;
+		m_loadError = false;
 		bool success = false;
 
 		refWidth = width;
@@ -36,18 +38,20 @@ public class MAUVideoPlayer_AVPro : MAUVideoPlayer
 		if(mediaplayer.OpenVideoFromFile(MediaPlayer.FileLocation.RelativeToPeristentDataFolder, "Movies/Mobile/"+movieName.Substring(0,2)+"/"+movieName+".mp4", false))
 		{
 			success = true;
-			mediaplayer.Control.SetLooping(loop);
+			mediaplayer.Control.SetLooping(Loop);
 			mediaplayer.Events.RemoveAllListeners();
 			mediaplayer.Events.AddListener(OnVideoEvent);
 
 			// Carga efectos y musica
 			yield return StartCoroutine(LoadAudioStreamingAssets());
 
-			while(m_videoState != VideoState.Loaded)
+			while(m_videoState != VideoState.Loaded && !m_loadError)
 			{
 				Debug.Log("[MAUVideoPlayer] " + gameObject.name + " - Loading: " + m_movieName);
 				yield return null;
 			}
+			if(m_loadError)
+				success = false;
 		}
 
 		if(onVideoLoaded!=null)
@@ -77,6 +81,11 @@ public class MAUVideoPlayer_AVPro : MAUVideoPlayer
 			case MediaPlayerEvent.EventType.ReadyToPlay:
 			{
 				m_videoState = VideoState.Loaded;
+				break;
+			}
+			case MediaPlayerEvent.EventType.Error:
+			{
+				m_loadError = true;
 				break;
 			}
 		}

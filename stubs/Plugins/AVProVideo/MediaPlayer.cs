@@ -31,7 +31,8 @@ namespace RenderHeads.Media.AVProVideo
         {
             ReadyToPlay,
             Started,
-            FinishedPlaying
+            FinishedPlaying,
+            Error
         }
     }
 
