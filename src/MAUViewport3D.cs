@@ -613,6 +613,11 @@ public class MAUViewport3D : MonoBehaviour, MAUIViewport {
         if (MAUDialogManager.Instance.IsShowingDialog || (LockInputWhenUsingItems && MAUInventoryManager.Instance != null && MAUInventoryManager.Instance.UseWindowController.ShowingItems)) {
             if (state != ViewControllerState.Idle) {
                 state = ViewControllerState.Idle;
+                movingAverage.Clear();
+                if (cursorHideSent) {
+                    MAUWorld.Instance.UIController.Cursor.SetPositionAndShow(MousePositionOnBeginDrag, IsFullScreen);
+                    cursorHideSent = false;
+                }
                 if (lockInputSent) {
                     MAUMessaging.Send(GameEvent.LockInputSemaphoreDecrement, new object[] { this });
                     lockInputSent = false;
