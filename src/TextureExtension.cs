@@ -107,7 +107,7 @@ public static class TextureExtension
       var bb = b1/255.0f;
       
       // these values must be on the range (0, 1)
-      var rgb01 = (rr + gg + bb)/3.0f * 100;  //CAMBIO DE RANGO 0,100 A 0,1
+      var rgb01 = (rr + gg + bb)/3.0f * 255.0f;  //CAMBIO DE RANGO 0,100 A 0,1
       
       // if the difference is below the tolerance
       // then return true, the colors are within an acceptable
