@@ -433,7 +433,9 @@ public class MAUPlaySoundRandomFSM : UnityEngine.StateMachineBehaviour {
   }
   public override void OnStateMove(UnityEngine.Animator animator, UnityEngine.AnimatorStateInfo stateInfo, int layerIndex) {
     if (m_trigger == MAUPlaySoundRandomFSM.Trigger.OnMove) {
-      m_cacheChannel = MAUSL.PlaySoundOnce(m_type, m_soundNames[UnityEngine.Random.Range(0, m_soundNames.Count)], false, 0f, m_volume, false);
+      if (m_cacheChannel == null || !m_cacheChannel.IsPlaying) {
+        m_cacheChannel = MAUSL.PlaySoundOnce(m_type, m_soundNames[UnityEngine.Random.Range(0, m_soundNames.Count)], false, 0f, m_volume, false);
+      }
     }
     if (m_cacheChannel != null) {
       if (animator.speed == 0f) {
@@ -500,6 +502,7 @@ public class MAUSoundController : UnityEngine.MonoBehaviour {
     // controller.
     if (UnityEngine.Object.FindObjectsOfType(GetType()).Length > 1) {
       UnityEngine.Object.Destroy(gameObject);
+      return;
     }
     // The mixer's authored levels in dB become the ceilings that SetVolume scales against.
     AudioMixer.GetFloat("FXVolume", out FXDefaultVolume);
