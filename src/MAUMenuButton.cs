@@ -339,9 +339,9 @@ public class MAUMenuButton : MAUMenuElement
 
     public virtual void EffectOnFocus()
     {
-        // Z keeps the initial scale, so only X and Y scale up, e.g. to 1.0 with the default
-        // animationOverScale.
-        TweenScale.Begin(this.gameObject, this.animationTime, new Vector3(this.animationOverScale, this.animationOverScale, this.initialScale.z));
+        // Z keeps the initial scale, so only X and Y scale up, by animationOverScale (1.0, no change,
+        // by default).
+        TweenScale.Begin(this.gameObject, this.animationTime, new Vector3(this.initialScale.x * this.animationOverScale, this.initialScale.y * this.animationOverScale, this.initialScale.z));
     }
 
     public virtual void EffectOnUnfocus()
