@@ -2007,7 +2007,7 @@ public class MAUWorld : MonoBehaviour
 
             // Check if item is registered in the current hotspot
             hotspot = MAUHotspotManager.Instance.GetHotspot(m_InventoryViewer.CurrentItem.name + "_OnOpen_Item");
-            if (!hotspot.HasAction(_item.Key))
+            if ((hotspot == null || !hotspot.HasAction(_item.Key)) && MAUHotspotManager.Instance.ItemsHotspotsDictionary.ContainsKey(m_InventoryViewer.CurrentItem.name))
             {
                 foreach (MAUHotspot hs in MAUHotspotManager.Instance.ItemsHotspotsDictionary[m_InventoryViewer.CurrentItem.name].Values)
                 {
@@ -2022,7 +2022,7 @@ public class MAUWorld : MonoBehaviour
                 }
             }            
 
-            if (Debug.isDebugBuild)
+            if (Debug.isDebugBuild && hotspot != null)
             {
                 Debug.Log("[MAUWorld][UseItem] Use item " + _item.Key + " with " + hotspot.FullName);
             }
