@@ -44,6 +44,21 @@ public class LoopTests
     }
 
     [Fact]
+    public void AListenerThatThrowsDoesNotHoldBackLaterListenerChanges()
+    {
+        TestGame.Setup();
+        List<string> calls = new List<string>();
+        MAUMessaging.Callback faulty = (e, p) => throw new System.InvalidOperationException("faulty");
+        MAUMessaging.AddListener(GameEvent.Click, faulty);
+        Assert.Throws<System.InvalidOperationException>(() => MAUMessaging.Send(GameEvent.Click));
+
+        MAUMessaging.RemoveListener(GameEvent.Click, faulty);
+        MAUMessaging.AddListener(GameEvent.Click, (e, p) => { calls.Add("later"); return false; });
+        MAUMessaging.Send(GameEvent.Click);
+        Assert.Equal(new[] { "later" }, calls);
+    }
+
+    [Fact]
     public void ListenersAddedOrRemovedDuringASendChangeOnlyLaterSends()
     {
         TestGame.Setup();

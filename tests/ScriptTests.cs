@@ -110,6 +110,23 @@ public class ScriptTests
     }
 
     [Fact]
+    public void ConditionsThatAreNotTrueOrFalseEndTheirBlockAndTheRestGoesOn()
+    {
+        TestGame.BootToProfileScreen();
+
+        Run("SETVAR(word, maybe)", "IF NOT GETVAR(word)", "SETVAR(inside, yes)", "ENDIF", "SETVAR(after, yes)");
+        Assert.Null(Var("inside"));
+        Assert.Equal("yes", Var("after"));
+
+        // Such a WHILE is dropped, and a later loop still runs.
+        Run("WHILE GETVAR(word)", "SETVAR(bad, ran)", "ENDWHILE");
+        Run("SETVAR(i, 0)", "WHILE ISLOWER(GETVAR(i), 2)", "SETVAR(i, SUM(GETVAR(i), 1))", "ENDWHILE");
+        Engine.Run(5);
+        Assert.Null(Var("bad"));
+        Assert.Equal("2", Var("i"));
+    }
+
+    [Fact]
     public void AnIfInsideAWhileGuardsItsLinesOnEachPass()
     {
         TestGame.BootToProfileScreen();
@@ -142,6 +159,12 @@ public class ScriptTests
         // A string without text in the language, or without a row, shows its key.
         Assert.Equal("X99_SAVEGAME_1", script.GetGeneralStringText("X99_Savegame_1", "fr"));
         Assert.Equal("MENU_NOTHING", script.GetGeneralStringText("Menu_Nothing"));
+
+        // A screen the game scripts lack (I02 asks for its own benches' rows) has no rows and throws nothing.
+        MAUSL.PlayRows("I02", "Bank1", "OnOpen", "Enable", new int[] { 2, 4, 6, 8, 10 });
+        Assert.False(script.PlayRows("I02", "Bank1", "OnOpen", "Enable", 2));
+        Assert.Null(script.GetRows("I02", "Bank1"));
+        Assert.Null(script.GetScreen("I02", true));
     }
 
     private static void Run(params string[] lines)
