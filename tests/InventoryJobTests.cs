@@ -102,6 +102,28 @@ public class InventoryJobTests
     }
 
     [Fact]
+    public void TakingAnItemWhoseIncidentNoBlockDeclaresGivesItTheTakenStatus()
+    {
+        NewGame("NotTaken", settings =>
+        {
+            MAUActionGetItem take = InterfaceRoom.Hotspot("Shelf", new Vector3(3f, 1f, 0f)).gameObject.AddComponent<MAUActionGetItem>();
+            take.m_ModifyIncident = new List<string> { "A00_Rope|Taken" };
+        }, @"
+  <item key=""Rope"" isinfoitem=""false"" numberofplayer=""1""><incidentkey>A00_Rope</incidentkey>
+    <status key=""Taken"" hideininventory=""false""><iconimage>Rope.png</iconimage><gameviewport/><inventoryviewport/><cursor/></status>
+  </item>");
+        MAUInventoryItem rope = MAUInventoryManager.Instance.GetItem("Rope");
+        Assert.Null(rope.GetCurrentStatus());
+
+        // GETITEM(Shelf) registers the unknown A00_Rope as a new item incident in its one status.
+        MAUHotspotManager.Instance.OpenHotspot("Shelf");
+        Assert.NotNull(rope.GetCurrentStatus());
+        Assert.False(rope.GetCurrentStatus().HideInInventory);
+        Assert.Equal("Rope", rope.CurrentSprite.name);
+        Assert.Equal(1, rope.Position);
+    }
+
+    [Fact]
     public void ItemTappedInACloseUpIsUsedOnItsFocusedSubHotspotUnlessItHasNoRowsThereOrWasUsedThere()
     {
         NewGame("Taken", settings => InterfaceRoom.CloseUp(InterfaceRoom.Door(new Vector3(6f, 0f, 0f))));

@@ -111,6 +111,28 @@ public class SaveTests
         Assert.Same(gines.fragments[1], gines.AudioSource.clip);
     }
 
+    [Fact]
+    public void ALoadedGameResumesTheAmbienceItsSaveWasPlaying()
+    {
+        string folder = TestGame.BootToProfileScreen();
+        TestGame.StartNewGame();
+        MAUSL.PlaySound(MAUSoundType.Ambience, "NightAmbience");
+        Assert.True(NightAmbience().IsPlaying);
+        // An autosave while block A's ambience plays; the slot chosen on the next boot loads it.
+        MAUSL.SetProgressIncident("AP_MultipleCorpseClothGuardPoisoned");
+        TestGame.WaitForSlotFile();
+
+        TestGame.BootToProfileScreen(folder);
+        TestGame.Play("click Slot1", "click Slot1");
+        TestGame.RunUntilSceneOpened("A01_Cell");
+        Assert.True(NightAmbience().IsPlaying);
+    }
+
+    private static MAUChannel NightAmbience()
+    {
+        return System.Array.Find(MAUWorld.Instance.SoundController.channelsPerBlock["A"], c => c.name == "NightAmbience");
+    }
+
     // Gines, block A's music, in two fragments: the second plays after the first and a pause of 60 to 120 s.
     private static void TwoFragmentGines()
     {
