@@ -39,6 +39,17 @@ public class ConversationTests
         Assert.Equal(1, MAUSL.Conv_GetActivatedTimes("A01_Guard"));
         Assert.Equal(1, MAUSL.Conv_Option_GetChosenTimes("A01_Guard", 1, 1));
 
+        // With a mouse, a click outside the box while the answer plays does not end the conversation: the answer
+        // goes on and the options come back once it ends.
+        MAUMessaging.Send(GameEvent.InputModeChange, MAUInputMode.Mouse);
+        Choose(1);
+        Host.Devices.Execute("tap 960 540");
+        Assert.True(dialog.IsShowingConversation);
+        Assert.Equal("HE IGNORES YOU.", Balloon(ui.godDialogCanvas));
+        Engine.Run(30);
+        Host.Devices.Execute("click GodDialogCanvas");
+        Assert.Equal(new[] { "HELLO.", "BYE." }, Options(ui));
+
         // Option 2 runs CONV_EXIT(): the conversation stops and its scene is unloaded.
         Choose(2);
         Assert.True(Engine.RunUntil(() => GameObject.Find(Scene) == null, 60));
