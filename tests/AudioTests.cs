@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
@@ -27,6 +28,23 @@ public class AudioTests
         Assert.Equal(half, Level(mixer, "AmbienceVolume"), 3);
         Assert.Equal(half, Level(mixer, "InterfaceVolume"), 3);
         Assert.Equal(0.5f, sound.FXVolume);
+    }
+
+    [Fact]
+    public void ASecondSoundControllerInAScenePutsNoSliderBackTo08()
+    {
+        TestGame.BootToProfileScreen();
+        AudioMixer mixer = Resources.Load<AudioMixer>("MasterMixer");
+        MAUSoundController sound = MAUWorld.Instance.SoundController;
+        // As the audio window's music slider does.
+        sound.SetVolume(MAUSoundType.Music, 0.3f);
+        float music = Level(mixer, "MusicVolume");
+
+        // A scene holding its own copy of the controller: the copy destroys itself and the first one stays.
+        Object.Instantiate(Resources.Load<GameObject>("Sound/MAUSoundController"));
+        Engine.Step();
+        Assert.Same(sound, Object.FindObjectsOfType<MAUSoundController>().Single());
+        Assert.Equal(music, Level(mixer, "MusicVolume"), 3);
     }
 
     [Fact]

@@ -237,6 +237,26 @@ public class InventoryJobTests
     }
 
     [Fact]
+    public void ATapBesideThePlayersBarAfterTheFirstTapOnTheSecondCharacterConfirmsTheChange()
+    {
+        NewGame("Taken", settings => settings.m_PlayerTwo = InterfaceRoom.Player("Pauline", new Vector3(2f, 0f, 0f)));
+        MAUInventoryManager.Instance.SetButtonsMode(PlayerButtonsMode.Double);
+        Host.Devices.Execute("click InventoryButton");
+        Engine.Run(30);
+
+        // The first tap brings Pauline's button forward; a tap beside the bar then confirms her, as a second tap on her does.
+        MAUInventoryPlayers players = MAUInventoryManager.Instance.CurrentInventory.Players;
+        Input.SetMousePosition(players.GetComponent<RectTransform>().anchoredPosition3D + players.playerButton[1].Center);
+        Host.Devices.Execute("click Player2");
+        Engine.Run(30);
+        Host.Devices.Execute("tap 1800 100");
+        Engine.Run(30);
+        Assert.Equal("CHANGE OF CHARACTER", MAUWorld.Instance.UIController.godDialogCanvas.text.text);
+        InterfaceRoom.Tap();
+        Assert.Equal(2, MAUWorld.Instance.CurrentPlayerControl);
+    }
+
+    [Fact]
     public void TappingAnItemWithNoCloseUpOpenShowsItInTheItemViewerWithItsItemRows()
     {
         NewGame("Taken", null);
