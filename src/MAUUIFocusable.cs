@@ -44,7 +44,7 @@ public class MAUUIFocusable : MonoBehaviour, IPointerEnterHandler, IPointerExitH
   /// </summary>
   public void OnPointerDown(PointerEventData eventData)
   {
-    if (!((Object) MAUWorld.Instance != (Object) null) || MAUWorld.Instance.InputMode != MAUInputMode.Touch || !this.m_force && MAUDialogCanvasInfo.isShowingInfoDialog)
+    if (MAUWorld.Instance == null || MAUWorld.Instance.InputMode != MAUInputMode.Touch || !this.m_force && MAUDialogCanvasInfo.isShowingInfoDialog)
       return;
     MAUWorld.Instance.UIController.Cursor.currentFocusedUIGameObject = this.gameObject;
     MAUMessaging.Send(GameEvent.UIFocusChange, (object) this.gameObject);
@@ -52,7 +52,7 @@ public class MAUUIFocusable : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 
   public void OnPointerUp(PointerEventData eventData)
   {
-    if (!((Object) MAUWorld.Instance != (Object) null) || MAUWorld.Instance.InputMode != MAUInputMode.Touch || !this.m_force && MAUDialogCanvasInfo.isShowingInfoDialog)
+    if (MAUWorld.Instance == null || MAUWorld.Instance.InputMode != MAUInputMode.Touch || !this.m_force && MAUDialogCanvasInfo.isShowingInfoDialog)
       return;
     MAUWorld.Instance.UIController.Cursor.currentFocusedUIGameObject = (GameObject) null;
     MAUMessaging.Send(GameEvent.UIFocusChange, null);

@@ -32,17 +32,17 @@ public class MAUUIHotspotsController : MonoBehaviour
     this._isShowing = false;
     foreach (MAUHotspotUI uiHotspotIcon in this.m_UIHotspotIcons)
     {
-      if ((Object) ((Component) uiHotspotIcon).gameObject != (Object) null)
+      if (uiHotspotIcon.gameObject != null)
       {
         // The shared gamepad prompt may have been reparented under this icon; move it back first,
         // or Destroy would take it down with the icon.
-        if ((Object) ((Component) MAUWorld.Instance.UIController.GamePadUI.MiniA).transform.parent == (Object) ((Component) uiHotspotIcon).gameObject.transform)
+        if (MAUWorld.Instance.UIController.GamePadUI.MiniA.transform.parent == uiHotspotIcon.gameObject.transform)
         {
-          ((Component) MAUWorld.Instance.UIController.GamePadUI.MiniA).transform.SetParent(((Component) MAUWorld.Instance.UIController.GamePadUI).transform);
+          MAUWorld.Instance.UIController.GamePadUI.MiniA.transform.SetParent(MAUWorld.Instance.UIController.GamePadUI.transform);
           MAUWorld.Instance.UIController.GamePadUI.MiniA.SetPosition(new Vector2(0.0f, -100f));
           MAUWorld.Instance.UIController.GamePadUI.MiniA.Show(false);
         }
-        Object.Destroy((Object) ((Component) uiHotspotIcon).gameObject);
+        Object.Destroy(uiHotspotIcon.gameObject);
       }
     }
     // Destroy is deferred to the end of the frame, so the list is cleared now to drop references
@@ -58,7 +58,7 @@ public class MAUUIHotspotsController : MonoBehaviour
     if (this._isShowing)
       return;
     this.viewport = _viewport;
-    if ((Object) this.viewport == (Object) null)
+    if (this.viewport == null)
       return;
     List<MAUHotspot> subhotspots = this.viewport.Subhotspots;
     // With no subhotspots _isShowing stays false, so a later Show retries, but viewport stays
@@ -67,7 +67,7 @@ public class MAUUIHotspotsController : MonoBehaviour
       return;
     // Viewport size is converted into reference-resolution units so the layer matches the scaled
     // canvas.
-    Vector3 referenceResolution = MAUResolutionManager.GetPointUsingReferenceResolution(new Vector3((float) this.viewport.Width, (float) this.viewport.Height));
+    Vector3 referenceResolution = MAUResolutionManager.GetPointUsingReferenceResolution(new Vector3(this.viewport.Width, this.viewport.Height));
     RectTransformExtensions.SetWidth(this.rect, referenceResolution.x);
     RectTransformExtensions.SetHeight(this.rect, referenceResolution.y);
     // An explicitly passed frame takes precedence over the viewport's own frame.
@@ -80,7 +80,7 @@ public class MAUUIHotspotsController : MonoBehaviour
     this.m_UIHotspotTemplate.SetActive(true);
     foreach (MAUHotspot hotspot in subhotspots)
     {
-      if (!((Object) hotspot == (Object) null) && !hotspot.IsHiddenOnUI)
+      if (hotspot != null && !hotspot.IsHiddenOnUI)
       {
         GameObject gameObject = Object.Instantiate<GameObject>(this.m_UIHotspotTemplate, Vector3.zero, Quaternion.identity);
         gameObject.transform.SetParent(this.transform);
@@ -100,7 +100,7 @@ public class MAUUIHotspotsController : MonoBehaviour
   /// </summary>
   private void Update()
   {
-    if (!((Object) this.viewport != (Object) null) || this.viewport.State != UIElementState.Default && this.viewport.State != UIElementState.Hidding)
+    if (this.viewport == null || this.viewport.State != UIElementState.Default && this.viewport.State != UIElementState.Hidding)
       return;
     ViewportFrame viewportFrame = this.viewport.GetViewportFrame();
     if (viewportFrame != null)
@@ -113,24 +113,24 @@ public class MAUUIHotspotsController : MonoBehaviour
   /// </summary>
   public void RemoveUIHotspot(MAUHotspot hotspot)
   {
-    MAUHotspotUI object2Destroy = (MAUHotspotUI) null;
+    MAUHotspotUI object2Destroy = null;
     foreach (MAUHotspotUI uiHotspotIcon in this.m_UIHotspotIcons)
     {
-      if ((Object) uiHotspotIcon.Hotspot == (Object) hotspot)
+      if (uiHotspotIcon.Hotspot == hotspot)
       {
         object2Destroy = uiHotspotIcon;
         break;
       }
     }
-    if (!((Object) object2Destroy != (Object) null))
+    if (object2Destroy == null)
       return;
     this.m_UIHotspotIcons.Remove(object2Destroy);
-    if ((Object) ((Component) MAUWorld.Instance.UIController.GamePadUI.MiniA).transform.parent == (Object) ((Component) object2Destroy).gameObject.transform)
+    if (MAUWorld.Instance.UIController.GamePadUI.MiniA.transform.parent == object2Destroy.gameObject.transform)
     {
-      ((Component) MAUWorld.Instance.UIController.GamePadUI.MiniA).transform.SetParent(((Component) MAUWorld.Instance.UIController.GamePadUI).transform);
+      MAUWorld.Instance.UIController.GamePadUI.MiniA.transform.SetParent(MAUWorld.Instance.UIController.GamePadUI.transform);
       MAUWorld.Instance.UIController.GamePadUI.MiniA.SetPosition(new Vector2(0.0f, -100f));
       MAUWorld.Instance.UIController.GamePadUI.MiniA.Show(false);
     }
-    Object.Destroy((Object) ((Component) object2Destroy).gameObject);
+    Object.Destroy(object2Destroy.gameObject);
   }
 }

@@ -99,8 +99,8 @@ public class MAUUITextWithButtons : MonoBehaviour
   {
     this.rect = this.GetComponent<RectTransform>();
     this.refText = this.GetComponent<Text>();
-    this.shadow = ((Component) this.transform.GetChild(0)).GetComponent<Text>();
-    this.text = ((Component) this.transform.GetChild(1)).GetComponent<Text>();
+    this.shadow = this.transform.GetChild(0).GetComponent<Text>();
+    this.text = this.transform.GetChild(1).GetComponent<Text>();
     this.buttonIcons = this.transform.GetChild(2);
     this.refText.fontSize = this.fontSize;
     this.text.fontSize = this.fontSize;
@@ -139,15 +139,15 @@ public class MAUUITextWithButtons : MonoBehaviour
     {
       float x = MAUGUIUtils.GetTextWidth(this.refText, this.m_currentAlignment, iconInfo.charPosition);
       Texture2D texture = this.GetButtonTexture(iconInfo.tag);
-      if ((UnityEngine.Object) texture == (UnityEngine.Object) null)
+      if (texture == null)
         continue;
       Image icon = this.GetIcon(texture);
-      ((Component) icon).GetComponent<RectTransform>().anchoredPosition = new Vector2(x, -((float) this.fontSize * this.iconsYPos));
+      icon.GetComponent<RectTransform>().anchoredPosition = new Vector2(x, -(this.fontSize * this.iconsYPos));
       // A zero-length tween may not apply, so with no animation time the final alpha is set
       // directly.
       if ((double) this.animationTime == 0.0)
         ((Graphic) icon).color = new Color(((Graphic) icon).color.r, ((Graphic) icon).color.g, ((Graphic) icon).color.b, this.showColor.a);
-      TweenAlphaUI.Begin(((Component) icon).gameObject, this.animationTime, this.showColor.a);
+      TweenAlphaUI.Begin(icon.gameObject, this.animationTime, this.showColor.a);
     }
   }
 
@@ -177,7 +177,7 @@ public class MAUUITextWithButtons : MonoBehaviour
     for (int index = 0; index < str.Length; ++index)
     {
       char ch2 = str[index];
-      if ((int) ch2 == (int) ch1 && index > 0 && index < str.Length - 1 && str[index - 1] == '<' && str[index + 1] == '>')
+      if (ch2 == ch1 && index > 0 && index < str.Length - 1 && str[index - 1] == '<' && str[index + 1] == '>')
       {
         this.iconsToDraw.Add(new MAUUITextWithButtons.IconInfo(tag, index));
         // Swapping the char keeps the string length, so recorded indices stay valid for later
@@ -212,8 +212,8 @@ public class MAUUITextWithButtons : MonoBehaviour
 
   protected virtual void Hide(float delay)
   {
-    TweenColorUIText.Begin(((Component) this.text).gameObject, delay, Color.clear);
-    TweenColorUIText.Begin(((Component) this.shadow).gameObject, delay, new Color(0.0f, 0.0f, 0.0f, 0.0f));
+    TweenColorUIText.Begin(this.text.gameObject, delay, Color.clear);
+    TweenColorUIText.Begin(this.shadow.gameObject, delay, new Color(0.0f, 0.0f, 0.0f, 0.0f));
     this.showing = false;
   }
 
@@ -223,8 +223,8 @@ public class MAUUITextWithButtons : MonoBehaviour
   protected virtual void Show(float delay, Color color)
   {
     ((Graphic) this.text).color = color * new Vector4(1f, 1f, 1f, 0.0f);
-    TweenColorUIText.Begin(((Component) this.text).gameObject, delay, color);
-    TweenColorUIText.Begin(((Component) this.shadow).gameObject, delay, new Color(0.0f, 0.0f, 0.0f, color.a));
+    TweenColorUIText.Begin(this.text.gameObject, delay, color);
+    TweenColorUIText.Begin(this.shadow.gameObject, delay, new Color(0.0f, 0.0f, 0.0f, color.a));
     this.showing = true;
   }
 
@@ -516,7 +516,7 @@ public class MAUUITextWithButtons : MonoBehaviour
     if (this.availableIcons.Count > 0)
     {
       icon = this.availableIcons.Pop();
-      component = ((Component) icon).GetComponent<RectTransform>();
+      component = icon.GetComponent<RectTransform>();
     }
     else
     {
@@ -531,8 +531,8 @@ public class MAUUITextWithButtons : MonoBehaviour
       component.anchoredPosition = new Vector2(0.0f, 0.0f);
       this.existingIcons.Add(icon);
     }
-    icon.sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, (float) ((Texture) texture).width, (float) ((Texture) texture).height), new Vector2(0.5f, 0.5f));
-    component.sizeDelta = new Vector2((float) this.iconSize, (float) this.iconSize);
+    icon.sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+    component.sizeDelta = new Vector2(this.iconSize, this.iconSize);
     ((Graphic) icon).color = ((Graphic) icon).color * new Vector4(1f, 1f, 1f, 0.0f);
     return icon;
   }
@@ -547,7 +547,7 @@ public class MAUUITextWithButtons : MonoBehaviour
     {
       if ((double) this.animationTime == 0.0)
         ((Graphic) existingIcon).color = ((Graphic) existingIcon).color * new Vector4(1f, 1f, 1f, 0.0f);
-      TweenAlphaUI.Begin(((Component) existingIcon).gameObject, this.animationTime, 0.0f);
+      TweenAlphaUI.Begin(existingIcon.gameObject, this.animationTime, 0.0f);
       this.availableIcons.Push(existingIcon);
     }
   }
