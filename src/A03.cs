@@ -292,7 +292,7 @@ public class A03 : MonoBehaviour
 	/// </summary>
 	IEnumerator PlayPresentationTitles()
 	{
-		CyvaVikcreen credits = MAUWorld.Instance.Script.Credits;
+		MAUScriptScreen credits = MAUWorld.Instance.Script.Credits;
 		MAUScriptRow[] subSections = credits.GetRowsFromHotspot("Intro");
 
 		string strLorvevik = subSections[0].GetTranslatedText(MAUWorld.Instance.LanguageManager.CurrentLanguage);

@@ -148,7 +148,7 @@ public class MAUAchievementsManager : MonoBehaviour
 
     private static void LoadUsedHotspots(ref int count)
     {
-        foreach (KeyValuePair<string, CyvaVikcreen> screens in MAUWorld.Instance.Script.ScreensLoadedDictionary)
+        foreach (KeyValuePair<string, MAUScriptScreen> screens in MAUWorld.Instance.Script.ScreensLoadedDictionary)
         {
             string screenName = screens.Value.ScreenName;              
             // The block is the first character of the screen name, so an empty screen name would
@@ -189,7 +189,7 @@ public class MAUAchievementsManager : MonoBehaviour
                     }
                 }
 
-                foreach (KeyValuePair<string, CyvaVikubHotspot> subHotspots in hotspots.Value.SubHotspots)
+                foreach (KeyValuePair<string, MAUScriptSubHotspot> subHotspots in hotspots.Value.SubHotspots)
                 {
                     bool subAllUsedCount = subHotspots.Value.AllUsedCount;
                     string subHotspotName = subHotspots.Value.Name;
@@ -257,7 +257,7 @@ public class MAUAchievementsManager : MonoBehaviour
                 }
             }
             
-            foreach (KeyValuePair<string, CyvaVikubHotspot> subHotspots in hotspots.Value.SubHotspots)
+            foreach (KeyValuePair<string, MAUScriptSubHotspot> subHotspots in hotspots.Value.SubHotspots)
             {
                 bool subAllUsedCount = subHotspots.Value.AllUsedCount;
                 string subHotspotName = subHotspots.Value.Name;

@@ -852,7 +852,7 @@ public class MAUDialogManager : MonoBehaviour {
                 Debug.Log("[MAUDialogManager] Se ha ejecutado código del guión y código interno para una misma acción");
             }
 
-            CyvaVikubHotspot subHot = hotspot.GetSubHotspot("OnOpen");
+            MAUScriptSubHotspot subHot = hotspot.GetSubHotspot("OnOpen");
             if (subHot != null)
             {
                 // Compatibilidad script-código interno.

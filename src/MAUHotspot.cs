@@ -544,7 +544,7 @@ public class MAUHotspot : MonoBehaviour
 
         // Execute hotspot script
         MAUScriptHotspot scptHotspot = null;
-        CyvaVikubHotspot scptSubHotspot = null;
+        MAUScriptSubHotspot scptSubHotspot = null;
 
         if (IsSubHotspot)
         {
@@ -889,7 +889,7 @@ public class MAUHotspot : MonoBehaviour
 
         if (parent != null)
         {
-            CyvaVikubHotspot subHotspot = parent.GetSubHotspot(Name);
+            MAUScriptSubHotspot subHotspot = parent.GetSubHotspot(Name);
             if (subHotspot != null)
             {
                 return subHotspot.ShowInventory;

@@ -212,7 +212,7 @@ public class MAUMenuWindowCredits : MAUMenuWindow, IPointerDownHandler
     {
         yPos = 0f;
 
-        CyvaVikcreen credits = MAUWorld.Instance.Script.Credits;
+        MAUScriptScreen credits = MAUWorld.Instance.Script.Credits;
 
         AddGap(MAUConstants.REFERENCE_RESOLUTION_HEIGHT * 1.01f);
 
@@ -258,7 +258,7 @@ public class MAUMenuWindowCredits : MAUMenuWindow, IPointerDownHandler
         Content.sizeDelta = new Vector2(MAUConstants.REFERENCE_RESOLUTION_WIDTH, yPos);
     }
 
-    private IEnumerator BuildSection(CyvaVikcreen credits, string sectionName, string logoName = null)
+    private IEnumerator BuildSection(MAUScriptScreen credits, string sectionName, string logoName = null)
     {
         MAUScriptRow[] subSections = credits.GetRowsFromHotspot(sectionName);
 

@@ -15,17 +15,17 @@ public class MAUScript : MonoBehaviour
     // Clase contenedora de los scripts
     // Cuando se haga cargado de los scripts, se deberá instanciar
 
-    public CyvaVikcreen ItemsScript { get => scriptData.ItemsScript; set => scriptData.ItemsScript = value; }
+    public MAUScriptScreen ItemsScript { get => scriptData.ItemsScript; set => scriptData.ItemsScript = value; }
 
-    public CyvaVikcreen Conversations { get => scriptData.Conversations; set => scriptData.Conversations = value; }
+    public MAUScriptScreen Conversations { get => scriptData.Conversations; set => scriptData.Conversations = value; }
 
     public MAUScriptVideos Videos { get => scriptData.Videos; set => scriptData.Videos = value; }
 
-    public CyvaVikcreen Credits { get => scriptData.Credits; set => scriptData.Credits = value; }
+    public MAUScriptScreen Credits { get => scriptData.Credits; set => scriptData.Credits = value; }
 
     public Dictionary<string, MAUScriptGeneralString> GeneralStringsDictionary { get => scriptData.m_vGeneralStringsDictionary; set => scriptData.m_vGeneralStringsDictionary = value; }
 
-    public Dictionary<string, CyvaVikcreen> ScreensLoadedDictionary { get => scriptData.m_vScreensLoadedDictionary; set => scriptData.m_vScreensLoadedDictionary = value; }
+    public Dictionary<string, MAUScriptScreen> ScreensLoadedDictionary { get => scriptData.m_vScreensLoadedDictionary; set => scriptData.m_vScreensLoadedDictionary = value; }
 
     MAUScriptData scriptData = new MAUScriptData();
 
@@ -46,7 +46,7 @@ public class MAUScript : MonoBehaviour
     /// <summary>
     /// This throws KeyNotFoundException when the active scene's prefix has no loaded screen.
     /// </summary>
-    public CyvaVikcreen CurrentScreen => ScreensLoadedDictionary[GetCurrentLevelName()];
+    public MAUScriptScreen CurrentScreen => ScreensLoadedDictionary[GetCurrentLevelName()];
 
     /// <summary>
     /// Carga el script desde los ficheros de script
@@ -76,7 +76,7 @@ public class MAUScript : MonoBehaviour
                 else
                     doc.Load(Application.dataPath + "\\ScriptFiles\\Items.xml");
 
-                ItemsScript = new CyvaVikcreen("Items");
+                ItemsScript = new MAUScriptScreen("Items");
 
                 XmlNodeList hotspotsList = doc.GetElementsByTagName("hotspot");
                 Script_ParseHotspots(ItemsScript, hotspotsList, "Item");
@@ -100,7 +100,7 @@ public class MAUScript : MonoBehaviour
                 else
                     doc.Load(Application.dataPath + "\\ScriptFiles\\Conversations.xml");
 
-                Conversations = new CyvaVikcreen("Conversations");
+                Conversations = new MAUScriptScreen("Conversations");
 
                 XmlNodeList hotspotsList = doc.GetElementsByTagName("hotspot");
                 Script_ParseHotspots(Conversations, hotspotsList, "Conv");
@@ -216,7 +216,7 @@ public class MAUScript : MonoBehaviour
             string strScreenName = element.GetAttribute("name");
             if (ScreensLoadedDictionary.ContainsKey(strScreenName))
                 continue;
-            CyvaVikcreen currentScreen = new CyvaVikcreen(strScreenName);
+            MAUScriptScreen currentScreen = new MAUScriptScreen(strScreenName);
 
             //Obtiene los hotspots de la pantalla
             XmlNodeList hotspotsList = element.GetElementsByTagName("hotspot");
@@ -247,7 +247,7 @@ public class MAUScript : MonoBehaviour
             //Si es la pantalla de los creditos, obtiene los hotpsots de la pantalla
             if (strScreenName.Equals("X70"))
             {
-                Credits = new CyvaVikcreen(strScreenName);
+                Credits = new MAUScriptScreen(strScreenName);
                 XmlNodeList hotspotsList = element.GetElementsByTagName("hotspot");
                 Script_ParseHotspots(Credits, hotspotsList, strScreenName);
                 return true;
@@ -256,7 +256,7 @@ public class MAUScript : MonoBehaviour
         return false;
     }
 
-    private void Script_ParseHotspots(CyvaVikcreen _saveTo, XmlNodeList _hotspotsList, string _strScreenName)
+    private void Script_ParseHotspots(MAUScriptScreen _saveTo, XmlNodeList _hotspotsList, string _strScreenName)
     {
         foreach (XmlElement hotspotEelement in _hotspotsList)
         {
@@ -280,7 +280,7 @@ public class MAUScript : MonoBehaviour
             foreach (XmlElement subHotspotElement in subHotspotList)
             {
                 //Parsea el sub hotspot
-                CyvaVikubHotspot subHotSpotNode = new CyvaVikubHotspot(subHotspotElement.GetAttribute("name"));
+                MAUScriptSubHotspot subHotSpotNode = new MAUScriptSubHotspot(subHotspotElement.GetAttribute("name"));
                 subHotSpotNode.ShowInventory = bool.Parse(subHotspotElement.GetAttribute("showinventory"));
                 subHotSpotNode.AllUsedCount = bool.Parse(subHotspotElement.GetAttribute("allusedcount"));
                 subHotSpotNode.AllUsedCountOverride = subHotspotElement.GetAttribute("allusedcountoverride");
@@ -623,7 +623,7 @@ public class MAUScript : MonoBehaviour
     }
 
 
-    public CyvaVikcreen GetScreen(string _strScreenCode, bool forceLoad = false)
+    public MAUScriptScreen GetScreen(string _strScreenCode, bool forceLoad = false)
     {
         if (ScreensLoadedDictionary.ContainsKey(_strScreenCode))
             return ScreensLoadedDictionary[_strScreenCode];
@@ -716,16 +716,16 @@ public class MAUScript : MonoBehaviour
 [Serializable]
 public class MAUScriptData
 {
-    public Dictionary<string, CyvaVikcreen> m_vScreensLoadedDictionary = new Dictionary<string, CyvaVikcreen>();
+    public Dictionary<string, MAUScriptScreen> m_vScreensLoadedDictionary = new Dictionary<string, MAUScriptScreen>();
     public Dictionary<string, MAUScriptGeneralString> m_vGeneralStringsDictionary = new Dictionary<string, MAUScriptGeneralString>();
 
-    public CyvaVikcreen ItemsScript { get; set; }
+    public MAUScriptScreen ItemsScript { get; set; }
 
-    public CyvaVikcreen Conversations { get; set; }
+    public MAUScriptScreen Conversations { get; set; }
 
     public MAUScriptVideos Videos { get; set; }
 
-    public CyvaVikcreen Credits { get; set; }
+    public MAUScriptScreen Credits { get; set; }
 }
 
 [Serializable]
@@ -761,7 +761,7 @@ public class MAUScriptGeneralString
 [Serializable]
 public class MAUScriptHotspot
 {
-    public CyvaVikcreen Screen { get; set; }
+    public MAUScriptScreen Screen { get; set; }
 
     public string Name { get; set; }
 
@@ -778,16 +778,16 @@ public class MAUScriptHotspot
 
     public string ScriptScreenName { get; set; }
 
-    Dictionary<string, CyvaVikubHotspot> vSubHotspotsDictionary = new Dictionary<string, CyvaVikubHotspot>();
+    Dictionary<string, MAUScriptSubHotspot> vSubHotspotsDictionary = new Dictionary<string, MAUScriptSubHotspot>();
 
-    public Dictionary<string, CyvaVikubHotspot> SubHotspots => vSubHotspotsDictionary;
+    public Dictionary<string, MAUScriptSubHotspot> SubHotspots => vSubHotspotsDictionary;
 
     public MAUScriptHotspot(string _strName)
     {
         Name = _strName;
     }
 
-    public void AddSubHotspot(CyvaVikubHotspot _subHotSpot)
+    public void AddSubHotspot(MAUScriptSubHotspot _subHotSpot)
     {
         // A repeated subhotspot name is logged and dropped, and the first one is kept. Only added
         // subhotspots get the back-reference.
@@ -810,7 +810,7 @@ public class MAUScriptHotspot
         return data;
     }
 
-    public CyvaVikubHotspot GetSubHotspot(string _strName)
+    public MAUScriptSubHotspot GetSubHotspot(string _strName)
     {
         return vSubHotspotsDictionary.ContainsKey(_strName) ? vSubHotspotsDictionary[_strName] : null;
     }

@@ -55,7 +55,7 @@ public class MAUScriptVideos
 			foreach (XmlElement subhotspotnode in subhotspotsList)
 			{
 				//<subhotspot name="fff" showinventory="false" screen="Test">
-				CyvaVikubHotspot newSubHotspot = new CyvaVikubHotspot(subhotspotnode.GetAttribute("name"));
+				MAUScriptSubHotspot newSubHotspot = new MAUScriptSubHotspot(subhotspotnode.GetAttribute("name"));
 				newSubHotspot.ShowInventory = bool.Parse(subhotspotnode.GetAttribute("showinventory"));
 				newSubHotspot.ScriptScreenName = subhotspotnode.GetAttribute("screen");
 

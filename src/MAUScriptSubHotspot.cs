@@ -4,10 +4,10 @@ using UnityEngine;
 /// Plain data holder; Hotspot is set by the parent hotspot when added, not by this constructor.
 /// </summary>
 [System.Serializable]
-public class CyvaVikubHotspot
+public class MAUScriptSubHotspot
 {
 
-	public CyvaVikubHotspot(string _strName)
+	public MAUScriptSubHotspot(string _strName)
 	{
 		Name = _strName;
 	}

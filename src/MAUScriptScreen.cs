@@ -6,13 +6,13 @@ using System.Collections.Generic;
 /// row key.
 /// </summary>
 [System.Serializable]
-public class CyvaVikcreen
+public class MAUScriptScreen
 {
 
 	private Dictionary<string, MAUScriptHotspot> vHotspotsDictionary = new Dictionary<string, MAUScriptHotspot>();
 	private Dictionary<string, Dictionary<string, MAUScriptRow>> vRowsPerHotspot = new Dictionary<string, Dictionary<string, MAUScriptRow>>();
 
-	public CyvaVikcreen(string _strScreenName)
+	public MAUScriptScreen(string _strScreenName)
 	{
 		ScreenName = _strScreenName;
 	}
@@ -39,7 +39,7 @@ public class CyvaVikcreen
 		}
 	}
 
-	public void AddSubHotspot(string _strHotspot, CyvaVikubHotspot _subHotSpot)
+	public void AddSubHotspot(string _strHotspot, MAUScriptSubHotspot _subHotSpot)
 	{
 		// Sub-hotspots can only be attached after their parent hotspot was added; otherwise they
 		// are logged and discarded.
@@ -69,7 +69,7 @@ public class CyvaVikcreen
 		}
 		else
 		{
-			Debug.LogError("[CyvaVikcreen] ERROR - Intentando añadir Row con un ID ya existente: " + _row.Key);
+			Debug.LogError("[MAUScriptScreen] ERROR - Intentando añadir Row con un ID ya existente: " + _row.Key);
 		}
 	}
 	
@@ -141,7 +141,7 @@ public class CyvaVikcreen
 			}
 		} else
 		{
-			Debug.LogError("[CyvaVikcreen] Trying to remove a Row from a Hotspot that doesn't exist");
+			Debug.LogError("[MAUScriptScreen] Trying to remove a Row from a Hotspot that doesn't exist");
 		}
 	}
 
@@ -153,7 +153,7 @@ public class CyvaVikcreen
 		}
 		else
 		{
-			Debug.LogError("[CyvaVikcreen] Trying to remove a Row from a Hotspot that doesn't exist");
+			Debug.LogError("[MAUScriptScreen] Trying to remove a Row from a Hotspot that doesn't exist");
 		}
 	}
 
