@@ -11,7 +11,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The in-game interface (jobs.md §6): clicks, walking to hotspots and opening them, sub-hotspot actions,
+/// The in-game interface: clicks, walking to hotspots and opening them, sub-hotspot actions,
 /// conversations, players, the hotspot helper and scene changes, in a new game's first scene.
 /// </summary>
 public class InterfaceTests

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The inventory (jobs.md §6, jobs 39-43): built from the scene's inventory XML, shown and hidden, filled by taking
+/// The inventory: built from the scene's inventory XML, shown and hidden, filled by taking
 /// items, items used on hotspots and examined in the item viewer, in a new game's first scene (InterfaceRoom).
 /// </summary>
 public class InventoryJobTests

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>
-/// The pause menu (jobs 15-18) as the player drives it: a new game started on the profile screen, Escape, and clicks
+/// The pause menu as the player drives it: a new game started on the profile screen, Escape, and clicks
 /// on the buttons of the menu's windows (the host's Canvas_UI holds them as the prefab does).
 /// </summary>
 public class MenuTests

@@ -9,9 +9,9 @@ using Xunit;
 using Window = MAUMenuWindowManager.Window;
 
 /// <summary>
-/// The pause menu's other windows (jobs 19-23, 25) and the close-up aids (jobs 37, 38), played as the player does
-/// after a new game: Escape, clicks on the host's menu windows, keys and the mouse. Not here: the demo paywall (job
-/// 24) needs the lite version's buy video viewport and teaser canvases; restoring purchases (job 13) is an empty stub.
+/// The pause menu's other windows and the close-up aids, played as the player does after a new game: Escape, clicks
+/// on the host's menu windows, keys and the mouse. Not here: the demo paywall needs the lite version's buy video
+/// viewport and teaser canvases; restoring purchases is an empty stub.
 /// </summary>
 public class MenuWindowTests
 {

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The storyboard (job 26): the pause menu's Story button shows the profile's checkpoints and its autosave; an element
+/// The storyboard: the pause menu's Story button shows the profile's checkpoints and its autosave; an element
 /// tapped comes to the front, and a tap on it there loads its save.
 /// </summary>
 public class StoryBoardTests

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Close-up viewports (job 36), full-screen videos (job 53) and skipping them (job 54), driven after the host's boot
+/// Close-up viewports, full-screen videos and skipping them, driven after the host's boot
 /// through the game's script lines, MAUSL calls and the player's keys.
 /// </summary>
 public class ViewportTests
