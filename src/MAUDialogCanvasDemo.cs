@@ -25,7 +25,8 @@ public class MAUDialogCanvasDemo : MAUDialogCanvas
         showingTime = 0.1f * dialog.Length;
         fadeNormalizedTime = showingTime * 0.3f;
         
-        // Hide is not called first, unlike the base Show; a balloon coroutine still running is stopped instead.
+        // Hide is not called first, unlike the base Show; a balloon coroutine still running is
+        // stopped instead.
         if(showBalloonRoutine != null)
         {
             this.StopCoroutine(showBalloonRoutine);

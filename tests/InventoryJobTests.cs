@@ -214,8 +214,10 @@ public class InventoryJobTests
         Assert.Empty(exceptions);
     }
 
-    [Fact]
-    public void TappingTheSecondCharacterButtonTwiceGivesPlayerTwoControlOnceTheChangeIsRead()
+    [Theory]
+    [InlineData("click Player2")]
+    [InlineData("tap 1800 100")]
+    public void TappingTheSecondCharacterButtonThenItOrBesideTheBarGivesPlayerTwoControlOnceTheChangeIsRead(string secondTap)
     {
         NewGame("Taken", settings => settings.m_PlayerTwo = InterfaceRoom.Player("Pauline", new Vector3(2f, 0f, 0f)));
         // The bar shows both players' buttons, as block B's script sets it once Pauline joins.
@@ -223,37 +225,19 @@ public class InventoryJobTests
         Host.Devices.Execute("click InventoryButton");
         Engine.Run(30);
 
-        // On a touch screen the first tap on Pauline's button brings it forward, the second one changes character.
+        // On a touch screen the first tap on Pauline's button brings it forward; a second one on it, or one beside
+        // the bar, changes character.
         MAUInventoryPlayers players = MAUInventoryManager.Instance.CurrentInventory.Players;
         Input.SetMousePosition(players.GetComponent<RectTransform>().anchoredPosition3D + players.playerButton[1].Center);
         Host.Devices.Execute("click Player2");
-        Host.Devices.Execute("click Player2");
+        Engine.Run(30);
+        Host.Devices.Execute(secondTap);
         Engine.Run(30);
         Assert.Equal("CHANGE OF CHARACTER", MAUWorld.Instance.UIController.godDialogCanvas.text.text);
         Assert.Equal(1, MAUWorld.Instance.CurrentPlayerControl);
         InterfaceRoom.Tap();
         Assert.Equal(2, MAUWorld.Instance.CurrentPlayerControl);
         Assert.Same(MAUSceneSettings.Instance.PlayerTwo, MAUWorld.Instance.CurrentPlayer);
-    }
-
-    [Fact]
-    public void ATapBesideThePlayersBarAfterTheFirstTapOnTheSecondCharacterConfirmsTheChange()
-    {
-        NewGame("Taken", settings => settings.m_PlayerTwo = InterfaceRoom.Player("Pauline", new Vector3(2f, 0f, 0f)));
-        MAUInventoryManager.Instance.SetButtonsMode(PlayerButtonsMode.Double);
-        Host.Devices.Execute("click InventoryButton");
-        Engine.Run(30);
-
-        // The first tap brings Pauline's button forward; a tap beside the bar then confirms her, as a second tap on her does.
-        MAUInventoryPlayers players = MAUInventoryManager.Instance.CurrentInventory.Players;
-        Input.SetMousePosition(players.GetComponent<RectTransform>().anchoredPosition3D + players.playerButton[1].Center);
-        Host.Devices.Execute("click Player2");
-        Engine.Run(30);
-        Host.Devices.Execute("tap 1800 100");
-        Engine.Run(30);
-        Assert.Equal("CHANGE OF CHARACTER", MAUWorld.Instance.UIController.godDialogCanvas.text.text);
-        InterfaceRoom.Tap();
-        Assert.Equal(2, MAUWorld.Instance.CurrentPlayerControl);
     }
 
     [Fact]
