@@ -35,12 +35,14 @@ public class MAUKickStart : MonoBehaviour
 			if (ReadMoviesPaths(out trielsCount, out paths))
 			{
 				yield return StartCoroutine(ExtractMoviesFromObb(paths, Application.streamingAssetsPath.Replace("main.", "patch.")));
-				// Deleted only after every movie has been written, so an interrupted copy repeats
-				// on the next launch.
-				File.Delete(patchFilePath);
+				// Deleted only once every movie has been written, so a failed or interrupted copy
+				// repeats on the next launch.
+				if (paths.TrueForAll(filename => File.Exists(Application.persistentDataPath + "/" + filename)))
+					File.Delete(patchFilePath);
 			}
 		}
-		else
+		// Without an expansion file (the editor, a build without one) the path names no .obb to look beside.
+		else if (Application.streamingAssetsPath.Contains("." + Application.identifier + ".obb"))
 		{
 
 			patchFilePath = Application.streamingAssetsPath.Replace("main.", "patch.");
@@ -69,7 +71,8 @@ public class MAUKickStart : MonoBehaviour
 				if (ReadMoviesPaths(out trielsCount, out paths))
 				{
 					yield return StartCoroutine(ExtractMoviesFromObb(paths, rootPath));
-					File.Delete(patchFilePath);
+					if (paths.TrueForAll(filename => File.Exists(Application.persistentDataPath + "/" + filename)))
+						File.Delete(patchFilePath);
 				}
 			}
 		}
@@ -161,6 +164,12 @@ public class MAUKickStart : MonoBehaviour
 
 				var www = new WWW(url);
 				yield return www;
+				// A movie that fails to load is not written, so the next launch copies it again.
+				if (!string.IsNullOrEmpty(www.error))
+				{
+					Debug.LogError("[MAUKickStart] " + url + ": " + www.error);
+					continue;
+				}
 				// Each file is read whole into memory before it is written.
 				File.WriteAllBytes(path, www.bytes);
 				Debug.Log("[MAUKickStart] Extracted " + path);

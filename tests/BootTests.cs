@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -41,6 +42,30 @@ public class BootTests
         Assert.True(File.Exists(Path.Combine(folder, "Movies/Mobile/VJ/VJ_ClothFlask.mp4")));
         TestGame.Setup(folder);
         Assert.False(File.Exists(patch));
+    }
+
+    [Fact]
+    public void AMovieThePatchLacksIsNotWrittenAndThePatchStaysForTheNextBoot()
+    {
+        string folder = TestGame.Setup();
+        string patch = Path.Combine(Path.GetDirectoryName(Application.dataPath), "patch." + Boot.ObbVersion + "." + Boot.Identifier + ".obb");
+        using (ZipArchive zip = ZipFile.Open(patch, ZipArchiveMode.Update))
+        {
+            zip.GetEntry("assets/Movies/Mobile/VJ/VJ_ClothFlask.mp4").Delete();
+        }
+
+        Assert.True(Boot.RunToProfileScreen());
+        Assert.Equal(47, Directory.GetFiles(Path.Combine(folder, "Movies"), "*.mp4", SearchOption.AllDirectories).Length);
+        Assert.True(File.Exists(patch));
+    }
+
+    [Fact]
+    public void WithoutAnExpansionFileTheBootStillReachesTheProfileScreen()
+    {
+        TestGame.Setup();
+        Application.streamingAssetsPath = Path.GetDirectoryName(Application.dataPath) + "/StreamingAssets";
+
+        Assert.True(Boot.RunToProfileScreen());
     }
 
     [Fact]
