@@ -461,12 +461,13 @@ public class MAUHotZone : MonoBehaviour {
     IEnumerator OpenCoroutine(bool showAfterOpen)
     {
         opening = true;
-        // The path is read from inside the packaged streaming assets. While the preview is shown,
-        // the file of the zone picked in the editor is loaded; otherwise the file of the zone
-        // chosen from incidents is loaded.
-        string path = "jar:file://" + Application.dataPath + "!/assets/HotZones/" + Path.GetFileNameWithoutExtension(SceneManager.GetActiveScene().path) + "/" + (showDrawingTexture ? this.HotZoneFileNameEditor() : this.HotZoneFileName())+ ".hotZone";
+        // The path is read from the streaming assets, where SaveHotZone writes it (inside the
+        // package on Android, a plain folder elsewhere). While the preview is shown, the file of
+        // the zone picked in the editor is loaded; otherwise the file of the zone chosen from
+        // incidents is loaded.
+        string path = Application.streamingAssetsPath + "/HotZones/" + Path.GetFileNameWithoutExtension(SceneManager.GetActiveScene().path) + "/" + (showDrawingTexture ? this.HotZoneFileNameEditor() : this.HotZoneFileName())+ ".hotZone";
                
-        WWW www = new WWW(path);
+        WWW www = new WWW(path.Contains("://") ? path : "file:///" + path);
         yield return www;        
         if (!String.IsNullOrEmpty(www.error))
         {
@@ -477,6 +478,7 @@ public class MAUHotZone : MonoBehaviour {
             {
                 Clear();
             }            
+            opening = false;
             yield break;
         }
         

@@ -69,28 +69,10 @@ public class InterfaceTests
     [InlineData(true)]
     public void ZoneSavedIntoTheMainExpansionFileLoadsAndAClickOverItWalksToItsHotspotAndOpensIt(bool compress)
     {
-        // The editor, A01_Cell open: the bunk's zone (a block round the screen's centre but its first pixel, so two
-        // runs when compressed, imported from a PNG) saved, plain or compressed, under streamingAssetsPath, there a
-        // plain folder that the build packs as the main expansion file's assets/.
-        TestGame.Setup();
-        string build = Path.GetFullPath(Path.Combine(Application.persistentDataPath, "../Build"));
-        Application.streamingAssetsPath = build + "/assets";
-        SceneManager.RegisterScene("A01_Cell", () => { });
-        SceneManager.LoadScene("A01_Cell");
-        Engine.Step();
-        MAUHotZone editor = new GameObject("Bunk").AddComponent<MAUHotZone>();
-        editor.compress = compress;
-        Texture2D drawing = new Texture2D(1920, 1080, TextureFormat.RGBA32, false);
-        for (int i = 1; i < 120 * 120; i++)
-        {
-            drawing.SetPixel(900 + i % 120, 480 + i / 120, Color.white);
-        }
-        File.WriteAllBytes(build + ".png", drawing.EncodeToPNG());
-        editor.Show();
-        Engine.Step();
-        editor.ImportPNG(build + ".png");
-        Engine.Step();
-        editor.SaveHotZone();
+        string build = SaveBunkZone(compress, out MAUHotZone editor);
+        // The editor's preview is rebuilt from the file just saved.
+        Engine.Run(2);
+        Assert.Equal(120 * 120 - 1, editor.hotZoneData.Cast<byte>().Count(b => b == 255));
 
         MAUHotspot bunk = null;
         InterfaceRoom.NewGame(settings => (bunk = InterfaceRoom.Hotspot("Bunk", new Vector3(6f, 0f, 0f))).gameObject.AddComponent<MAUHotZone>(),
@@ -120,6 +102,60 @@ public class InterfaceTests
         Assert.True(Engine.RunUntil(() => opened.Count > 0, 90));
         Assert.Equal(new[] { "Bunk" }, opened);
         Assert.True(MAUWorld.Instance.CurrentPlayer.transform.position.x > 5f);
+    }
+
+    [Fact]
+    public void AZoneWhoseFileIsMissingLeavesTheZoneALaterIncidentPicksToLoad()
+    {
+        // The bunk's zone while BunkMoved is No has no file; while Yes it is the one saved.
+        string build = SaveBunkZone(true, out _);
+        MAUHotZone zone = null;
+        InterfaceRoom.NewGame(settings =>
+        {
+            zone = InterfaceRoom.Hotspot("Bunk", new Vector3(6f, 0f, 0f)).gameObject.AddComponent<MAUHotZone>();
+            zone.conditionalZones = new[]
+            {
+                new ConditionalHotZone { incident = "BunkMoved|No", zone = MAUHotZone.ZoneNumber.ZONE_1 },
+                new ConditionalHotZone { incident = "BunkMoved|Yes", zone = MAUHotZone.ZoneNumber.DEFAULT },
+            };
+        }, () => ZipFile.CreateFromDirectory(build, Application.dataPath));
+        MAUSL.RegisterIncident("BunkMoved", new[] { "No", "Yes" });
+        MAUSL.SetIncident("BunkMoved", "No");
+        Engine.Run(2);
+        Assert.Null(zone.hotZoneData);
+
+        MAUSL.SetIncident("BunkMoved", "Yes");
+        Engine.Run(2);
+        Assert.Equal(120 * 120, zone.hotZoneData.Length);
+    }
+
+    /// <summary>
+    /// The editor, A01_Cell open: the bunk's zone (a block round the screen's centre but its first pixel, so two runs
+    /// when compressed, imported from a PNG) saved, plain or compressed, under streamingAssetsPath, there a plain
+    /// folder that the build packs as the main expansion file's assets/. Returns that folder.
+    /// </summary>
+    private static string SaveBunkZone(bool compress, out MAUHotZone editor)
+    {
+        TestGame.Setup();
+        string build = Path.GetFullPath(Path.Combine(Application.persistentDataPath, "../Build"));
+        Application.streamingAssetsPath = build + "/assets";
+        SceneManager.RegisterScene("A01_Cell", () => { });
+        SceneManager.LoadScene("A01_Cell");
+        Engine.Step();
+        editor = new GameObject("Bunk").AddComponent<MAUHotZone>();
+        editor.compress = compress;
+        Texture2D drawing = new Texture2D(1920, 1080, TextureFormat.RGBA32, false);
+        for (int i = 1; i < 120 * 120; i++)
+        {
+            drawing.SetPixel(900 + i % 120, 480 + i / 120, Color.white);
+        }
+        File.WriteAllBytes(build + ".png", drawing.EncodeToPNG());
+        editor.Show();
+        Engine.Step();
+        editor.ImportPNG(build + ".png");
+        Engine.Step();
+        editor.SaveHotZone();
+        return build;
     }
 
     [Fact]
