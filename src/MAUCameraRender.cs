@@ -44,6 +44,7 @@ public class MAUCameraRender : MonoBehaviour
     Color m_UIColor = Color.white;
 
     MAUAnimatedColor aniVeil;
+    bool m_bHidingVeil;
 
     // Use this for initialization
     void Start () 
@@ -236,8 +237,11 @@ public class MAUCameraRender : MonoBehaviour
         // draws each texture once.
         if (Event.current.type.Equals(EventType.Repaint))
         {
-            // Once ShowVeil or HideVeil has run, the veil color always wins over
-            // m_MainCameraColor, since aniVeil is never cleared here.
+            // A finished hide drops the veil, so m_MainCameraColor and its fades show again.
+            if (m_bHidingVeil && aniVeil != null && aniVeil.IsDone)
+            {
+                aniVeil = null;
+            }
             GUI.color = aniVeil != null? aniVeil.Value : m_MainCameraColor;
             // Draw 16:9 with the render of the main camera on the complete screenspace
             // This will not create letterboxing since we adapted posteffects to implement anti aliasing, etc.
@@ -355,12 +359,15 @@ public class MAUCameraRender : MonoBehaviour
         // Starting from the current veil value lets the veil reverse mid-animation without a jump.
         aniVeil = new MAUAnimatedColor(aniVeil != null? aniVeil.Value : m_MainCameraColor, new Color(0.2f, 0.2f, 0.2f, 1.0f), time);
         aniVeil.EasingType = MAUEasingType.CubicEaseOut;
+        m_bHidingVeil = false;
     }
 
     public void HideVeil(float time)
     {
-        // The target is m_MainCameraColor as of this call. Later fades do not retarget it.
+        // The target is m_MainCameraColor as of this call. Later fades do not retarget it; once
+        // the hide is done, OnGUI follows m_MainCameraColor again.
         aniVeil = new MAUAnimatedColor(aniVeil != null? aniVeil.Value : new Color(0.2f, 0.2f, 0.2f, 1.0f), m_MainCameraColor, time);
         aniVeil.EasingType = MAUEasingType.CubicEaseIn;
+        m_bHidingVeil = true;
     }
 }
