@@ -112,6 +112,13 @@ public class MAUExecutePath : MonoBehaviour
       return;
     }
 
+    // A path still being walked is dropped with its current move, so only the new one advances.
+    if (currentCoroutine != null)
+    {
+      StopAllCoroutines();
+      nonPlayer.Stop();
+    }
+
     currentPath = new MAUPath(path);
     if (forceFirstPoint)
     {
@@ -124,6 +131,8 @@ public class MAUExecutePath : MonoBehaviour
       nonPlayerAgent.enabled = true;
       nonPlayer.enabled = true;
       ExecuteCurrentPointOnArrive();
+      // The walk starts from the next point, so the first one's arrival fires once.
+      currentPath.NextPoint();
     }
 
     currentCoroutine = StartCoroutine(PathCoroutine());
