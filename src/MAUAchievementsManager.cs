@@ -211,7 +211,7 @@ public class MAUAchievementsManager : MonoBehaviour
                             Debug.LogError("[MAUAchievementsManager][LoadAllUsedCount] SubHotspot '" + screenName + "_" + hotspotName + "_" + subHotspotName + "' ya existe en el diccionario");
                         }
                     }
-                    else if (hotspots.Value.AllUsedCountOverride != null && subHotspots.Value.AllUsedCountOverride != String.Empty)
+                    else if (subHotspots.Value.AllUsedCountOverride != null && subHotspots.Value.AllUsedCountOverride != String.Empty)
                     {
                         if (!usedHotspotsOverrideDictionary.ContainsKey(screenName + "_" + hotspotName + "_" + subHotspotName))
                         {
