@@ -41,7 +41,8 @@ public class MAUKickStart : MonoBehaviour
 					File.Delete(patchFilePath);
 			}
 		}
-		// Without an expansion file (the editor, a build without one) the path names no .obb to look beside.
+		// Without an expansion file (the editor, a build without one) the path names no .obb to
+		// look beside.
 		else if (Application.streamingAssetsPath.Contains("." + Application.identifier + ".obb"))
 		{
 
